@@ -1,0 +1,25 @@
+using System;
+using FinalBuilderServer.Notification.Service;
+
+namespace FinalBuilderServer.Notification.Command
+{
+    internal sealed class CommandStopProject : Command
+    {
+        internal override void Execute(params object[] args)
+        {
+            if (args.Length != 2)
+            {
+                throw new System.ArgumentException("This command requires that the service proxy and the project name are supplied as arguments");
+            }
+
+            ServiceProxy proxy = args[0] as ServiceProxy;
+            string projectName = args[1] as string;
+
+            if (proxy != null && !string.IsNullOrEmpty(projectName) && proxy.Projects.ContainsKey(projectName))
+            {
+                proxy.Stop(projectName);
+            }
+        }    
+
+    }
+}

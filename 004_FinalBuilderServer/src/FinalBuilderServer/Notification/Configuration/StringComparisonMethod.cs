@@ -1,0 +1,8 @@
+namespace FinalBuilderServer.Notification.Configuration {
+    public enum StringComparisonMethod {
+        EqualTo,
+        StartsWith,
+        EndsWith,
+        Contains,
+    }
+}

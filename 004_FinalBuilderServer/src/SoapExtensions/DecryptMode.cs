@@ -1,0 +1,7 @@
+namespace SoapExtensions {
+    public enum DecryptMode {
+        None,
+        Response,
+        Request
+    }
+}

@@ -1,0 +1,7 @@
+namespace SoapExtensions {
+    public enum EncryptMode {
+        None,
+        Response,
+        Request
+    }
+}

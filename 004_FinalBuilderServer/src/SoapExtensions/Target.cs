@@ -1,0 +1,7 @@
+namespace SoapExtensions {
+    public enum Target {
+        Envelope,
+        Body,
+        Method
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+
+namespace SolviRia.FinalBuilderServer.Log.Connection
+{
+    interface ILogConnection : IDisposable
+    {
+        #region Properties
+
+        bool IsConnected { get; }
+
+        #endregion
+
+        #region Methods
+
+        void Connect();
+
+        void Disconnect();
+
+        void Reset();
+
+        /// <summary>
+        /// The generic overload returns a LogReply of T. The void overload gives the caller no
+        /// reply.
+        /// </summary>
+        LogReply<T> SendRequest<T>(LogRequest request);
+
+        void SendRequest(LogRequest request);
+
+        #endregion
+    }
+}

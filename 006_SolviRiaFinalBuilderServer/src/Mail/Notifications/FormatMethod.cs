@@ -1,0 +1,9 @@
+using SolviRia.FinalBuilderServer.Utilities.Generic;
+
+namespace SolviRia.FinalBuilderServer.Mail.Notifications
+{
+  /// <summary>
+  /// Takes one string and returns its formatted form, so formatters can be passed as values.
+  /// </summary>
+  public delegate string FormatMethod(string value);
+}

@@ -1,0 +1,16 @@
+namespace SolviRia.FinalBuilderServer.ProcessRunner.Enums
+{
+	/// <summary>
+	/// LogonUser logon types. The numbering skips 6, so the values are not contiguous.
+	/// </summary>
+	internal enum LOGON_TYPE : int
+	{
+		LOGON32_LOGON_INTERACTIVE = 2,
+		LOGON32_LOGON_NETWORK = 3,
+		LOGON32_LOGON_BATCH = 4,
+		LOGON32_LOGON_SERVICE = 5,
+		LOGON32_LOGON_UNLOCK = 7,
+		LOGON32_LOGON_NETWORK_CLEARTEXT = 8,
+		LOGON32_LOGON_NEW_CREDENTIALS = 9
+	}
+}

@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace SolviRia.FinalBuilderServer.Management.Remoting
+{
+  [DataContract]
+  public class LicenseFault
+  {
+  }
+}

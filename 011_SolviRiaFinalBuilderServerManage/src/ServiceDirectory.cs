@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+using SolviRia.FinalBuilderServer.Logging;
+
+namespace SolviRia.FinalBuilderServer.Management
+{
+    public class ServiceDirectory
+    {
+        private readonly Dictionary<Type, Type> _serviceImplementations;
+        private readonly Dictionary<Type, ServiceHost> _serviceHosts;
+
+        public ServiceDirectory()
+        {
+            _serviceImplementations = new Dictionary<Type, Type>();
+            _serviceHosts = new Dictionary<Type, ServiceHost>();
+        }
+
+        public void OpenExternalServices()
+        {
+            foreach (ServiceHost host in _serviceHosts.Values)
+            {
+                Log.Write.Debug("Services", "Starting service: " + host.Description.ServiceType.Name);
+                host.Open();
+            }
+        }
+
+        public void CloseExternalServices()
+        {
+            foreach (ServiceHost host in _serviceHosts.Values)
+            {
+                Log.Write.Debug("Services", "Stopping service: " + host.Description.ServiceType.Name);
+                host.Close();
+            }
+        }
+
+        public void Register<TInterface, TImplementation>()
+        {
+            Log.Write.Debug("Services", "Registering service: " + typeof(TImplementation).Name);
+
+            Type interfaceType = typeof(TInterface);
+            Type implementationType = typeof(TImplementation);
+            string url = String.Format(CultureInfo.InvariantCulture, "net.tcp://{0}:{1}/{2}",
+                Environment.MachineName, ApplicationConfiguration.ManagementServicePort, interfaceType.Name);
+            _serviceImplementations.Add(interfaceType, implementationType);
+
+            if (!_serviceHosts.ContainsKey(interfaceType))
+            {
+                ServiceHost host = new LoggingServiceHost(implementationType);
+                NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+                binding.Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
+                binding.Security.Message.ClientCredentialType = MessageCredentialType.None;
+                binding.MaxReceivedMessageSize = 4194304;
+                binding.MaxBufferSize = 4194304;
+                binding.MaxBufferPoolSize = 4194304;
+                host.AddServiceEndpoint(interfaceType, binding, url);
+                _serviceHosts.Add(interfaceType, host);
+            }
+        }
+
+        public static T Connect<T>(string hostName, int port) where T:class
+        {
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+            binding.Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
+            binding.Security.Message.ClientCredentialType = MessageCredentialType.None;
+            binding.MaxReceivedMessageSize = 4194304;
+            binding.MaxBufferSize = 4194304;
+            binding.MaxBufferPoolSize = 4194304;
+            Uri endpointUri = new Uri(String.Format(CultureInfo.InvariantCulture, "net.tcp://{0}:{1}/{2}",
+                hostName, port, typeof(T).Name));
+            EndpointAddress remoteAddress = new EndpointAddress(endpointUri);
+            ChannelFactory<T> factory = new ChannelFactory<T>(binding, remoteAddress);
+            IClientChannel channel = (IClientChannel)factory.CreateChannel();
+            return (T)channel;
+        }
+
+        public static void Use<T>(Action<T> action, string hostName, int port) where T:class
+        {
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+            binding.Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
+            binding.Security.Message.ClientCredentialType = MessageCredentialType.None;
+            binding.MaxReceivedMessageSize = 4194304;
+            binding.MaxBufferSize = 4194304;
+            binding.MaxBufferPoolSize = 4194304;
+            Uri endpointUri = new Uri(String.Format(CultureInfo.InvariantCulture, "net.tcp://{0}:{1}/{2}",
+                hostName, port, typeof(T).Name));
+            EndpointAddress remoteAddress = new EndpointAddress(endpointUri);
+            ChannelFactory<T> factory = new ChannelFactory<T>(binding, remoteAddress);
+            IClientChannel channel = (IClientChannel)factory.CreateChannel();
+            bool closeExceptionThrown = false;
+            try
+            {
+                action((T)channel);
+                channel.Close();
+                closeExceptionThrown = true;
+            }
+            finally
+            {
+                if (!closeExceptionThrown)
+                    channel.Abort();
+            }
+        }
+
+        public static void Disconnect<T>(T instance)
+        {
+            IClientChannel channel = instance as IClientChannel;
+            if (channel == null)
+                return;
+
+            //channel.Close() throws exception if the server side canceled the command,
+            //and so we can not simply call the Close method in a "using" block
+            bool closeExceptionThrown = false;
+            try
+            {
+                channel.Close();
+                closeExceptionThrown = true;
+            }
+            finally
+            {
+                if (!closeExceptionThrown)
+                    channel.Abort();
+            }
+        }
+    }
+}
