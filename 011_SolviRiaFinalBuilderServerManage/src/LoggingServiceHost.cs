@@ -1,8 +1,6 @@
 using System;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
-using System.ServiceModel.Babel.Diagnostics;
-using System.ServiceModel.Babel.Diagnostics.Logging;
 using System.Collections.ObjectModel;
 using System.ServiceModel.Description;
 using System.ServiceModel.Channels;

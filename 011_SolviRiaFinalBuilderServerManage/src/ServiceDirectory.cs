@@ -44,7 +44,7 @@ namespace SolviRia.FinalBuilderServer.Management
             Type interfaceType = typeof(TInterface);
             Type implementationType = typeof(TImplementation);
             string url = String.Format(CultureInfo.InvariantCulture, "net.tcp://{0}:{1}/{2}",
-                Environment.MachineName, ApplicationConfiguration.ManagementServicePort, interfaceType.Name);
+                ApplicationConfiguration.ManagementServiceHostName, ApplicationConfiguration.ManagementServicePort + PortOffset(interfaceType), interfaceType.Name);
             _serviceImplementations.Add(interfaceType, implementationType);
 
             if (!_serviceHosts.ContainsKey(interfaceType))
@@ -61,6 +61,15 @@ namespace SolviRia.FinalBuilderServer.Management
             }
         }
 
+        // Mono's net.tcp cannot share one port between service hosts, so each contract listens on
+        // its own port, counted up from the configured one in this order.
+        private static readonly string[] _Contracts = { "IAuthenticationService", "IAuthorizationService", "ILicenseService", "IProfileService", "IUsersService" };
+
+        private static int PortOffset(Type contract)
+        {
+            return Math.Max(0, Array.IndexOf(_Contracts, contract.Name));
+        }
+
         public static T Connect<T>(string hostName, int port) where T:class
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
@@ -70,7 +79,7 @@ namespace SolviRia.FinalBuilderServer.Management
             binding.MaxBufferSize = 4194304;
             binding.MaxBufferPoolSize = 4194304;
             Uri endpointUri = new Uri(String.Format(CultureInfo.InvariantCulture, "net.tcp://{0}:{1}/{2}",
-                hostName, port, typeof(T).Name));
+                hostName, port + PortOffset(typeof(T)), typeof(T).Name));
             EndpointAddress remoteAddress = new EndpointAddress(endpointUri);
             ChannelFactory<T> factory = new ChannelFactory<T>(binding, remoteAddress);
             IClientChannel channel = (IClientChannel)factory.CreateChannel();
@@ -86,7 +95,7 @@ namespace SolviRia.FinalBuilderServer.Management
             binding.MaxBufferSize = 4194304;
             binding.MaxBufferPoolSize = 4194304;
             Uri endpointUri = new Uri(String.Format(CultureInfo.InvariantCulture, "net.tcp://{0}:{1}/{2}",
-                hostName, port, typeof(T).Name));
+                hostName, port + PortOffset(typeof(T)), typeof(T).Name));
             EndpointAddress remoteAddress = new EndpointAddress(endpointUri);
             ChannelFactory<T> factory = new ChannelFactory<T>(binding, remoteAddress);
             IClientChannel channel = (IClientChannel)factory.CreateChannel();

@@ -101,7 +101,7 @@ namespace SolviRia.FinalBuilderServer.Management.Authentication
             }
         }
 
-        internal void CheckAuthenticatedWithPermissions(Roles.Permission[] permissions)
+        internal void CheckAuthenticatedWithPermissions(params Roles.Permission[] permissions)
         {
             CheckAuthenticated();
             if (!UserHasPermissions(permissions))

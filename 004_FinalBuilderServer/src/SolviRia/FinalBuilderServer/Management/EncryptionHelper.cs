@@ -28,7 +28,7 @@ namespace SolviRia.FinalBuilderServer.Management
         {
             return EncryptString(
                 decryptedString, 
-                "ENCRYPTED_KEY_PLACEHOLDER IV_PLACEHOLDER");
+                "Fp+mJKeMuF+q+QPDFV4LlnJ+/uhCNp5CeZdnwXrbeCGs1W++Qgr0BG6Wmmuj72Q7PtZpnZD5DJetnGGXMpbEVg== HPjEbpPIo2YGNhycQxDS2m8VENh42WD17M1pqYbtzs8=");
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace SolviRia.FinalBuilderServer.Management
 
             // Use the default encryption key to decrypt the key
             using (AESWrapper aes = new AESWrapper(
-                System.Text.Encoding.Unicode.GetBytes("KEY_PLACEHOLDER_")))
+                System.Text.Encoding.Unicode.GetBytes("sG4tW9qLe2Xr7BvN")))
             {
                 plainText = aes.PerformDecryption(cipherText, iv);
             }
@@ -173,7 +173,7 @@ namespace SolviRia.FinalBuilderServer.Management
         {
             return DecryptBytes(
                 encryptedString,
-                "ENCRYPTED_KEY_PLACEHOLDER IV_PLACEHOLDER");
+                "Fp+mJKeMuF+q+QPDFV4LlnJ+/uhCNp5CeZdnwXrbeCGs1W++Qgr0BG6Wmmuj72Q7PtZpnZD5DJetnGGXMpbEVg== HPjEbpPIo2YGNhycQxDS2m8VENh42WD17M1pqYbtzs8=");
         }
         
         /// <summary>
