@@ -14,19 +14,12 @@ using SolviRia.FinalBuilderServer.ServerAPI;
 using SolviRia.FinalBuilderServer.ServerAPI.Exceptions;
 using SolviRia.FinalBuilderServer.ServerAPI.UpdatableObject;
 using SolviRia.FinalBuilderServer.Build.Logging;
-using Ionic.Utils.Zip;
-using SolviRia.FinalBuilderServer.ProjectUpgrade;
-using SolviRia.FinalBuilderServer.Maintenance;
 using SolviRia.FinalBuilderServer.Build.ServerAPI.Options;
-using SolviRia.FinalBuilderServer.Maintenance.Tasks;
 using SolviRia.FinalBuilderServer.Log;
-using SolviRia.FinalBuilderServer.Infrastructure;
 using SolviRia.FinalBuilderServer.Mail;
 using SolviRia.FinalBuilderServer.Mail.Notifications;
 using SolviRia.FinalBuilderServer.Triggers;
 using SolviRia.FinalBuilderServer.ProjectRunner;
-using SolviRia.FinalBuilderServer.ServerAPI.Exceptions.ProjectUpgrade;
-using SolviRia.FinalBuilderServer.ConvertProject;
 using SolviRia.FinalBuilderServer.Logging;
 
 using SolviRia.FinalBuilderServer.Management;
@@ -301,7 +294,7 @@ namespace SolviRia.FinalBuilderServer
             string ImpersonationPassword
         )
         {
-            CheckPermission(authenticationToken, Permission.AddProject);
+            CheckPermission(authenticationToken, Permission.CreateProjects);
 
             ServerMain.Instance.Engine.Projects.AddNewProject(name, description, group, projectFilename, validate, publicView, MaxBuildLogs, uniqueLog, timeout, ImpersonationUsername, ImpersonationPassword);
 
@@ -328,7 +321,7 @@ namespace SolviRia.FinalBuilderServer
         {
             try
             {
-                CheckPermissionProject(authenticationToken, oldName, Permission.UpdateProject, Permission.AddProject);
+                CheckPermissionProject(authenticationToken, oldName, Permission.ModifyProjects, Permission.CreateProjects);
 
                 ServerMain.Instance.Engine.Projects.UpdateProject(oldName, newName, newDescription, group, projectFilename, validate, publicView, MaxBuildLogs, uniqueLog, timeout, ImpersonationUsername, ImpersonationPassword, PollingInterval);
 
@@ -361,7 +354,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void DeleteProject(string authenticationToken, string name)
         {
-            CheckPermissionProject(authenticationToken, name, Permission.DeleteProject);
+            CheckPermissionProject(authenticationToken, name, Permission.DeleteProjects);
 
             string projectId = GetProject(authenticationToken, name).ProjectID;
 
@@ -383,19 +376,19 @@ namespace SolviRia.FinalBuilderServer
             List<Permission> permissions = new List<Permission>();
             if ((cloneOptions & ProjectCloneOptions.CloneNotifications) == ProjectCloneOptions.CloneNotifications)
             {
-                permissions.Add(Permission.AddProjectMailRecipient);
+                permissions.Add(Permission.CreateProjectsNotifications);
             }
             if ((cloneOptions & ProjectCloneOptions.CloneVariables) == ProjectCloneOptions.CloneVariables)
             {
-                permissions.Add(Permission.AddProjectVariable);
+                permissions.Add(Permission.DefineVariable);
             }
             if ((cloneOptions & ProjectCloneOptions.CloneTriggers) == ProjectCloneOptions.CloneTriggers)
             {
-                permissions.Add(Permission.AddProjectTrigger);
+                permissions.Add(Permission.CreateTriggers);
             }
             if ((cloneOptions & ProjectCloneOptions.CloneConditions) == ProjectCloneOptions.CloneConditions)
             {
-                permissions.Add(Permission.AddProjectCondition);
+                permissions.Add(Permission.CreateConditions);
             }
 
             CheckPermission(authenticationToken, permissions.ToArray());
@@ -407,7 +400,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void StartProject(string authenticationToken, string name, bool queue)
         {
-            CheckPermissionProject(authenticationToken, name, Permission.QueueProject);
+            CheckPermissionProject(authenticationToken, name, Permission.StartProjects);
 
             User user = null;
             ManagementHelper.AuthenticationService(s =>
@@ -445,7 +438,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void StartProject(string authenticationToken, string name, bool queue, VariableDef[] variables, bool undefineExisting)
         {
-            CheckPermissionProject(authenticationToken, name, Permission.QueueProject);
+            CheckPermissionProject(authenticationToken, name, Permission.StartProjects);
 
             User user = null;
             ManagementHelper.AuthenticationService(s =>
@@ -497,7 +490,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void StopProject(string authenticationToken, string name)
         {
-            CheckPermissionProject(authenticationToken, name, Permission.StopProject);
+            CheckPermissionProject(authenticationToken, name, Permission.StopProjects);
 
             ProjectDef project = ServerMain.Instance.Engine.Projects[name];
             if (project == null)
@@ -592,7 +585,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void DeleteProjectVariable(string authenticationToken, string projectName, string variableName)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.DeleteProjectVariable);
+            CheckPermissionProject(authenticationToken, projectName, Permission.UndefineVariable);
 
             if (!ServerMain.Instance.Engine.Projects.Contains(projectName))
             {
@@ -605,7 +598,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void AddProjectVariable(string authenticationToken, string projectName, VariableDef variable)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.AddProjectVariable);
+            CheckPermissionProject(authenticationToken, projectName, Permission.DefineVariable);
 
             if (!ServerMain.Instance.Engine.Projects.Contains(projectName))
             {
@@ -618,7 +611,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void UpdateProjectVariable(string authenticationToken, string projectName, VariableDef variable)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.UpdateProjectVariable, Permission.AddProjectVariable);
+            CheckPermissionProject(authenticationToken, projectName, Permission.ModifyDefinedVariables, Permission.DefineVariable);
 
             if (!ServerMain.Instance.Engine.Projects.Contains(projectName))
             {
@@ -707,7 +700,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void AddProjectFile(string authenticationToken, string FileName, byte[] bytData)
         {
-            CheckPermission(authenticationToken, Permission.UploadProjectFile);
+            CheckPermission(authenticationToken, Permission.UploadProjectFiles);
 
             FileName = ServerMain.Instance.Engine.FileManager.GetRealProjectFileName(FileName);
 
@@ -733,7 +726,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void AddProjectFile(string authenticationToken, string projectFilePath)
         {
-            CheckPermission(authenticationToken, Permission.UploadProjectFile);
+            CheckPermission(authenticationToken, Permission.UploadProjectFiles);
 
             ServerMain.Instance.Engine.FileManager.AddFileName(projectFilePath);
 
@@ -742,14 +735,14 @@ namespace SolviRia.FinalBuilderServer
 
         public byte[] GetProjectFile(string authenticationToken, string Filename)
         {
-            CheckPermission(authenticationToken, Permission.GetProjectFile);
+            CheckPermission(authenticationToken, Permission.DownloadProjectFiles);
 
             return ProjectFileManager.GetProjectFile(Filename);
         }
 
         public void DeleteProjectFile(string authenticationToken, string FileName)
         {
-            CheckPermission(authenticationToken, Permission.DeleteProjectFile);
+            CheckPermission(authenticationToken, Permission.DeleteProjectFiles);
 
             ProjectFileCollection files = ServerMain.Instance.Engine.FileManager.ProjectFiles;
             string[] projectNames = ServerMain.Instance.Engine.Projects.GetDependentProjects(FileName);
@@ -960,7 +953,7 @@ namespace SolviRia.FinalBuilderServer
                 return authorized;
             };
 
-            if (MailSettingsObj != null && hasPermission(Permission.ConfigureMail))
+            if (MailSettingsObj != null && hasPermission(Permission.ConfigureSMTP))
             {
                 ServerMain.Instance.Engine.Options.Mail.Update(MailSettingsObj);
             }
@@ -968,7 +961,7 @@ namespace SolviRia.FinalBuilderServer
             {
                 ServerMain.Instance.Engine.Options.Appearance.Update(AppearanceSettingsObj);
             }
-            if (projectSettingsObj != null && hasPermission(Permission.ConfigureProjects))
+            if (projectSettingsObj != null && hasPermission(Permission.ConfigureGlobalProjectSettings))
             {
                 ServerMain.Instance.Engine.Options.Project.Update(projectSettingsObj);
             }
@@ -996,7 +989,7 @@ namespace SolviRia.FinalBuilderServer
             bool hasPermission = false;
             ManagementHelper.AuthorizationService(s =>
             {
-                hasPermission = s.HasPermission(new ClientAuthentication(authenticationToken), Permission.ConfigureNotificationTemplates);
+                hasPermission = s.HasPermission(new ClientAuthentication(authenticationToken), Permission.ConfigureGlobalNotificationTemplates);
             });
             if (hasPermission)
             {
@@ -1016,7 +1009,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void AddProjectNotification(string authenticationToken, string ProjectName, string LoginID, NotificationType Type)
         {
-            CheckPermissionProject(authenticationToken, ProjectName, Permission.AddProjectMailRecipient);
+            CheckPermissionProject(authenticationToken, ProjectName, Permission.CreateProjectsNotifications);
 
             //get the project, add a new recipient
             ProjectDef project = ServerMain.Instance.Engine.Projects[ProjectName];
@@ -1058,7 +1051,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void UpdateProjectNotification(string authenticationToken, string ProjectName, string LoginID, NotificationType Type)
         {
-            CheckPermissionProject(authenticationToken, ProjectName, Permission.EditProjectMailRecipient);
+            CheckPermissionProject(authenticationToken, ProjectName, Permission.ModifyProjectNotifications);
 
             ProjectDef project = ServerMain.Instance.Engine.Projects[ProjectName];
             NotificationRecipient recipient = project.Notifications.Recipients[LoginID];
@@ -1068,7 +1061,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void DeleteProjectNotification(string authenticationToken, string ProjectName, string LoginID)
         {
-            CheckPermissionProject(authenticationToken, ProjectName, Permission.DeleteProjectMailRecipient);
+            CheckPermissionProject(authenticationToken, ProjectName, Permission.DeleteProjectNotifications);
 
             ProjectDef project = ServerMain.Instance.Engine.Projects[ProjectName];
             project.Notifications.Recipients.Remove(LoginID);
@@ -1078,7 +1071,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void UpdateProjectNotificationTemplate(string authenticationToken, string ProjectName, string TemplateName, string MessageSubject, string MessageBody)
         {
-            CheckPermissionProject(authenticationToken, ProjectName, Permission.EditProjectNotificationTemplate);
+            CheckPermissionProject(authenticationToken, ProjectName, Permission.ModifyProjectNotificationTemplates);
 
             if (!ServerMain.Instance.Engine.Projects.Contains(ProjectName))
             {
@@ -1104,7 +1097,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void RemoveProjectNotificationTemplate(string authenticationToken, string ProjectName, string TemplateName)
         {
-            CheckPermissionProject(authenticationToken, ProjectName, Permission.EditProjectMailRecipient);
+            CheckPermissionProject(authenticationToken, ProjectName, Permission.ModifyProjectNotifications);
 
             ProjectDef project = ServerMain.Instance.Engine.Projects[ProjectName];
             project.NotificationSettings.RemoveTemplate(TemplateName);
@@ -1117,7 +1110,7 @@ namespace SolviRia.FinalBuilderServer
             bool hasPermission = false;
             ManagementHelper.AuthorizationService(s =>
             {
-                hasPermission = s.HasPermission(new ClientAuthentication(authenticationToken), Permission.ConfigureNotificationTemplates);
+                hasPermission = s.HasPermission(new ClientAuthentication(authenticationToken), Permission.ConfigureGlobalNotificationTemplates);
             });
             if (hasPermission)
             {
@@ -1139,7 +1132,7 @@ namespace SolviRia.FinalBuilderServer
 
         public TriggerDef GetTriggerForProject(string authenticationToken, string projectName, string triggerID)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.AddProjectTrigger, Permission.UpdateProjectTrigger, Permission.DeleteProjectTrigger);
+            CheckPermissionProject(authenticationToken, projectName, Permission.CreateTriggers, Permission.ModifyTriggers, Permission.DeleteTriggers);
 
             ProjectDef project = ServerMain.Instance.Engine.Projects[projectName];
             if (project == null)
@@ -1156,7 +1149,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void AddTrigger(string authenticationToken, string projectName, TriggerDef newTrigger)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.AddProjectTrigger);
+            CheckPermissionProject(authenticationToken, projectName, Permission.CreateTriggers);
 
             ProjectDef project = ServerMain.Instance.Engine.Projects[projectName];
             if (project == null)
@@ -1172,7 +1165,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void UpdateTrigger(string authenticationToken, string projectName, TriggerDef theTrigger, bool resetLastTriggered)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.AddProjectTrigger, Permission.UpdateProjectTrigger);
+            CheckPermissionProject(authenticationToken, projectName, Permission.CreateTriggers, Permission.ModifyTriggers);
 
             ProjectDef project = ServerMain.Instance.Engine.Projects[projectName];
             if (project == null)
@@ -1188,7 +1181,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void DeleteTrigger(string authenticationToken, string projectName, string triggerId)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.DeleteProjectTrigger);
+            CheckPermissionProject(authenticationToken, projectName, Permission.DeleteTriggers);
 
             ProjectDef project = ServerMain.Instance.Engine.Projects[projectName];
 
@@ -1238,7 +1231,7 @@ namespace SolviRia.FinalBuilderServer
 
         public ConditionDef GetCondition(string authenticationToken, string projectName, Guid conditionId)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.AddProjectCondition, Permission.UpdateProjectCondition, Permission.DeleteProjectCondition);
+            CheckPermissionProject(authenticationToken, projectName, Permission.CreateConditions, Permission.ModifyConditions, Permission.DeleteConditions);
 
             ProjectDef project = ServerMain.Instance.Engine.Projects[projectName];
             if (project == null)
@@ -1250,7 +1243,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void AddCondition(string authenticationToken, string projectName, ConditionDef newCondition)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.AddProjectCondition);
+            CheckPermissionProject(authenticationToken, projectName, Permission.CreateConditions);
             if (!ServerMain.Instance.Engine.Projects.Contains(projectName))
             {
                 throw new ProjectNotFoundException(projectName);
@@ -1264,7 +1257,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void UpdateCondition(string authenticationToken, string projectName, ConditionDef condition)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.UpdateProjectCondition, Permission.AddProjectCondition);
+            CheckPermissionProject(authenticationToken, projectName, Permission.ModifyConditions, Permission.CreateConditions);
 
             if (!ServerMain.Instance.Engine.Projects.Contains(projectName))
             {
@@ -1279,7 +1272,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void DeleteCondition(string authenticationToken, string projectName, Guid conditionId)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.DeleteProjectCondition);
+            CheckPermissionProject(authenticationToken, projectName, Permission.DeleteConditions);
 
             if (!ServerMain.Instance.Engine.Projects.Contains(projectName))
             {
@@ -1425,7 +1418,7 @@ namespace SolviRia.FinalBuilderServer
 
         public string[] GetProjectOverrideAllowList(string authenticationToken, string projectName)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.UpdateProject);
+            CheckPermissionProject(authenticationToken, projectName, Permission.ModifyProjects);
 
             string projectId = GetProject(authenticationToken, projectName).ProjectID;
             return ProjectOverrideHelper.GetProjectOverrideAllowList(authenticationToken, projectId);
@@ -1433,7 +1426,7 @@ namespace SolviRia.FinalBuilderServer
 
         public string[] GetProjectOverrideDenyList(string authenticationToken, string projectName)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.UpdateProject);
+            CheckPermissionProject(authenticationToken, projectName, Permission.ModifyProjects);
 
             string projectId = GetProject(authenticationToken, projectName).ProjectID;
 
@@ -1449,8 +1442,8 @@ namespace SolviRia.FinalBuilderServer
             });
 
             Permission[] permissions = string.Equals(currentUsername, username, StringComparison.InvariantCultureIgnoreCase)
-                ? new[] { Permission.TerminateResponsibilityForBuild, Permission.SetResponsibilityForBuild }
-                : new[] { Permission.SetResponsibilityForBuild };
+                ? new[] { Permission.TakeResponsibilityForFailedProject, Permission.SetUserResponsibleForFailedProject }
+                : new[] { Permission.SetUserResponsibleForFailedProject };
             CheckPermissionProject(authenticationToken, projectName, permissions);
 
             bool userExists = false;
@@ -1492,7 +1485,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void RemoveCurrentProjectResponsibility(string authenticationToken, string projectName)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.SetResponsibilityForBuild);
+            CheckPermissionProject(authenticationToken, projectName, Permission.SetUserResponsibleForFailedProject);
 
             ProjectDef project = ServerMain.Instance.Engine.Projects[projectName];
             if (project != null)
@@ -1581,7 +1574,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void SuspendProject(string authenticationToken, string projectName, TimeSpan suspendFor, string reason)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.SuspendProject);
+            CheckPermissionProject(authenticationToken, projectName, Permission.SuspendProjects);
 
             string currentUser = string.Empty;
             ManagementHelper.AuthenticationService(s =>
@@ -1625,7 +1618,7 @@ namespace SolviRia.FinalBuilderServer
                 bool isAuthorized = false;
                 ManagementHelper.AuthorizationService(s =>
                 {
-                    isAuthorized = s.HasPermission(auth, Permission.SuspendProject);
+                    isAuthorized = s.HasPermission(auth, Permission.SuspendProjects);
                 });
 
                 if (isAuthorized)
@@ -1662,7 +1655,7 @@ namespace SolviRia.FinalBuilderServer
                 bool isAuthorized = false;
                 ManagementHelper.AuthorizationService(s =>
                 {
-                    isAuthorized = s.HasPermission(auth, Permission.ResumeProject);
+                    isAuthorized = s.HasPermission(auth, Permission.ResumeSuspendedProjects);
                 });
 
                 if (isAuthorized)
@@ -1675,7 +1668,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void ResumeProject(string authenticationToken, string projectName)
         {
-            CheckPermissionProject(authenticationToken, projectName, Permission.ResumeProject);
+            CheckPermissionProject(authenticationToken, projectName, Permission.ResumeSuspendedProjects);
 
             if (!ServerMain.Instance.Engine.Projects.Contains(projectName))
             {

@@ -5,6 +5,7 @@ using System.Text;
 using SmartAssembly.Attributes;
 using SolviRia.FinalBuilderServer.Engine;
 using SolviRia.FinalBuilderServer.Logging;
+using SolviRia.FinalBuilderServer.Common;
 using SolviRia.FinalBuilderServer.Build;
 using Constants=SolviRia.FinalBuilderServer.Build.Constants;
 
@@ -33,7 +34,7 @@ namespace SolviRia.FinalBuilderServer
             var logger = new CompositeLogger(new ILogger[] { new ConsoleLogger(), _rollingTextWriterLogger });
             logger.DebugMessage += logger_DebugMessage;
             
-            Log.Set(logger);
+            Logging.Log.Set(logger);
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
                 
             _engine = new ServerEngine();
@@ -187,7 +188,7 @@ namespace SolviRia.FinalBuilderServer
 
         public void Dispose()
         {
-            Log.Set(null);
+            Logging.Log.Set(null);
 
             if (_rollingTextWriterLogger != null)
             {

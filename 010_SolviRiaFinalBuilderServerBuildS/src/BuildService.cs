@@ -63,12 +63,13 @@ namespace SolviRia.FinalBuilderServer.BuildService {
 							Console.WriteLine("Service successfully uninstalled");
 							break;
 						case "-set-impersonate-password":
-							if (args.Length < 2) {
+							if (args.Length < 3) {
 								Console.Write("Expected \"Domain\\User\" \"Password\"");
 								break;
 							}
 							SolviRia.FinalBuilderServer.ServerAPI.ServerOptions options = SolviRia.FinalBuilderServer.ServerAPI.ServerOptions.LoadOptions();
-							options.Project.SetPassword(args[1]);
+							options.Project.ImpersonationUsername = args[1];
+							options.Project.SetPassword(args[2]);
 							SolviRia.FinalBuilderServer.ServerAPI.ServerOptions.SaveOptions(options);
 							Console.WriteLine("Impersonation Password saved");
 							break;

@@ -71,14 +71,14 @@ namespace SolviRia.FinalBuilderServer.Conditions
             }
             else if (b == null)
                 return 1;
-            if (a.Action == ConditionAction.Fail)
+            if (a.Action == ConditionAction.Discard)
             {
-                if (b.Action == ConditionAction.Fail)
+                if (b.Action == ConditionAction.Discard)
                     return 0;
                 else
                     return 1;
             }
-            else if (b.Action == ConditionAction.Fail)
+            else if (b.Action == ConditionAction.Discard)
                 return -1;
             return a.QueueDelay.CompareTo(b.QueueDelay);
         }

@@ -353,7 +353,7 @@ namespace SolviRia.FinalBuilderServer.Engine
                             if (next.Test(project, _Projects, queueItem, _builds.ToArray()))
                             {
                                 // <-- most important is Abort and instant stop with evaluation
-                                if (next.Action == ConditionAction.Abort)
+                                if (next.Action == ConditionAction.Discard)
                                 {
                                     condition = next; return true;
                                 }

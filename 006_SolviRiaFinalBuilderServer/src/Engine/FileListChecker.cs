@@ -1,5 +1,4 @@
 using SolviRia.FinalBuilderServer.Conditions;
-using SolviRia.FinalBuilderServer.Management.Schema;
 
 namespace SolviRia.FinalBuilderServer.Engine
 {

@@ -196,7 +196,7 @@ namespace SolviRia.FinalBuilderServer.Engine
             {
                 case StopType.Finish:
                     e.Project.NotificationVariables.SetValue(NotificationVariable.FailureReason, e.Message);
-                    _notifications.SendNotifications(e.Project, e.Result ? NotificationType.FinishedOk : NotificationType.FinishedFailed, buildValues);
+                    _notifications.SendNotifications(e.Project, e.Result ? NotificationType.Success : NotificationType.Failure, buildValues);
                     break;
                 case StopType.Stopped:
                     _notifications.SendNotifications(e.Project, NotificationType.Stopped, buildValues);

@@ -124,7 +124,7 @@ namespace SolviRia.FinalBuilderServer.ProcessRunner
         /// <param name="password">The password.</param>
         public static void Map(Char drive, String share, String username, String password)
         {
-            Log.Write.Debug("Process Runner", String.Format("Mapping network share '{0}' to drive '{1}:' using '{2}' as the username.", share, drive, username));
+            Logging.Log.Write.Debug("Process Runner", String.Format("Mapping network share '{0}' to drive '{1}:' using '{2}' as the username.", share, drive, username));
 
             // The drive is passed as "X:" for a drive X. Flags 0 means the mapping is not
             // remembered across logons. Null username and password use the current user's

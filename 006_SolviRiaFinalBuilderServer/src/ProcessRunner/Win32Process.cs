@@ -6,7 +6,6 @@ using System.Security;
 using System.Security.Principal;
 using System.Text;
 using System.Threading;
-using SolviRia.FinalBuilderServer.Build.Utils;
 using SolviRia.FinalBuilderServer.Logging;
 using X_Log = SolviRia.FinalBuilderServer.Logging.Log;
 

@@ -610,14 +610,14 @@ namespace SolviRia.FinalBuilderServer.ProjectRunner
                                                 }
                                                 OnProjectStopped(project, logBuildId, StopType.Finish, false, failureReason);
                                             }
-                                            else if (process.ExitCode == (Int32)FBErrorCode.FB_CMD_INVALID_LICENCE)
+                                            else if (process.ExitCode == (Int32)FBErrorCode.LICENSEVIOLATION)
                                             {
                                                 project.RunError(process.ExitCode,
                                                                  "FBCmd Error: Invalid FinalBuilder license - FinalBuilder Server requires FinalBuilder Professional Edition");
                                                 OnProjectStopped(project, StopType.Error, false,
                                                                  "Invalid FinalBuilder license - FinalBuilder Server requires FinalBuilder Professional Edition");
                                             }
-                                            else if (process.ExitCode == (Int32)FBErrorCode.FB_CMD_TRIAL_EXPIRED)
+                                            else if (process.ExitCode == (Int32)FBErrorCode.TRIALEXPIRED)
                                             {
                                                 project.RunError(process.ExitCode,
                                                                  "FBCmd Error: Your evaluation period for FinalBuilder has ended. Please visit http://www.vendor.example to purchase this product, or contact support@vendor.example to request an extended evaluation.");

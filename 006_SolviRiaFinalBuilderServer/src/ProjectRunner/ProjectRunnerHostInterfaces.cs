@@ -1,6 +1,4 @@
 using System;
-using SolviRia.FinalBuilderServer.Build.Content;
-using SolviRia.FinalBuilderServer.Build.Utils;
 using SolviRia.FinalBuilderServer.ServerAPI;
 
 

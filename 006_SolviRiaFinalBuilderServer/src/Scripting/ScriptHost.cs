@@ -99,7 +99,7 @@ namespace SolviRia.FinalBuilderServer.Scripting
             {
                 // Full details go to the application log because the thrown message carries no
                 // inner exception.
-                Log.Write.Error("Trigger", string.Format("Powershell Script Engine could not be loaded\n{0}", e));
+                Logging.Log.Write.Error("Trigger", string.Format("Powershell Script Engine could not be loaded\n{0}", e));
                 throw new ScriptExecutionException(@"Powershell Script Engine could not be loaded. 
                     The most likely cause is that Powershell is not installed.
                     See the Application Log for further error details.");

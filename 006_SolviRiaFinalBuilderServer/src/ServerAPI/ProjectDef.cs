@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using SolviRia.FinalBuilderServer.Conditions;
 using SolviRia.FinalBuilderServer.Logging;
-using SolviRia.FinalBuilderServer.Logging.Log;
 using SolviRia.FinalBuilderServer.Management;
 using SolviRia.FinalBuilderServer.Mail.Notifications;
 using SolviRia.FinalBuilderServer.ProjectRunner;

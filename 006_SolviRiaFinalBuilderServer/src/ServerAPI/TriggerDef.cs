@@ -4,7 +4,6 @@ using SolviRia.FinalBuilderServer.Triggers.Output;
 using SolviRia.FinalBuilderServer.ServerAPI.UpdatableObject;
 using SolviRia.FinalBuilderServer.Logging;
 using SolviRia.FinalBuilderServer.Engine;
-using SolviRia.FinalBuilderServer.Utilities;
 using System.Threading;
 
 namespace SolviRia.FinalBuilderServer.ServerAPI
@@ -436,7 +435,7 @@ namespace SolviRia.FinalBuilderServer.ServerAPI
                 var message = string.Format("Trigger {0}\\{1} completed", project.Name, Name);
                 Console.WriteLine(
                     message);
-                Log.Write.Debug("Trigger",message);
+                Logging.Log.Write.Debug("Trigger",message);
                 SendTriggerLogMessage();
                 // Set releases the next waiter; this also runs if BeforeTest threw before the
                 // wait.

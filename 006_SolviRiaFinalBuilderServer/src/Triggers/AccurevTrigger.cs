@@ -9,8 +9,6 @@ using SolviRia.FinalBuilderServer.Management;
 using SolviRia.FinalBuilderServer.ProcessRunner;
 using SolviRia.FinalBuilderServer.ServerAPI;
 using SolviRia.FinalBuilderServer.Triggers.Output;
-using User32;
-using SolviRia.FinalBuilderServer.Utilities;
 
 
 namespace SolviRia.FinalBuilderServer.Triggers

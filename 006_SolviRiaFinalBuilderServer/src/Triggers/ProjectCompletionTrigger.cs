@@ -1,10 +1,6 @@
 using System;
 using SolviRia.FinalBuilderServer.ServerAPI;
 using SolviRia.FinalBuilderServer.Triggers.Output;
-using SolviRia.FinalBuilderServer.RemoteServices.ServerAPI.Abstract;
-using SolviRia.FinalBuilderServer.Management.Utilities;
-using SolviRia.FinalBuilderServer.Triggers.TriggerControls;
-using SolviRia.FinalBuilderServer.RemoteServices.ServerAPI.Exceptions;
 using SolviRia.FinalBuilderServer.Triggers;
 
 namespace SolviRia.FinalBuilderServer.Triggers 

@@ -285,9 +285,9 @@ namespace SolviRia.FinalBuilderServer.Triggers
                                             new TriggerException(process.StandardError));
                     }
                 }
-                catch (ProcessException e)
+                catch (ProcessException ex)
                 {
-                    throw new TriggerException("Failed to Get Latest when triggered", e);
+                    throw new TriggerException("Failed to Get Latest when triggered", ex);
                 }
             }
         }

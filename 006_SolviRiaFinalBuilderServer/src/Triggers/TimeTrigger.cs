@@ -109,7 +109,7 @@ namespace SolviRia.FinalBuilderServer.Triggers
 			Properties.Add(new Property(cIntervalExceptTimeFrom, PropertyType.ptString, "17:30"));
 			Properties.Add(new Property(cIntervalExceptTimeTo, PropertyType.ptString, "09:00"));
 			// Default excludes weekends and 17:30 to 09:00, a window that wraps past midnight.
-			Properties.Add(new Property(cIntervalExceptOnDay, PropertyType.ptInteger, (int)(IntervalExceptDay.indSaturday | IntervalExceptDay.indSunday)));
+			Properties.Add(new Property(cIntervalExceptOnDay, PropertyType.ptInteger, (int)(IntervalExceptDay.Saturday | IntervalExceptDay.Sunday)));
 		}
 
 		private void UpdateEvent(object sender, ServerAPI.UpdatableObject.UpdatedEventArgs args)
@@ -521,7 +521,7 @@ namespace SolviRia.FinalBuilderServer.Triggers
 
 			IntervalExceptDay exceptDay = (IntervalExceptDay)Properties[cIntervalExceptOnDay].AsInteger;
 			// The flags print by name with "g", such as "indSaturday, indSunday".
-			if (exceptDay != IntervalExceptDay.indNone)
+			if (exceptDay != IntervalExceptDay.None)
 			{
 				description += string.Format(", except on {0:g}.", exceptDay);
 			}

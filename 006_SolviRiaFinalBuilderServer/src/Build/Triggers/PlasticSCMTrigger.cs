@@ -5,12 +5,9 @@ using System.Text.RegularExpressions;
 using System.IO;
 using System.Xml;
 
-using SolviRia.FinalBuilderServer.RemoteServices;
-using SolviRia.FinalBuilderServer.RemoteServices.ServerAPI.Exceptions;
 using SolviRia.FinalBuilderServer.ServerAPI;
 using SolviRia.FinalBuilderServer.Triggers;
 using SolviRia.FinalBuilderServer.Triggers.Output;
-using SolviRia.FinalBuilderServer.Triggers.TriggerControls;
 using SolviRia.FinalBuilderServer.ProcessRunner;
 using Microsoft.Win32;
 using System.Globalization;

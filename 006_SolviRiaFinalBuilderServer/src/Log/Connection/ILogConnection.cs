@@ -7,7 +7,13 @@ namespace SolviRia.FinalBuilderServer.Log.Connection
     /// </summary>
     interface ILogConnection : IDisposable
     {
+        #region Properties
+
         bool IsConnected { get; }
+
+        #endregion
+
+        #region Methods
 
         void Connect();
 
@@ -15,8 +21,14 @@ namespace SolviRia.FinalBuilderServer.Log.Connection
 
         void Reset();
 
+        /// <summary>
+        /// The generic overload returns a LogReply of T. The void overload gives the caller no
+        /// reply.
+        /// </summary>
         LogReply<T> SendRequest<T>(LogRequest request);
 
         void SendRequest(LogRequest request);
+
+        #endregion
     }
 }

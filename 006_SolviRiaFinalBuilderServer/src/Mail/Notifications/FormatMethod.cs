@@ -1,4 +1,3 @@
-using SolviRia.FinalBuilderServer.Utilities.Generic;
 
 namespace SolviRia.FinalBuilderServer.Mail.Notifications
 {
