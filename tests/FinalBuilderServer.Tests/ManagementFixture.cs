@@ -35,7 +35,7 @@ namespace FinalBuilderServer.Tests
             return token;
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             ManagementMain.Stop();
         }
