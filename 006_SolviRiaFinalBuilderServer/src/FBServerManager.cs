@@ -14,7 +14,6 @@ using SolviRia.FinalBuilderServer.ServerAPI;
 using SolviRia.FinalBuilderServer.ServerAPI.Exceptions;
 using SolviRia.FinalBuilderServer.ServerAPI.UpdatableObject;
 using SolviRia.FinalBuilderServer.Build.Logging;
-using SolviRia.FinalBuilderServer.Build.ServerAPI.Options;
 using SolviRia.FinalBuilderServer.Log;
 using SolviRia.FinalBuilderServer.Mail;
 using SolviRia.FinalBuilderServer.Mail.Notifications;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using SolviRia.FinalBuilderServer.Build;
 using SolviRia.FinalBuilderServer.Build.Log_Manager;
-using SolviRia.FinalBuilderServer.Build.ServerAPI.Options;
 using SolviRia.FinalBuilderServer.Conditions;
 using SolviRia.FinalBuilderServer.Engine;
 using SolviRia.FinalBuilderServer.Logging;
