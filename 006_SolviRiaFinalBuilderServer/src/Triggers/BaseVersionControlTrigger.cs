@@ -33,7 +33,7 @@ namespace SolviRia.FinalBuilderServer.Triggers
             OnUpdated += BaseVersionControlTrigger_OnUpdated;
         }
 
-        private void BaseVersionControlTrigger_OnUpdated(object sender, UpdatableObject.UpdatedEventArgs e)
+        private void BaseVersionControlTrigger_OnUpdated(object sender, ServerAPI.UpdatableObject.UpdatedEventArgs e)
         {
             this._excludeRegEx = null;
             this._lastIgnoredChange = DateTime.MinValue;

@@ -34,7 +34,7 @@ namespace SolviRia.FinalBuilderServer.Triggers
 	/// The handler is detached before disposing so the old host cannot write into a later buffer,
 	/// and the next test rebuilds the host with the edited language and directory.
 	/// </summary>
-	private void OnTriggerUpdated(object sender, UpdatableObject.UpdatedEventArgs e)
+	private void OnTriggerUpdated(object sender, ServerAPI.UpdatableObject.UpdatedEventArgs e)
 	{
 		if (_host != null)
 		{
