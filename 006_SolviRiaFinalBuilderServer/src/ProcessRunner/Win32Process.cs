@@ -6,7 +6,6 @@ using System.Security;
 using System.Security.Principal;
 using System.Text;
 using System.Threading;
-using SolviRia.FinalBuilderServer.Build.Utils;
 using SolviRia.FinalBuilderServer.Logging;
 using X_Log = SolviRia.FinalBuilderServer.Logging.Log;
 
@@ -472,7 +471,7 @@ namespace SolviRia.FinalBuilderServer.ProcessRunner
             // are not redirected stay zero.
             if (_redirectstderr || _redirectstdout || !String.IsNullOrEmpty(StdInValue))
             {
-                si.dwFlags = Constants.DWFlags.STARTF_USESTDHANDLES;
+                si.dwFlags = (int)Enums.STARTF.STARTF_USESTDHANDLES;
 
                 if (_redirectstdout)
                 {
@@ -537,7 +536,7 @@ namespace SolviRia.FinalBuilderServer.ProcessRunner
                     CreateFilename(_executable, _arguments),
                     ref saProcess, ref saThread,
                      _redirectstdout || _redirectstderr,
-                    Constants.ProcessCreationFlags.CREATE_NO_WINDOW | Constants.ProcessCreationFlags.CREATE_UNICODE_ENVIRONMENT,
+                    Enums.CreationFlags.CREATE_NO_WINDOW | Enums.CreationFlags.CREATE_UNICODE_ENVIRONMENT,
                     pinnedEnvironment.IsAllocated ? pinnedEnvironment.AddrOfPinnedObject():IntPtr.Zero, 
                     _workingdir,
                    ref si,  out processInformation))

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Microsoft.Scripting.Hosting;
 using SolviRia.FinalBuilderServer.ProcessRunner;
 using SolviRia.FinalBuilderServer.ServerAPI;
 using SolviRia.FinalBuilderServer.Triggers.Output;
