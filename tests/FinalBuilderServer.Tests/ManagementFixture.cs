@@ -42,7 +42,7 @@ namespace FinalBuilderServer.Tests
     }
 
     [CollectionDefinition("Services")]
-    public class ServicesCollection : ICollectionFixture<ManagementFixture>
+    public class ServicesCollection : ICollectionFixture<BuildServiceFixture>
     {
     }
 }
