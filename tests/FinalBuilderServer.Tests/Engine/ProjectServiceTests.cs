@@ -1,5 +1,6 @@
 using System.Linq;
 using SolviRia.FinalBuilderServer.ServerAPI;
+using SolviRia.FinalBuilderServer.ServerAPI.Exceptions;
 using Xunit;
 
 namespace FinalBuilderServer.Tests.Engine
@@ -36,13 +37,13 @@ namespace FinalBuilderServer.Tests.Engine
             server.UpdateProject(token, "Alpha", "Beta", "second", "Group B", "/tmp/Beta.fbp7", false, true, 10, false, 0, "", "", 0);
             ProjectDef beta = server.GetProject(token, "Beta");
             Assert.Equal("second", beta.Description);
-            Assert.Null(server.GetProject(token, "Alpha"));
+            Assert.Throws<ProjectNotFoundException>(() => server.GetProject(token, "Alpha"));
 
             server.CloneProject(token, "Beta", "Gamma", ProjectCloneOptions.CloneVariables);
             Assert.Equal("Group B", server.GetProject(token, "Gamma").Group);
 
             server.DeleteProject(token, "Gamma");
-            Assert.Null(server.GetProject(token, "Gamma"));
+            Assert.Throws<ProjectNotFoundException>(() => server.GetProject(token, "Gamma"));
         }
 
         [Fact]
