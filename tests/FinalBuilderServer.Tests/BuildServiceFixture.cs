@@ -34,7 +34,7 @@ namespace FinalBuilderServer.Tests
     <add key='UseServiceCredentials' value='true' />
     <add key='DataFileLocation' value='{0}' />
     <add key='ProjectLogLocation' value='{0}/Logs' />
-    <add key='ManagementServiceHostName' value='localhost' />
+    <add key='ManagementServiceHostName' value='127.0.0.1' />
     <add key='ManagementServicePort' value='59120' />
   </appSettings>
   <system.runtime.remoting>
