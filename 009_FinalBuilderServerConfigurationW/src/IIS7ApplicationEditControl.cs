@@ -4,7 +4,7 @@ using FinalBuilderServer.Configuration.Wizard;
 
 namespace FinalBuilderServer.Configuration.Web.Handlers
 {
-    [WebConfigurationControl(typeof(IIS7ConfigurationHandler), IISConfigurationType.Application)]
+    [WebConfigurationControl(typeof(IIS7ConfigurationHandler), IISConfigurationType.NewApplication)]
     public partial class IIS7ApplicationEditControl : UserControl, IHandlerEditControl
     {
         public IIS7ApplicationEditControl()

@@ -220,9 +220,9 @@ namespace FinalBuilderServer.Configuration.Web.Handlers
                         }
 
                     if (this.ConfigurationType == IISConfigurationType.NewVirtualDirectory)
-                        url = string.Format("http://{0}:{1}/{2}/{3}/Default.aspx", machineName, sitePort, this.ExistingApplicationPath, this.Name);
+                        url = string.Format("http://{0}:{1}{2}{3}/Default.aspx", machineName, sitePort, this.ExistingApplicationPath.TrimEnd('/'), this.Name);
                     else
-                        url = string.Format("http://{0}:{1}/{2}/Default.aspx", machineName, sitePort, this.Name);
+                        url = string.Format("http://{0}:{1}{2}/Default.aspx", machineName, sitePort, this.Name);
                     break;
             }
             return url;

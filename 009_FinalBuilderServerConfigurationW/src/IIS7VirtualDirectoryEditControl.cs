@@ -3,7 +3,7 @@ using System.IO;
 
 namespace FinalBuilderServer.Configuration.Web.Handlers
 {
-    [WebConfigurationControl(typeof(IIS7ConfigurationHandler), IISConfigurationType.VirtualDirectory)]
+    [WebConfigurationControl(typeof(IIS7ConfigurationHandler), IISConfigurationType.NewVirtualDirectory)]
     public partial class IIS7VirtualDirectoryEditControl : UserControl, IHandlerEditControl
     {
         public IIS7VirtualDirectoryEditControl()

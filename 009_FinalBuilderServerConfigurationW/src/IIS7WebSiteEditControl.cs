@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace FinalBuilderServer.Configuration.Web.Handlers
 {
-    [WebConfigurationControl(typeof(IIS7ConfigurationHandler), IISConfigurationType.WebSite)]
+    [WebConfigurationControl(typeof(IIS7ConfigurationHandler), IISConfigurationType.NewWebSite)]
     public partial class IIS7WebSiteEditControl : UserControl, IHandlerEditControl
     {
         public IIS7WebSiteEditControl()

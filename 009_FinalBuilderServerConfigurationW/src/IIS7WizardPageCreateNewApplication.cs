@@ -123,7 +123,7 @@ namespace FinalBuilderServer.Configuration.Web.Handlers
 		{
 			// The page is offered only when an earlier step stored AddApplication under
 			// "ConfigurationType"; every other configuration type skips it.
-			return ( data.GetValue<IISConfigurationType>( "ConfigurationType" ) != IISConfigurationType.AddApplication );
+			return ( data.GetValue<IISConfigurationType>( "ConfigurationType" ) != IISConfigurationType.NewApplication );
 		}
 
 		/// <summary>

@@ -140,7 +140,7 @@ namespace FinalBuilderServer.Configuration.Web.Handlers
 		public bool ShouldSkip( WizardData data )
 		{
 			// The page is offered only when "ConfigurationType" holds AddVirtualDirectory.
-			return ( data.GetValue<IISConfigurationType>( "ConfigurationType" ) != IISConfigurationType.AddVirtualDirectory );
+			return ( data.GetValue<IISConfigurationType>( "ConfigurationType" ) != IISConfigurationType.NewVirtualDirectory );
 		}
 
 		/// <summary>

@@ -46,7 +46,7 @@ namespace FinalBuilderServer.Configuration.Web.Handlers
             // Any other type leaves labelSummary with its previous text.
             switch(type)
             {
-                case IISConfigurationType.WebSite:
+                case IISConfigurationType.NewWebSite:
                     {
                         // {3} is the newline, used twice to leave a blank line between the
                         // sentences. Reordering arguments must keep the placeholders in step.
@@ -58,7 +58,7 @@ namespace FinalBuilderServer.Configuration.Web.Handlers
                             Environment.NewLine);
                         break;
                     }
-                case IISConfigurationType.Application:
+                case IISConfigurationType.NewApplication:
                     {
                         labelSummary.Text = string.Format(
                             "A new application named '{0}' will be created under the web site '{1}'.{3}{3}The application files will be located in '{2}'.",
@@ -68,7 +68,7 @@ namespace FinalBuilderServer.Configuration.Web.Handlers
                             Environment.NewLine);
                         break;
                     }
-                case IISConfigurationType.VirtualDirectory:
+                case IISConfigurationType.NewVirtualDirectory:
                     {
                         // The extra Application argument moves the newline placeholder to {4}.
                         labelSummary.Text = string.Format(
