@@ -33,7 +33,7 @@ namespace SolviRia.FinalBuilderServer.Web
 
         protected override Management.Roles.Permission[] RequiredPermissions
         {
-            get { return new[] {Management.Roles.Permission.View_Logs}; }
+            get { return new[] {Management.Roles.Permission.ViewOrClearApplicationLog}; }
         }
 
         protected void DropDownListLogs_SelectedIndexChanged(object sender, EventArgs e)
@@ -98,7 +98,7 @@ namespace SolviRia.FinalBuilderServer.Web
         private void BindDiagnosticLink()
         {
             // Hides the toggle unless the user is authorized and global options exist.
-            if (IsAuthorized(Management.Roles.Permission.View_Logs))
+            if (IsAuthorized(Management.Roles.Permission.ViewOrClearApplicationLog))
             {
                 ServerOptions options = BuildServer.GetServerOptions();
                 if (options.Global != null)

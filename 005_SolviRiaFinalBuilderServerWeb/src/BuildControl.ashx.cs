@@ -184,7 +184,7 @@ namespace SolviRia.FinalBuilderServer.Web
         {
             get
             {
-                return new[] {Permission.ProjectStart, Permission.ProjectStop};
+                return new[] {Permission.StartProjects, Permission.StopProjects};
             }
         }
 

@@ -179,7 +179,7 @@ namespace SolviRia.FinalBuilderServer.Web
                 if (ViewState["BuildID"] == null)
                 {
                     // Get the current build
-                    Log_Manager.Subset<BuildHistoryDef> builds = BuildServer.GetBuildHistory(ProjectName, false, 1, 1);
+                    Build.Log_Manager.Subset<BuildHistoryDef> builds = BuildServer.GetBuildHistory(ProjectName, false, 1, 1);
 
                     // Check that the build log is not empty and return the build id
                     if (builds.Count > 0) ViewState["BuildID"] = builds.Items[0].BuildID;

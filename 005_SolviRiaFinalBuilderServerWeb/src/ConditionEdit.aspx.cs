@@ -98,20 +98,20 @@ namespace SolviRia.FinalBuilderServer.Web
             TextBoxDescription.Text = condition.Description;
             CheckBoxActive.Checked = condition.Active;
 			// Behaviour
-			RadioButtonIgnore.Checked = (condition.Action == ConditionAction.Ignore);
-			RadioButtonPostpone.Checked = (condition.Action == ConditionAction.Postpone);
+			RadioButtonIgnore.Checked = (condition.Action == ConditionAction.Discard);
+			RadioButtonPostpone.Checked = (condition.Action == ConditionAction.Queue);
 
 			// Scope
 			if (condition.Triggers.Contains("*"))
 			{
 				switch (condition.Scope)
 				{
-					case ConditionScope.ThisProject:
+					case ConditionScope.Triggers:
 						RadioButtonAllTriggers.Checked = true;
 						RadioButtonAllTriggersAndUsers.Checked = false;
 						RadioButtonSelectedTriggers.Checked = false;
 						break;
-					case ConditionScope.CompleteInstallation:
+					case ConditionScope.TriggersAndUsers:
 						RadioButtonAllTriggers.Checked = false;
 						RadioButtonAllTriggersAndUsers.Checked = true;
 						RadioButtonSelectedTriggers.Checked = false;
@@ -136,11 +136,11 @@ namespace SolviRia.FinalBuilderServer.Web
 			
 			switch (condition.Action)
 			{
-				case ConditionAction.Ignore:
+				case ConditionAction.Discard:
 					RadioButtonIgnore.Checked = true;
 					RadioButtonPostpone.Checked = false;
 					break;
-				case ConditionAction.Postpone:
+				case ConditionAction.Queue:
 					RadioButtonIgnore.Checked = false;
 					RadioButtonPostpone.Checked = true;
 
@@ -199,7 +199,7 @@ namespace SolviRia.FinalBuilderServer.Web
 		{
 			get
 			{
-				return new Management.Roles.Permission[] { Management.Roles.Permission.ConditionsView, Management.Roles.Permission.ConditionsEdit, Management.Roles.Permission.ConditionsAdd };
+				return new Management.Roles.Permission[] { Management.Roles.Permission.ViewProjects, Management.Roles.Permission.ModifyConditions, Management.Roles.Permission.CreateConditions };
 			}
 		}
 
@@ -305,17 +305,17 @@ namespace SolviRia.FinalBuilderServer.Web
 			{
 				condition.Triggers.Clear();
 				condition.Triggers.Add("*");
-				condition.Scope = ConditionScope.ThisProject;
+				condition.Scope = ConditionScope.Triggers;
 			}
 			else if (RadioButtonAllTriggersAndUsers.Checked)
 			{
 				condition.Triggers.Clear();
 				condition.Triggers.Add("*");
-				condition.Scope = ConditionScope.CompleteInstallation;				
+				condition.Scope = ConditionScope.TriggersAndUsers;				
 			}
 			else if (RadioButtonSelectedTriggers.Checked)
 			{
-				condition.Scope = ConditionScope.ThisProject;
+				condition.Scope = ConditionScope.Triggers;
 				condition.Triggers.Clear();
 				foreach (ListItem item in ListBoxTriggers.Items)
 				{
@@ -329,7 +329,7 @@ namespace SolviRia.FinalBuilderServer.Web
 			// Behaviour
 			if (RadioButtonPostpone.Checked)
 			{
-				condition.Action = Conditions.ConditionAction.Postpone;
+				condition.Action = Conditions.ConditionAction.Queue;
 
 				int delay;
 				if (Int32.TryParse(TextBoxDelay.Text, out delay))
@@ -354,7 +354,7 @@ namespace SolviRia.FinalBuilderServer.Web
 			}
 			else
 			{
-				condition.Action = Conditions.ConditionAction.Ignore;
+				condition.Action = Conditions.ConditionAction.Discard;
 			}
 
 		    ITriggerConditionUserControl control = GetInhibitorControl();

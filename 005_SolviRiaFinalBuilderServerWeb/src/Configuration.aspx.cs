@@ -42,7 +42,7 @@ namespace SolviRia.FinalBuilderServer.Web
 	    {
             get 
             { 
-                return new Permission[] { Permission.ChangeServerConfiguration, Permission.ChangeProjectConfiguration, Permission.ConfigureMail } ; 
+                return new Permission[] { Permission.ConfigureAppearance, Permission.ConfigureGlobalProjectSettings, Permission.ConfigureSMTP } ; 
             }
 	    }
 

@@ -48,7 +48,7 @@ namespace SolviRia.FinalBuilderServer.Web
 				{
 					if (!String.IsNullOrEmpty(AuthenticationToken))
 					{
-						string projectView = Profile.GetValue(GetAuthentication(), Username, ProfileProperty.ProjectView);
+						string projectView = Profile.GetValue(GetAuthentication(), Username, ProfileProperty.View);
 						if (!String.IsNullOrEmpty(projectView))
 						{
 							DropDownListView.SelectedIndex = DropDownListView.Items.IndexOf(DropDownListView.Items.FindByValue(projectView));
@@ -71,7 +71,7 @@ namespace SolviRia.FinalBuilderServer.Web
 			    {
                     if (!String.IsNullOrEmpty(AuthenticationToken))
                     {
-                        string projectSort = Profile.GetValue(GetAuthentication(), Username, ProfileProperty.ProjectSortOption);
+                        string projectSort = Profile.GetValue(GetAuthentication(), Username, ProfileProperty.ProjectSortType);
                         if (!String.IsNullOrEmpty(projectSort))
                         {
                             DropDownListSortBy.SelectedIndex = DropDownListSortBy.Items.IndexOf(DropDownListSortBy.Items.FindByValue(projectSort));
@@ -213,7 +213,7 @@ namespace SolviRia.FinalBuilderServer.Web
 		{
 			if (!String.IsNullOrEmpty(AuthenticationToken))
 			{
-				Profile.SetValue(GetAuthentication(), Username, ProfileProperty.ProjectView, DropDownListView.SelectedValue);
+				Profile.SetValue(GetAuthentication(), Username, ProfileProperty.View, DropDownListView.SelectedValue);
 			}
 			Session["ProjectView"] = DropDownListView.SelectedValue;
 		}
@@ -231,7 +231,7 @@ namespace SolviRia.FinalBuilderServer.Web
 		{
 		    if (!string.IsNullOrEmpty(AuthenticationToken))
 		    {
-		        Profile.SetValue(GetAuthentication(), Username, ProfileProperty.ProjectSortOption, DropDownListSortBy.SelectedValue);
+		        Profile.SetValue(GetAuthentication(), Username, ProfileProperty.ProjectSortType, DropDownListSortBy.SelectedValue);
 		    }
 		    Session["ProjectSort"] = DropDownListSortBy.SelectedValue;
 		}

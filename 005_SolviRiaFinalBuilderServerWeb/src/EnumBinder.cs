@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Web.UI.WebControls;
-using SolviRia.FinalBuilderServer.Utilities;
 
 namespace SolviRia.FinalBuilderServer.Web
 {

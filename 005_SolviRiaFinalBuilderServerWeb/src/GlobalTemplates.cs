@@ -28,7 +28,7 @@ namespace SolviRia.FinalBuilderServer.Web
 
     protected override SolviRia.FinalBuilderServer.Management.Roles.Permission[] RequiredPermissions
     {
-      get { return new Permission[] { SolviRia.FinalBuilderServer.Management.Roles.Permission.ServerControl }; }
+      get { return new Permission[] { SolviRia.FinalBuilderServer.Management.Roles.Permission.ConfigureGlobalNotificationTemplates }; }
     }
 
     protected void ButtonReturn_Click(object sender, System.EventArgs e)

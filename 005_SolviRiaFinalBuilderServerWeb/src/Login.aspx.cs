@@ -7,7 +7,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using SolviRia.FinalBuilderServer.ServerAPI;
 using SolviRia.FinalBuilderServer.Web.Classes;
-using SolviRia.FinalBuilderServer.Web.HtmlControls;
 
 namespace SolviRia.FinalBuilderServer.Web
 {

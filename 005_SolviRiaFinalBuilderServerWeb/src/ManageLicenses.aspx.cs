@@ -27,7 +27,7 @@ namespace SolviRia.FinalBuilderServer.Web
 
     protected void Page_Load(object sender, EventArgs e)
     {
-      if (!IsPostBack && IsAuthorized(Permission.BrowseLicenses))
+      if (!IsPostBack && IsAuthorized(Permission.ViewLicenses))
         BindLicenses();
     }
 
@@ -74,7 +74,7 @@ namespace SolviRia.FinalBuilderServer.Web
 
     protected void GridViewLicenses_RowDataBound(object sender, GridViewRowEventArgs e)
     {
-      GridViewLicenses.Columns[0].Visible = IsAuthorized(Permission.DeleteLicenses);
+      GridViewLicenses.Columns[0].Visible = IsAuthorized(Permission.RemoveLicenses);
     }
 
     protected string GetExpirationDateText(object DataItem)
@@ -126,7 +126,7 @@ namespace SolviRia.FinalBuilderServer.Web
 
     protected void GridViewLicenses_DataBound(object sender, EventArgs e)
     {
-      GridViewLicenses.Columns[1].Visible = IsAuthorized(Permission.DownloadLicenseData);
+      GridViewLicenses.Columns[1].Visible = IsAuthorized(Permission.DownloadLicenses);
     }
 
     protected void ButtonReturn_Click(object sender, EventArgs e)

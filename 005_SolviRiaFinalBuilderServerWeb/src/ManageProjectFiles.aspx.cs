@@ -8,14 +8,9 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using SolviRia.FinalBuilderServer.Conditions;
-using SolviRia.FinalBuilderServer.Diagnostics;
-using SolviRia.FinalBuilderServer.Events;
-using SolviRia.FinalBuilderServer.FinalBuilderAPI;
 using SolviRia.FinalBuilderServer.Management;
 using SolviRia.FinalBuilderServer.ServerAPI;
-using SolviRia.FinalBuilderServer.ServerAPI.Filters;
 using SolviRia.FinalBuilderServer.Web.Classes;
-using SolviRia.FinalBuilderServer.Web.HtmlControls;
 using SolviRia.FinalBuilderServer.Web.SecureControls;
 using SolviRia.FinalBuilderServer.Web.UserControls;
 
@@ -42,7 +37,7 @@ namespace SolviRia.FinalBuilderServer.Web
 			{
 				return new Management.Roles.Permission[]
 				{
-					Management.Roles.Permission.FileView, Management.Roles.Permission.FileEdit, Management.Roles.Permission.FileDelete
+					Management.Roles.Permission.DownloadProjectFiles, Management.Roles.Permission.UploadProjectFiles, Management.Roles.Permission.DeleteProjectFiles
 				};
 			}
 		}
@@ -72,8 +67,8 @@ namespace SolviRia.FinalBuilderServer.Web
 
 		protected void GridViewProjectFiles_RowDataBound(object sender, GridViewRowEventArgs e)
 		{
-			GridViewProjectFiles.Columns[0].Visible = IsAuthorized(Management.Roles.Permission.FileDelete);
-			GridViewProjectFiles.Columns[1].Visible = IsAuthorized(Management.Roles.Permission.FileEdit);
+			GridViewProjectFiles.Columns[0].Visible = IsAuthorized(Management.Roles.Permission.DeleteProjectFiles);
+			GridViewProjectFiles.Columns[1].Visible = IsAuthorized(Management.Roles.Permission.UploadProjectFiles);
 			ProjectFileDef fileDef = e.Row.DataItem as ProjectFileDef;
 			if (fileDef != null)
 			{

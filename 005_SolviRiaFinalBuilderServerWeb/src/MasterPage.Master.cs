@@ -6,15 +6,11 @@ using System.Web.Security;
 using System.Web.Services.Protocols;
 
 using SolviRia.FinalBuilderServer.Web.Classes;
-using SolviRia.FinalBuilderServer.Broker.Proxies;
 using SolviRia.FinalBuilderServer.Management;
 using System.Web;
 using SolviRia.FinalBuilderServer.ServerAPI;
-using SolviRia.FinalBuilderServer.Security;
 using System.Web.Caching;
-using SolviRia.FinalBuilderServer.Broker;
 using SolviRia.FinalBuilderServer.Management.Licensing;
-using SolviRia.FinalBuilderServer.ServerAPI.Types.Authentication;
 using Color = System.Drawing.Color;
 
 namespace SolviRia.FinalBuilderServer.Web

@@ -6,6 +6,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using SolviRia.FinalBuilderServer;
 using SolviRia.FinalBuilderServer.ServerAPI;
+using SolviRia.FinalBuilderServer.Mail.Notifications;
 
 
 namespace SolviRia.FinalBuilderServer.Web
@@ -70,15 +71,15 @@ namespace SolviRia.FinalBuilderServer.Web
                     return @"Build Successful";
                 case NotificationType.Failure:
                     return @"Build Failure";
-                case NotificationType.StartedByTrigger:
+                case NotificationType.StartedAuto:
                     return @"Build Started by Trigger";
-                case NotificationType.StartedByUser:
+                case NotificationType.StartedManual:
                     return @"Build Started by User";
-                case NotificationType.Stop:
+                case NotificationType.Stopped:
                     return @"Build Stopped";
-                case NotificationType.Edited :
+                case NotificationType.BuildEdit :
                     return @"Build Edited";
-                case NotificationType.ProjectConfigError :
+                case NotificationType.BuildError :
                     return @"Build Configuration Error";
             }
 

@@ -68,9 +68,9 @@ namespace SolviRia.FinalBuilderServer.Web
 			get
 			{
                 if (String.IsNullOrEmpty(Recipient))
-				    return new Management.Roles.Permission[] { Management.Roles.Permission.CreateNotifications };
+				    return new Management.Roles.Permission[] { Management.Roles.Permission.CreateProjectsNotifications };
                 else
-                    return new Management.Roles.Permission[] { Management.Roles.Permission.EditNotifications };
+                    return new Management.Roles.Permission[] { Management.Roles.Permission.ModifyProjectNotifications };
 			}
 		}
 

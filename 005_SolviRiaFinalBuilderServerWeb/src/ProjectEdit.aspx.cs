@@ -35,7 +35,7 @@ namespace SolviRia.FinalBuilderServer.Web
         protected void Page_Load(object sender, EventArgs e)
         {
             // Must be authorized.
-            if (!IsAuthorized(Permission.AddRemoveEditProject, Permission.EditProject))
+            if (!IsAuthorized(Permission.CreateProjects, Permission.ModifyProjects))
             {
                 // Redirect without a second argument ends the response here, so an unauthorized
                 // user never reaches the code below.
@@ -330,7 +330,7 @@ namespace SolviRia.FinalBuilderServer.Web
             Session.Remove("Temp_Projfile");
             Session.Remove("Temp_Validate");
             Session.Remove("Temp_Public");
-            Session.Remove("Temp_Impersonate");
+            Session.Remove("Temp_ImpersonateUser");
             Session.Remove("Temp_MaxBuildLogs");
             Session.Remove("Temp_ImpersonatePasswordChecked");
             Session.Remove("Temp_ImpersonatePasswordVisible");
@@ -409,19 +409,19 @@ namespace SolviRia.FinalBuilderServer.Web
             {
                 // These are the permissions this page checks through its base class.
                 return new Permission[] {
-                    Permission.EditProject,
-                    Permission.AddRemoveEditProject,
-                    Permission.ViewAlerts,
-                    Permission.AddRemoveAlerts,
-                    Permission.EditAlerts,
-                    Permission.ViewTriggerOrder,
-                    Permission.EditTriggerOrder,
-                    Permission.ViewTriggers,
-                    Permission.AddRemoveTriggers,
-                    Permission.EditTrigger,
-                    Permission.ViewConditions,
-                    Permission.EditConditions,
-                    Permission.AddRemoveConditions};
+                    Permission.ModifyProjects,
+                    Permission.CreateProjects,
+                    Permission.ViewProjects,
+                    Permission.CreateProjectsNotifications,
+                    Permission.ModifyProjectNotifications,
+                    Permission.ViewProjects,
+                    Permission.ModifyTriggers,
+                    Permission.ViewProjects,
+                    Permission.CreateTriggers,
+                    Permission.ModifyTriggers,
+                    Permission.ViewProjects,
+                    Permission.ModifyConditions,
+                    Permission.CreateConditions};
             }
         }
 
@@ -626,8 +626,8 @@ namespace SolviRia.FinalBuilderServer.Web
         protected void gvTriggers_RowDataBound(object sender, GridViewRowEventArgs e)
         {
             // Are we allowed to delete or edit triggers.
-            gvTriggers.Columns[0].Visible = IsAuthorized(Permission.AddRemoveTriggers);
-            gvTriggers.Columns[1].Visible = IsAuthorized(Permission.EditTrigger);
+            gvTriggers.Columns[0].Visible = IsAuthorized(Permission.CreateTriggers);
+            gvTriggers.Columns[1].Visible = IsAuthorized(Permission.ModifyTriggers);
 
             TriggerDef trigger = e.Row.DataItem as TriggerDef;
             if ((trigger != null) && (trigger.HasError == true))
@@ -677,8 +677,8 @@ namespace SolviRia.FinalBuilderServer.Web
         /// </summary>
         protected void GridViewConditions_RowDataBound(object sender, GridViewRowEventArgs e)
         {
-            this.GridViewConditions.Columns[0].Visible = IsAuthorized(Permission.AddRemoveConditions);
-            this.GridViewConditions.Columns[1].Visible = IsAuthorized(Permission.EditConditions);
+            this.GridViewConditions.Columns[0].Visible = IsAuthorized(Permission.CreateConditions);
+            this.GridViewConditions.Columns[1].Visible = IsAuthorized(Permission.ModifyConditions);
         }
 
         /// <summary>
@@ -715,8 +715,8 @@ namespace SolviRia.FinalBuilderServer.Web
         /// </summary>
         protected void GridViewProjectAlerts_RowDataBound(object sender, GridViewRowEventArgs e)
         {
-            GridViewProjectAlerts.Columns[0].Visible = IsAuthorized(Permission.AddRemoveConditions, ProjectName);
-            GridViewProjectAlerts.Columns[1].Visible = IsAuthorized(Permission.EditConditions, ProjectName);            
+            GridViewProjectAlerts.Columns[0].Visible = IsAuthorized(Permission.CreateConditions, ProjectName);
+            GridViewProjectAlerts.Columns[1].Visible = IsAuthorized(Permission.ModifyConditions, ProjectName);            
         }
 
         /// <summary>

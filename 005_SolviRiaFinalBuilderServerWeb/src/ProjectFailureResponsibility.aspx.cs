@@ -23,8 +23,8 @@ namespace SolviRia.FinalBuilderServer.Web
 						if ((!IsPostBack) && (!string.IsNullOrEmpty(ProjectName)))
 						{
 								//Show set or take depending on permission level
-								bool canSet = Authorization.HasPermission(GetAuthentication(), Permission.SetResponsibility);
-								bool canTake = Authorization.HasPermission(GetAuthentication(), Permission.TakeResponsibility);
+								bool canSet = Authorization.HasPermission(GetAuthentication(), Permission.SetUserResponsibleForFailedProject);
+								bool canTake = Authorization.HasPermission(GetAuthentication(), Permission.TakeResponsibilityForFailedProject);
 								PanelSetResponsibility.Visible = canSet;
 								// Set includes the ability to take, so the take panel appears only
 								// for users who cannot set.
@@ -61,7 +61,7 @@ namespace SolviRia.FinalBuilderServer.Web
 						{
 								// Either permission is enough for the page, since set and take are
 								// both handled here.
-								return new[] { Permission.SetResponsibility, Permission.TakeResponsibility };
+								return new[] { Permission.SetUserResponsibleForFailedProject, Permission.TakeResponsibilityForFailedProject };
 						}
 				}
 

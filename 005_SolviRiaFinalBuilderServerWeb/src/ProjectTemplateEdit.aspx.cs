@@ -29,7 +29,7 @@ namespace SolviRia.FinalBuilderServer.Web {
 
 		protected override Permission[] RequiredPermissions {
 			get {
-				return new Permission[] { Permission.EditProjectConfiguration };
+				return new Permission[] { Permission.ModifyProjectNotificationTemplates };
 			}
 		}
 

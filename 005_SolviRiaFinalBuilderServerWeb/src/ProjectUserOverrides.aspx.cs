@@ -7,7 +7,6 @@ using SolviRia.FinalBuilderServer.Management.Remoting; // IUsersService
 using SolviRia.FinalBuilderServer.Remoting; // ManagementHelper
 using SolviRia.FinalBuilderServer.Web.Classes;
 using System.Xml.XPath;
-using SolviRia.FinalBuilderServer.Web.Classes.Pager;
 
 namespace SolviRia.FinalBuilderServer.Web
 {
@@ -20,7 +19,7 @@ namespace SolviRia.FinalBuilderServer.Web
         protected void Page_Load(object sender, EventArgs e)
         {
              // Only show if have access
-                if (!(Authorization.HasPermission(GetAuthentication(), Permission.SetProjectPermissionOverrides)))
+                if (!(Authorization.HasPermission(GetAuthentication(), Permission.ModifyProjectAccess)))
                 {
                     Response.Redirect("~/Default.aspx");
                 }

@@ -55,9 +55,9 @@ namespace SolviRia.FinalBuilderServer.Web
       get
       {
         if (IsEditing)
-          return new Permission[] { Permission.EditRoles };
+          return new Permission[] { Permission.ModifyRoles };
         else
-          return new Permission[] { Permission.AddRoles };
+          return new Permission[] { Permission.CreateRoles };
       }
     }
 

@@ -26,9 +26,9 @@ namespace SolviRia.FinalBuilderServer.Web {
 
 		protected override Permission[] RequiredPermissions {
 			get {
-				return new Permission[] { Permission.ViewRoles, 
-											Permission.AddRoles, 
-											Permission.EditRoles};
+				return new Permission[] { Permission.AssignRoles, 
+											Permission.CreateRoles, 
+											Permission.ModifyRoles};
 			}
 		}
 
@@ -59,8 +59,8 @@ namespace SolviRia.FinalBuilderServer.Web {
 		/// which column.
 		/// </summary>
 		protected void GridViewRoles_DataBound(object sender, EventArgs e) {
-			GridViewRoles.Columns[0].Visible = IsAuthorized(Permission.EditRoles);
-			GridViewRoles.Columns[1].Visible = IsAuthorized(Permission.AddRoles);
+			GridViewRoles.Columns[0].Visible = IsAuthorized(Permission.ModifyRoles);
+			GridViewRoles.Columns[1].Visible = IsAuthorized(Permission.CreateRoles);
 		}
 
 		protected void GridViewRoles_RowDataBound(object sender, GridViewRowEventArgs e) {

@@ -98,7 +98,7 @@ namespace SolviRia.FinalBuilderServer.Web {
 
 			int i = 0;
 
-			Log_Manager.Subset<BuildHistoryDef> BuildHistory = ServerManager.GetBuildHistory(Project.Name, true, 1, MaxHistory);
+			Build.Log_Manager.Subset<BuildHistoryDef> BuildHistory = ServerManager.GetBuildHistory(Project.Name, true, 1, MaxHistory);
 
 			// Projects with no history produce no items, even when running.
 			if (BuildHistory.Count == 0) {

@@ -36,8 +36,8 @@ namespace SolviRia.FinalBuilderServer.Web
             get
             {
                 if (IsProjectScoped)
-                    return new Permission[] {Permission.ViewProjectSettings};
-                return new Permission[] {Permission.AccessServerSettings};
+                    return new Permission[] {Permission.ViewProjects};
+                return new Permission[] {Permission.ConfigureGlobalNotificationTemplates};
             }
         }
 

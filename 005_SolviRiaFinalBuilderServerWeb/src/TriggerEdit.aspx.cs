@@ -7,7 +7,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using SolviRia.FinalBuilderServer.Engine;
 using SolviRia.FinalBuilderServer.ProcessRunner;
-using SolviRia.FinalBuilderServer.Security;
 using SolviRia.FinalBuilderServer.ServerAPI;
 using SolviRia.FinalBuilderServer.ServerAPI.UpdatableObject;
 using SolviRia.FinalBuilderServer.Triggers;

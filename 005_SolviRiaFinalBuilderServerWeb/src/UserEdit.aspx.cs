@@ -148,7 +148,7 @@ namespace SolviRia.FinalBuilderServer.Web
 
 		private void ApplySecurity()
 		{
-			RowRoles.Visible = IsAuthorized( Permission.Administrator );
+			RowRoles.Visible = IsAuthorized( Permission.AssignRoles );
 		}
 
 		protected void ButtonSave_Click( object sender, EventArgs e )
@@ -347,8 +347,8 @@ namespace SolviRia.FinalBuilderServer.Web
 			get 
 			{
 				if ( IsAddingUser )
-					return new Permission[] { Permission.AddUsers };
-				return new Permission[] { Permission.UpdateUsers };
+					return new Permission[] { Permission.CreateUsers };
+				return new Permission[] { Permission.ModifyUsers };
 			}
 		}
 
@@ -385,8 +385,8 @@ namespace SolviRia.FinalBuilderServer.Web
 
 		protected void gvRoles_RowDataBound( object sender, GridViewRowEventArgs e )
 		{
-			this.gvRoles.Columns[ 0 ].Visible = IsAuthorized( Permission.Administrator );
-			this.gvRoles.Columns[ 1 ].Visible = IsAuthorized( Permission.Administrator );
+			this.gvRoles.Columns[ 0 ].Visible = IsAuthorized( Permission.AssignRoles );
+			this.gvRoles.Columns[ 1 ].Visible = IsAuthorized( Permission.AssignRoles );
 
 			PopulateServerList( e.Row );
 		}
@@ -438,7 +438,7 @@ namespace SolviRia.FinalBuilderServer.Web
 			ClientAuthentication authentication = GetAuthentication();
 			args.IsValid = true;
 			// do nothing if the administrator rights for this page are not in play
-			if ( !Authorization.HasPermission( authentication, Permission.Administrator ) )
+			if ( !Authorization.HasPermission( authentication, Permission.AssignRoles ) )
 			{
 				return;
 			}

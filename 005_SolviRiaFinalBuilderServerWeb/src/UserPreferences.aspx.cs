@@ -40,8 +40,8 @@ namespace SolviRia.FinalBuilderServer.Web
             this.TextBoxName.Text = this.CurrentUser.FullName;
             this.TextBoxEmail.Text = this.CurrentUser.Email;
             this.TextBoxPhoneNumber.Text = this.CurrentUser.PhoneNumber;
-            this.RowSetPassword.Visible = this.CurrentUser.Method == AuthenticationMethod.Local;
-            string cultureName = this.Profile.GetValue(this.GetAuthentication(), this.Username, cd.ProfileProperty.Culture);
+            this.RowSetPassword.Visible = this.CurrentUser.Method == AuthenticationMethod.Standard;
+            string cultureName = this.Profile.GetValue(this.GetAuthentication(), this.Username, cd.ProfileProperty.Format);
             if (!string.IsNullOrEmpty(cultureName))
             {
                 this.DropDownListFormat.SelectedIndex = this.DropDownListFormat.Items.IndexOf(this.DropDownListFormat.Items.FindByValue(cultureName));
@@ -94,11 +94,11 @@ namespace SolviRia.FinalBuilderServer.Web
 
                 if (!string.Equals(this.DropDownListFormat.SelectedValue, "none", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    this.Profile.SetValue(authentication, this.Username, cd.ProfileProperty.Culture, this.DropDownListFormat.SelectedValue);
+                    this.Profile.SetValue(authentication, this.Username, cd.ProfileProperty.Format, this.DropDownListFormat.SelectedValue);
                 }
                 else
                 {
-                    this.Profile.RemoveValue(authentication, this.Username, cd.ProfileProperty.Culture);
+                    this.Profile.RemoveValue(authentication, this.Username, cd.ProfileProperty.Format);
                 }
 
                 if (!string.Equals(this.DropDownListThemes.SelectedValue, "Default", StringComparison.InvariantCultureIgnoreCase))

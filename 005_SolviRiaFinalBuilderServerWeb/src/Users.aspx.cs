@@ -23,7 +23,7 @@ namespace SolviRia.FinalBuilderServer.Web
         {
             get
             {
-                return new [] {Permission.AddUser, Permission.EditUsers, Permission.DeleteUser};
+                return new [] {Permission.CreateUsers, Permission.ModifyUsers, Permission.DeleteUsers};
             }
         }
 
@@ -40,8 +40,8 @@ namespace SolviRia.FinalBuilderServer.Web
 
         protected void GridViewUsers_DataBound(object sender, EventArgs e)
         {
-            GridViewUsers.Columns[0].Visible = IsAuthorized(Permission.DeleteUser);
-            GridViewUsers.Columns[1].Visible = IsAuthorized(Permission.EditUsers);
+            GridViewUsers.Columns[0].Visible = IsAuthorized(Permission.DeleteUsers);
+            GridViewUsers.Columns[1].Visible = IsAuthorized(Permission.ModifyUsers);
         }
 
         protected void GridViewUsers_RowEditing(object sender, GridViewEditEventArgs e)

@@ -80,7 +80,7 @@ namespace SolviRia.FinalBuilderServer.Web
 
             foreach (SpecialVariableType specialVariableType in Enum.GetValues(typeof(SpecialVariableType)))                
                 if (specialVariableType != SpecialVariableType.None)                
-                    DropDownSpecialTypes.Items.Add(new ListItem(ContentFormatters.ConvertEnum(specialVariableType),     
+                    DropDownSpecialTypes.Items.Add(new ListItem(ContentFormatters.ConvertEnum<SpecialVariableType>(specialVariableType),     
                                                                 specialVariableType.ToString()));                        
                                 
             DropDownSpecialTypes.SelectedIndex = 0;
@@ -149,7 +149,7 @@ namespace SolviRia.FinalBuilderServer.Web
 
         protected override Permission[] RequiredPermissions
         {
-            get { return IsEditing ? new[] { Permission.EditRuntimeVariables } : new[] { Permission.AddRuntimeVariables }; }
+            get { return IsEditing ? new[] { Permission.ModifyDefinedVariables } : new[] { Permission.DefineVariable }; }
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace SolviRia.FinalBuilderServer.Web
                 RowPromptType.Style["display"] = "table-row";
 
                 DropDownListPromptType.SelectedIndex = DropDownListPromptType.Items.IndexOf(DropDownListPromptType.Items.FindByValue(((int)prompt.PromptType).ToString()));
-                if (prompt.PromptType == VariablePromptType.FromDropDown || prompt.PromptType == VariablePromptType.FromCheckBox)
+                if (prompt.PromptType == VariablePromptType.DropDownList || prompt.PromptType == VariablePromptType.CheckBoxList)
                 {
                     RowAvailableValues.Style["display"] = "table-row";
                     TextBoxAvailableValues.Text = prompt.Values;
@@ -380,7 +380,7 @@ namespace SolviRia.FinalBuilderServer.Web
                 var promptType = (VariablePromptType)Enum.Parse(typeof(VariablePromptType), DropDownListPromptType.SelectedValue);
                 var prompt = new VariablePrompt(promptType);
 
-                if (promptType == VariablePromptType.FromDropDown || promptType == VariablePromptType.FromCheckBox)
+                if (promptType == VariablePromptType.DropDownList || promptType == VariablePromptType.CheckBoxList)
                     prompt.Values = TextBoxAvailableValues.Text;
 
                 return prompt;

@@ -10,7 +10,7 @@ using SolviRia.FinalBuilderServer.Web.Classes ;
 
 namespace SolviRia.FinalBuilderServer.Web.Classes
 {
-	public abstract class CommonHttpHandler : IHttpHandler
+	public abstract class CommonHttpHandler : IHttpHandler, IRequiresSessionState
 	{
         private HttpContext _Context = null;
         private string _AuthenticationToken = null;

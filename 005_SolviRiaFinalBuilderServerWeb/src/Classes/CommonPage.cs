@@ -385,13 +385,13 @@ namespace SolviRia.FinalBuilderServer.Web.Classes
                     // that's prevent a user from setting a different language 
                     // in one window then happily navigating to another page
                     // and wondering why everything is still in english.
-                    string uiCulture = Profile.GetValue(GetAuthentication(), Username, ProfileProperty.UICulture);
+                    string uiCulture = Profile.GetValue(GetAuthentication(), Username, ProfileProperty.Language);
                     if (!string.IsNullOrEmpty(uiCulture))
                     {
                         this.UICulture = uiCulture;
                     }
 
-                    string culture = Profile.GetValue(GetAuthentication(), Username, ProfileProperty.Culture);
+                    string culture = Profile.GetValue(GetAuthentication(), Username, ProfileProperty.Format);
                     if (!string.IsNullOrEmpty(culture))
                         this.Culture = culture;
                 }

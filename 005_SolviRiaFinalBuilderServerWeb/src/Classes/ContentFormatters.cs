@@ -71,31 +71,31 @@ namespace SolviRia.FinalBuilderServer.Web.Classes
         {
             switch (type)
             {
-                case Mail.Notifications.NotificationType.BuildFailure:
+                case Mail.Notifications.NotificationType.Failure:
                     return "Build Failure";
 
-                case Mail.Notifications.NotificationType.BuildSuccess:
+                case Mail.Notifications.NotificationType.Success:
                     return "Build Successful";
 
-                case Mail.Notifications.NotificationType.BuildStartedTrigger:
+                case Mail.Notifications.NotificationType.StartedAuto:
                     return "Build Started by Trigger";
 
-                case Mail.Notifications.NotificationType.BuildStartedManual:
+                case Mail.Notifications.NotificationType.StartedManual:
                     return "Build Started by User";
 
-                case Mail.Notifications.NotificationType.BuildStopped:
+                case Mail.Notifications.NotificationType.Stopped:
                     return "Build Stopped";
 
-                case Mail.Notifications.NotificationType.BuildEdited:
+                case Mail.Notifications.NotificationType.BuildEdit:
                     return "Build Edited";
 
-                case Mail.Notifications.NotificationType.BuildConfigurationError:
+                case Mail.Notifications.NotificationType.BuildError:
                     return "Build Configuration Error";
 
-                case Mail.Notifications.NotificationType.BuildTimedOut:
+                case Mail.Notifications.NotificationType.TimeOut:
                     return "Build Timed Out";
 
-                case Mail.Notifications.NotificationType.BuildResponsibleChanged:
+                case Mail.Notifications.NotificationType.ResponsibleForBuild:
                     return "Build Responsibility Changed";
             }
 
@@ -300,7 +300,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes
             // native call writes.
             StringBuilder result = new StringBuilder(maxLength + 2);
 
-            if (PathCompactPathEx(result, path, maxLength, 0))
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT && PathCompactPathEx(result, path, maxLength, 0))
             {
                 return result.ToString();
             }

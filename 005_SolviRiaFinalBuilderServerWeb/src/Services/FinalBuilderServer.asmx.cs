@@ -92,7 +92,7 @@ namespace SolviRia.FinalBuilderServer.Web.Services
 		{
 			var manager = RemotingHelper.CreateProxy<IFBServerManager>();
 			var project = manager.GetProject(authenticationToken, name);
-			if (project.Status == ProjectStatus.Failed)
+			if (project.Status == ProjectStatus.Failure)
 			{
 				var result = manager.GetBuildHistory(project.Name, true, 1, 1);
 				if (result.Count > 0)
@@ -120,7 +120,7 @@ namespace SolviRia.FinalBuilderServer.Web.Services
 		{
             ClientAuthentication token = new ClientAuthentication(authenticationToken);
 			bool hasPermission = false;
-			ManagementHelper.AuthorizationService(s => hasPermission = s.HasPermission(token, Permission.BuildPause));
+			ManagementHelper.AuthorizationService(s => hasPermission = s.HasPermission(token, Permission.StartProjects));
 			if (hasPermission)
 			{
                 RemotingHelper.CreateProxy<IFBServerManager>().StartProject(authenticationToken, name, true);
@@ -141,7 +141,7 @@ namespace SolviRia.FinalBuilderServer.Web.Services
 		{
             ClientAuthentication token = new ClientAuthentication(authenticationToken);
 			bool hasPermission = false;
-			ManagementHelper.AuthorizationService(s => hasPermission = s.HasPermission(token, Permission.BuildPause));
+			ManagementHelper.AuthorizationService(s => hasPermission = s.HasPermission(token, Permission.StartProjects));
 			if (hasPermission)
 			{
 				var manager = RemotingHelper.CreateProxy<IFBServerManager>();
@@ -174,7 +174,7 @@ namespace SolviRia.FinalBuilderServer.Web.Services
 		{
             ClientAuthentication token = new ClientAuthentication(authenticationToken);
 			bool hasPermission = false;
-			ManagementHelper.AuthorizationService(s => hasPermission = s.HasPermission(token, Permission.BuildPause));
+			ManagementHelper.AuthorizationService(s => hasPermission = s.HasPermission(token, Permission.StopProjects));
 			if (hasPermission)
 			{
 				RemotingHelper.CreateProxy<IFBServerManager>().StopProject(authenticationToken, name);
@@ -200,13 +200,13 @@ namespace SolviRia.FinalBuilderServer.Web.Services
             ClientAuthentication auth = new ClientAuthentication(authenticationToken);
 			bool hasPermissions = false;
 			ManagementHelper.AuthorizationService(s => 
-				hasPermissions = s.HasPermissions(auth, Permission.UsersCreate, Permission.RolesUpdateAssignmentToUsers, Permission.UsersResetPasswords));
+				hasPermissions = s.HasPermissions(auth, new[] { Permission.CreateUsers, Permission.AssignRoles, Permission.ModifyUsers }));
 			if (hasPermissions)
 			{
 				// Create and activate the user
 				ManagementHelper.UsersService(users =>
 				{
-					users.CreateUser(auth, username, AuthenticationMethod.FinalBuilderServer, name, email, String.Empty, String.Empty);
+					users.CreateUser(auth, username, AuthenticationMethod.Standard, name, email, String.Empty, String.Empty);
 					users.SetPassword(auth, username, password);
 
 					List<RoleForServers> userRoles = new List<RoleForServers>();
@@ -236,7 +236,7 @@ namespace SolviRia.FinalBuilderServer.Web.Services
             ClientAuthentication auth = new ClientAuthentication(authenticationToken);
 			bool hasPermissions = false;
 			ManagementHelper.AuthorizationService(s =>
-				hasPermissions = s.HasPermissions(auth, Permission.UsersCreate, Permission.RolesUpdateAssignmentToUsers, Permission.UsersResetPasswords));
+				hasPermissions = s.HasPermissions(auth, new[] { Permission.CreateUsers, Permission.AssignRoles, Permission.ModifyUsers }));
 			if (hasPermissions)
 			{
 				bool userExists = false;

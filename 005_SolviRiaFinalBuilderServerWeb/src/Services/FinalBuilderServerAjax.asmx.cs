@@ -45,8 +45,7 @@ namespace SolviRia.FinalBuilderServer.Web.Services
 			var run = manager.GetUnitTestRun(projectName, buildID, actionID);
 			if (run != null)
 			{
-				run = run.FilterResults(filter);
-				return RenderView("~/UserControls/ucUnitTestResults.ascx", run);
+				return RenderView("~/UserControls/ucUnitTestResults.ascx", run.FilterResults(filter));
 			}
 			return string.Empty;
 		}

@@ -74,7 +74,7 @@ namespace SolviRia.FinalBuilderServer.Web.TriggerConditionControls
 
             // The trigger picker is shown only for the last-trigger option, matching the
             // client-side toggle wired in Page_Load.
-            if(timeSinceCondition.Type == TimeSinceType.LastProjectRun)
+            if(timeSinceCondition.Type == TimeSinceType.LastRun)
             {
                 RadioButtonLastRun.Checked = true;
                 RadioButtonLastTriggered.Checked = false;
@@ -107,7 +107,7 @@ namespace SolviRia.FinalBuilderServer.Web.TriggerConditionControls
                        timeSinceCondition.Time = new TimeSpan(0, timeInMinutes, 0);
             }
 
-            timeSinceCondition.Type = RadioButtonLastRun.Checked ? TimeSinceType.LastProjectRun : TimeSinceType.LastTriggerRun;
+            timeSinceCondition.Type = RadioButtonLastRun.Checked ? TimeSinceType.LastRun : TimeSinceType.LastTriggeredRun;
             // The trigger id is kept only for the last-trigger option; otherwise the earlier id
             // stays on the condition.
             if (RadioButtonLastTriggered.Checked)

@@ -75,7 +75,7 @@ namespace SolviRia.FinalBuilderServer.Web.TriggerControls
             // Radio values hold the numeric capture mode, so the list is matched by the enum's
             // integer as text.
             RadioButtonListTriggerOutput.SelectedIndex = RadioButtonListTriggerOutput.Items.IndexOf(RadioButtonListTriggerOutput.Items.FindByValue(((int)trigger.CaptureMode).ToString()));
-            PanelFilteredOutput.Visible = trigger.CaptureMode == RunProcessTrigger.OutputCaptureMode.CaptureAllFiltered;
+            PanelFilteredOutput.Visible = trigger.CaptureMode == RunProcessTrigger.OutputCaptureMode.Filtered;
             TextBoxFilter.Text = trigger.CaptureFilter;
 
 

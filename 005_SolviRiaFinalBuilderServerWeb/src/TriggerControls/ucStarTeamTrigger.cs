@@ -70,9 +70,9 @@ namespace SolviRia.FinalBuilderServer.Web.TriggerControls
             chkOnlyNotCurrent.Checked = trigger.OnlyNotCurrent;
             txtSTCMDPath.Text = trigger.STCMDPath;
 
-            radioNoOverride.Checked = trigger.OverrideWorkingDir == StarTeamTrigger.OverrideMode.NoOverride;
-            radioOverrideFolder.Checked = trigger.OverrideWorkingDir == StarTeamTrigger.OverrideMode.Folder;
-            radioOverrideView.Checked = trigger.OverrideWorkingDir == StarTeamTrigger.OverrideMode.View;
+            radioNoOverride.Checked = trigger.OverrideWorkingDir == StarTeamTrigger.OverrideMode.None;
+            radioOverrideFolder.Checked = trigger.OverrideWorkingDir == StarTeamTrigger.OverrideMode.FolderWorkingDir;
+            radioOverrideView.Checked = trigger.OverrideWorkingDir == StarTeamTrigger.OverrideMode.ViewWorkingDir;
             txtWorkingDir.Enabled = !radioNoOverride.Checked;
             chkGet.Checked = trigger.GetLatestOnTrigger;
             
@@ -107,15 +107,15 @@ namespace SolviRia.FinalBuilderServer.Web.TriggerControls
 
             if (radioNoOverride.Checked)
             {
-                trigger.OverrideWorkingDir = StarTeamTrigger.OverrideMode.NoOverride;
+                trigger.OverrideWorkingDir = StarTeamTrigger.OverrideMode.None;
             }
             else if (radioOverrideFolder.Checked)
             {
-                trigger.OverrideWorkingDir = StarTeamTrigger.OverrideMode.Folder;
+                trigger.OverrideWorkingDir = StarTeamTrigger.OverrideMode.FolderWorkingDir;
             }
             else if (radioOverrideView.Checked)
             {
-                trigger.OverrideWorkingDir = StarTeamTrigger.OverrideMode.View;
+                trigger.OverrideWorkingDir = StarTeamTrigger.OverrideMode.ViewWorkingDir;
             }
 
             trigger.Culture = DropDownListLocales.SelectedValue;

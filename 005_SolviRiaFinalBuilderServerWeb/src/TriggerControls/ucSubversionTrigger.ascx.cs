@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using SolviRia.FinalBuilderServer.Triggers;
 using SolviRia.FinalBuilderServer;
 using SolviRia.FinalBuilderServer.ServerAPI;
-using SolviRia.FinalBuilderServer.Web.Utilities;
 using SolviRia.FinalBuilderServer.ServerAPI.UpdatableObject;
 
 namespace SolviRia.FinalBuilderServer.Web.TriggerControls

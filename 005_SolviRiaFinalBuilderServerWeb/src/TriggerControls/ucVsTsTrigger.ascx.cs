@@ -4,7 +4,6 @@ using System.Web.UI.WebControls;
 using SolviRia.FinalBuilderServer.ServerAPI;
 using SolviRia.FinalBuilderServer.Triggers;
 using SolviRia.FinalBuilderServer.Web.Classes;
-using SolviRia.FinalBuilderServer.Security;
 using SolviRia.FinalBuilderServer.ServerAPI.UpdatableObject;
 
 namespace SolviRia.FinalBuilderServer.Web.TriggerControls

@@ -129,8 +129,8 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
             if (item != null)
             {
                 SetLabel(e.Row, "LabelAction", item.GetAttributeValue(FileModificationItemAttribute.Action));
-                SetLabel(e.Row, "LabelUser", item.GetAttributeValue(FileModificationItemAttribute.Owner));
-                SetLabel(e.Row, "LabelVersion", item.GetAttributeValue(FileModificationItemAttribute.Revision));
+                SetLabel(e.Row, "LabelUser", item.GetAttributeValue(FileModificationItemAttribute.User));
+                SetLabel(e.Row, "LabelVersion", item.GetAttributeValue(FileModificationItemAttribute.Version));
                 SetLabel(e.Row, "LabelComment", item.GetAttributeValue(FileModificationItemAttribute.Comment));
             }
         }

@@ -199,8 +199,8 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
                         vcsOutput.Items.Contains(item) ? "<span style=\"color: #339933;\">* </span>" : String.Empty,
                         HttpUtility.HtmlEncode(item.Name),
                         HttpUtility.HtmlEncode(item.GetAttributeValue(FileModificationItemAttribute.Action)),
-                        HttpUtility.HtmlEncode(item.GetAttributeValue(FileModificationItemAttribute.Owner)),
-                        HttpUtility.HtmlEncode(item.GetAttributeValue(FileModificationItemAttribute.Revision)),
+                        HttpUtility.HtmlEncode(item.GetAttributeValue(FileModificationItemAttribute.User)),
+                        HttpUtility.HtmlEncode(item.GetAttributeValue(FileModificationItemAttribute.Version)),
                         HttpUtility.HtmlEncode(item.GetAttributeValue(FileModificationItemAttribute.Comment)));
 
                     isAlternating = !isAlternating;

@@ -150,13 +150,13 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
             }
             if (Request.IsAuthenticated)
             {
-                if (HasPermission(Roles.Permission.AmendProject, project))
+                if (HasPermission(Management.Roles.Permission.ModifyProjects, project))
                 {
                     ToolbarButtonEdit.Visible = true;
                     ToolbarButtonEdit.NavigateUrl = "~/ProjectEdit.aspx?ReturnUrl=Default.aspx&ProjectName=" + System.Web.HttpUtility.UrlEncode(project.Name);
                 }
 
-                if (project.IsRunning && HasPermission(Roles.Permission.StopProject, project))
+                if (project.IsRunning && HasPermission(Management.Roles.Permission.StopProjects, project))
                 {
                     ToolBarButtonStop.Visible = true;
                     // A second stop request, with terminate already requested, turns the button
@@ -184,7 +184,7 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
                 ToolBarButtonStart.Text = project.IsRunning ? "Queue Build" : "Start Running";
                 ToolBarButtonStart.NavigateUrl = "~/Default.aspx?StartProject=" + System.Web.HttpUtility.UrlEncode(project.Name);
 
-                if (HasPermission(Roles.Permission.StartProject, project))
+                if (HasPermission(Management.Roles.Permission.StartProjects, project))
                 {
                     ToolBarButtonStart.Visible = true;
                     ProjectStartPrompt.Visible = true;
@@ -231,7 +231,7 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
             UcProjectStatsControl1.SetValues(project);
         }
 
-        private bool HasPermission(Roles.Permission permission, ProjectDef project)
+        private bool HasPermission(Management.Roles.Permission permission, ProjectDef project)
         {
             // Page must derive from CommonPage; the cast throws otherwise.
             return ((CommonPage)Page).IsAuthorized(permission, project.ProjectID);

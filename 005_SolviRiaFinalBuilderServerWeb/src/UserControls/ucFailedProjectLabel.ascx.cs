@@ -18,7 +18,7 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
 		{
 			var project = CommonPage.GetProject(CommonPage.AuthenticationToken, _project);
 
-			if ((project != null) && (project.Status == ProjectStatus.Failed))
+			if ((project != null) && (project.Status == ProjectStatus.Failure))
 			{
 				HyperLinkResponsibleUser.NavigateUrl = String.Format("~/ProjectFailureResponsibility.aspx?ProjectName={0}", 
 					Server.UrlEncode(project.Name));

@@ -265,7 +265,7 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
 
             // Requests one history entry, the newest, and compares its ID case-insensitively with
             // the given build.
-            Log_Manager.Subset<BuildHistoryDef> latestHistory = CommonPage.BuildServer.GetBuildHistory(projectName, true, 1, 1);
+            Build.Log_Manager.Subset<BuildHistoryDef> latestHistory = CommonPage.BuildServer.GetBuildHistory(projectName, true, 1, 1);
             if ((latestHistory.Count > 0) && (String.Equals(latestHistory.Items[0].BuildID, buildId, StringComparison.InvariantCultureIgnoreCase)))
                 return true;
             else

@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using SolviRia.FinalBuilderServer.Web.Classes.WebControls;
 
 namespace SolviRia.FinalBuilderServer.Web.UserControls
 {

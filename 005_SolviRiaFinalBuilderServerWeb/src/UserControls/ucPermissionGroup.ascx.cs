@@ -11,8 +11,8 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
     public partial class ucPermissionGroup : CommonUserControl
     {
         private string _groupName;
-        private Roles.Permission[] _permissions;
-        private Roles.Permission[] _selectedPermissions;
+        private Management.Roles.Permission[] _permissions;
+        private Management.Roles.Permission[] _selectedPermissions;
         protected System.Web.UI.WebControls.Panel PanelPermissionGroup;
         protected System.Web.UI.WebControls.Repeater RepeaterPermissions;
 
@@ -46,7 +46,7 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
         }
 
         [TypeConverter(typeof(PermissionArrayConverter))]
-        public Roles.Permission[] Permissions
+        public Management.Roles.Permission[] Permissions
         {
             get { return _permissions; }
             set { _permissions = value; }
@@ -56,7 +56,7 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
         /// Getting the value reads the radio buttons and replaces any value that was set; the
         /// setter only affects the checks made at the next data bind.
         /// </summary>
-        public Roles.Permission[] SelectedPermissions
+        public Management.Roles.Permission[] SelectedPermissions
         {
             get
             {

@@ -129,7 +129,7 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
 			{
 				for (int i = 0; i < conditions.Length; i++)
 				{
-					bypassable = bypassable && (conditions[i].Action == ConditionAction.StartBlocked);
+					bypassable = bypassable && (conditions[i].Action == ConditionAction.Queue);
 					conditionNames[i] = conditions[i].Name;
 				}
 

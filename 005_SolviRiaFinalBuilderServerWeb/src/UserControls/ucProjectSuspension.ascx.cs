@@ -76,8 +76,8 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
                 // next, so the link is shown only to users allowed to do that action.
                 SecureSectionSuspended.Permissions =
                     (isSuspended.Value)
-                        ? new Permission[] { Permission.ResumeProject }
-                        : new Permission[] { Permission.SuspendProject };
+                        ? new Permission[] { Permission.ResumeSuspendedProjects }
+                        : new Permission[] { Permission.SuspendProjects };
             }
             else
             {
@@ -89,14 +89,14 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
                         PopupPanelSuspend.Visible = true;
                         LabelIsSuspended.Text = "No";
                         LinkButtonToggleSuspension.Text = "Suspend";
-                        SecureSectionSuspended.Permissions = new Permission[] { Permission.SuspendProject };
+                        SecureSectionSuspended.Permissions = new Permission[] { Permission.SuspendProjects };
                     }
                     else
                     {
                         PopupPanelSuspend.Visible = false;
                         LabelIsSuspended.Text = "Yes";
                         LinkButtonToggleSuspension.Text = "Resume";
-                        SecureSectionSuspended.Permissions = new Permission[] { Permission.ResumeProject };
+                        SecureSectionSuspended.Permissions = new Permission[] { Permission.ResumeSuspendedProjects };
                     }
                 }
             }

@@ -6,6 +6,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using SolviRia.FinalBuilderServer.Web.Classes;
+using SolviRia.FinalBuilderServer.ServerAPI;
 using System.Text.RegularExpressions;
 
 namespace SolviRia.FinalBuilderServer.Web.UserControls

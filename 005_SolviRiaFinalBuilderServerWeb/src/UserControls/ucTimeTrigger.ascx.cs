@@ -96,11 +96,11 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
 
                 switch (daily)
                 {
-                    case DailySchedule.EveryDay: rbEveryDay.Checked = true;
+                    case DailySchedule.dsEveryDay: rbEveryDay.Checked = true;
                         break;
-                    case DailySchedule.EveryXday: rbEveryXdays.Checked = true;
+                    case DailySchedule.dsEveryXDays: rbEveryXdays.Checked = true;
                         break;
-                    case DailySchedule.Weekday: rbWeekdays.Checked = true;
+                    case DailySchedule.dsWeekdays: rbWeekdays.Checked = true;
                         break;
                 }
 
@@ -188,13 +188,13 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
 
             // When several radio buttons report checked, the later tests win, so Weekday takes
             // precedence over EveryXday.
-            DailySchedule daily = DailySchedule.EveryDay;
+            DailySchedule daily = DailySchedule.dsEveryDay;
             if (rbEveryDay.Checked)
-                daily = DailySchedule.EveryDay;
+                daily = DailySchedule.dsEveryDay;
             if (rbEveryXdays.Checked)
-                daily = DailySchedule.EveryXday;
+                daily = DailySchedule.dsEveryXDays;
             if (rbWeekdays.Checked)
-                daily = DailySchedule.Weekday;
+                daily = DailySchedule.dsWeekdays;
 
             timetrig.Properties["DailySchedule"].AsInteger = (int) daily;
             // A blank box keeps the previously stored frequency instead of failing to parse.
@@ -279,13 +279,13 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
             var parsedIndex = (TriggerFrequency)Enum.Parse(typeof(TriggerFrequency), RadioButtonListFrequency.SelectedItem.Value);
 
             // Show the corresponding property panes.
-            pnlDatePicker.Visible = parsedIndex == TriggerFrequency.OnceOffDate;
-            pnlDailySchedule.Visible = parsedIndex == TriggerFrequency.Daily;
-            pnlEveryXweeks.Visible = parsedIndex == TriggerFrequency.Weekly;
-            pnlMonthly.Visible = parsedIndex == TriggerFrequency.Monthly;
-            PanelInterval.Visible = parsedIndex == TriggerFrequency.Interval;
+            pnlDatePicker.Visible = parsedIndex == TriggerFrequency.tfOnceOff;
+            pnlDailySchedule.Visible = parsedIndex == TriggerFrequency.tfDaily;
+            pnlEveryXweeks.Visible = parsedIndex == TriggerFrequency.tfWeekly;
+            pnlMonthly.Visible = parsedIndex == TriggerFrequency.tfMonthly;
+            PanelInterval.Visible = parsedIndex == TriggerFrequency.tfInterval;
 
-            RowTriggerTime.Visible = !(parsedIndex == TriggerFrequency.Interval); 
+            RowTriggerTime.Visible = !(parsedIndex == TriggerFrequency.tfInterval); 
             // Recomputes the daily sub-panels, since they depend on both the frequency and the
             // daily radio choice.
             rbEveryDay_CheckedChanged(this, System.EventArgs.Empty);

@@ -5,9 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using SolviRia.FinalBuilderServer.Management.Projects;
-using SolviRia.FinalBuilderServer.Management.GroupDependencies;
-using SolviRia.FinalBuilderServer.Management.Settings;
 using SolviRia.FinalBuilderServer.Web.Classes;
 using SolviRia.FinalBuilderServer.ServerAPI;
 

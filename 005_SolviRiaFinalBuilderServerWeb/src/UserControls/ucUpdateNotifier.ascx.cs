@@ -37,12 +37,12 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
                         if (CommonPage.Profile.HasValue(
                                 CommonPage.GetAuthentication(),
                                 CommonPage.Username,
-                                ProfileProperty.DismissedVersion))
+                                ProfileProperty.UpdateUrlAcknowledgment))
                         {
                             string dismissedDownloadURL = CommonPage.Profile.GetValue(
                                 CommonPage.GetAuthentication(),
                                 CommonPage.Username,
-                                ProfileProperty.DismissedVersion);
+                                ProfileProperty.UpdateUrlAcknowledgment);
 
                             // A dismissal is tied to the download URL and compared
                             // case-insensitively. A later release with a different URL shows the
@@ -96,7 +96,7 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
                 CommonPage.Profile.SetValue(
                     CommonPage.GetAuthentication(),
                     CommonPage.Username,
-                    ProfileProperty.DismissedVersion,
+                    ProfileProperty.UpdateUrlAcknowledgment,
                     update.DownloadURL);
             }
             else

@@ -38,7 +38,7 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
             // inactive.
             LabelInactiveUsers.Text = Convert.ToString(totalUserCount - activeUserCount);
             LabelTotalUsers.Text = totalUserCount.ToString();
-            LabelLicensesRemaining.Text = CommonPage.Licenses.GetUnusedLicenseCount(LicenseType.FinalBuilderServer).ToString();
+            LabelLicensesRemaining.Text = CommonPage.Licenses.GetUnusedLicenseCount(LicenseType.User).ToString();
         }
 
         #endregion Methods

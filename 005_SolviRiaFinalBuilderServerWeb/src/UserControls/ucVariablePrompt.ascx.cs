@@ -6,9 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using SolviRia.FinalBuilderServer.Management.Projects;
-using SolviRia.FinalBuilderServer.Management.GroupDependencies;
-using SolviRia.FinalBuilderServer.Management.Settings;
 using SolviRia.FinalBuilderServer.Web.Classes;
 using SolviRia.FinalBuilderServer.ServerAPI;
 
@@ -147,16 +144,16 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
                 case VariablePromptType.Memo:
                     return  CreateMemo(variable);
             
-                case VariablePromptType.Checkbox:
+                case VariablePromptType.CheckBox:
                     return CreateCheckBox(variable);
 
-                case VariablePromptType.Choice:
+                case VariablePromptType.DropDownList:
                     return CreateDropDownList(variable);
 
                 case VariablePromptType.Password:
                     return CreatePassword(variable);
 
-                case VariablePromptType.MultiChoice:
+                case VariablePromptType.CheckBoxList:
                     return CreateCheckBoxList(variable);
 
                 case VariablePromptType.Text:
@@ -289,15 +286,15 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
                                     variables.Add(new VariableDef(variable.Name, GetTextBoxValue(promptControl), true));
                                     break;
                                 
-                                case VariablePromptType.Checkbox:
+                                case VariablePromptType.CheckBox:
                                     variables.Add(new VariableDef(variable.Name, GetCheckBoxValue(promptControl), true));
                                     break;
 
-                                case VariablePromptType.Choice:
+                                case VariablePromptType.DropDownList:
                                     variables.Add(new VariableDef(variable.Name, GetDropDownListvalue(promptControl), true));
                                     break;
 
-                                case VariablePromptType.MultiChoice:
+                                case VariablePromptType.CheckBoxList:
                                     variables.Add(new VariableDef(variable.Name, GetCheckBoxListValue(promptControl), true));
                                     break;
                             }

@@ -88,9 +88,9 @@ using Image = System.Web.UI.WebControls.Image;
 
             switch (projectDef.Status)
             {
-                case ProjectStatus.Ignore:
+                case ProjectStatus.NeverRun:
                     return "~/Images/ProjectIdle.gif";
-				case ProjectStatus.Error:
+				case ProjectStatus.ConfigurationError:
 					return "~/Images/ProjectFailure.gif";
 				case ProjectStatus.Failure:
 					return "~/Images/ProjectFailure.gif";
@@ -121,9 +121,9 @@ using Image = System.Web.UI.WebControls.Image;
 
             switch (projectDef.Status)
             {
-                case ProjectStatus.Ignore:
+                case ProjectStatus.NeverRun:
                     return string.Empty;
-                case ProjectStatus.Error:
+                case ProjectStatus.ConfigurationError:
                     return "Error";
                 case ProjectStatus.Failure:
                     return "Failure";
@@ -161,7 +161,7 @@ using Image = System.Web.UI.WebControls.Image;
 					return Color.DarkBlue;
                 case ProjectStatus.Success: 
                     return Color.Green;
-                case ProjectStatus.Error: 
+                case ProjectStatus.ConfigurationError: 
                     return Color.Red;
                 case ProjectStatus.Terminated: 
                     return Color.Red;
@@ -521,7 +521,7 @@ using Image = System.Web.UI.WebControls.Image;
 					string projectID = projectDef.ProjectID;
 
 					//Disable the Project Edit Control if not authorized
-					if (!CommonPage.IsAuthorized(Permission.ProjectEdit))
+					if (!CommonPage.IsAuthorized(Permission.ModifyProjects))
 					{
                         // Column indexes 9 and 6 are fixed positions in the grid markup and must
                         // change with it. A disabled cell also counts towards hiding the whole
@@ -537,7 +537,7 @@ using Image = System.Web.UI.WebControls.Image;
 					//Disable the Project Control Link if not authorized
 					if (projectDef.IsRunning)
 					{
-						if (!CommonPage.IsAuthorized(Permission.ProjectStop, projectID))
+						if (!CommonPage.IsAuthorized(Permission.StopProjects, projectID))
 						{
                             e.Row.Cells[6].Enabled = false;
 							controlLink.NavigateUrl = string.Empty;
@@ -549,7 +549,7 @@ using Image = System.Web.UI.WebControls.Image;
 					//Disable the Project Control Link if not authorized
 					if (!projectDef.IsRunning)
 					{
-						if (!CommonPage.IsAuthorized(Permission.ProjectExecute, projectID))
+						if (!CommonPage.IsAuthorized(Permission.StartProjects, projectID))
 						{
                             e.Row.Cells[6].Enabled = false;
 							controlLink.NavigateUrl = string.Empty;
@@ -627,7 +627,7 @@ using Image = System.Web.UI.WebControls.Image;
 						spanTriggerError.Visible = true;
 					}
 
-					if (projectDef.Status == ProjectStatus.Error)
+					if (projectDef.Status == ProjectStatus.ConfigurationError)
 					{
 						Control spanConfigError = e.Row.FindControl("spanConfigError");
 						spanConfigError.Visible = true;

@@ -35,9 +35,9 @@ namespace SolviRia.FinalBuilderServer.Web.Views
             {
                 foreach (var project in Projects)
                 {
-                    if (project.Status == ProjectStatus.ExitedWithSuccess)
+                    if (project.Status == ProjectStatus.Success)
                         success++;
-                    else if (project.Status == ProjectStatus.ExitedWthError)
+                    else if (project.Status == ProjectStatus.Failure)
                         failed++;
                     else if (project.Status == ProjectStatus.Running)
                         running++;

@@ -2,7 +2,6 @@ using System;
 using SolviRia.FinalBuilderServer.Web.amChart.ObjectModel;
 using System.Web.UI.WebControls;
 using SolviRia.FinalBuilderServer.Web.Classes;
-using SolviRia.FinalBuilderServer.Web.HtmlHelpers;
 using System.Web.UI;
 using System.Web;
 

@@ -32,7 +32,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
                         logNodes.Add(new ActionListTreeNode(row));
                         break;
 
-                    case ServerAPI.BuildLogRowType.BuildLog:
+                    case ServerAPI.BuildLogRowType.Build:
                         logNodes.Add(new BuildTreeNode(row));
                         break;
 
@@ -139,7 +139,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
                 {
                     // A successful result with ActionError status means the action failed and the
                     // failure was ignored, so it gets its own image.
-                    if (row.Row.Status == ServerAPI.BuildLogRowStatus.ActionError)
+                    if (row.Row.Status == ServerAPI.BuildLogRowStatus.ErrorIgnored)
                     {
                         return string.Format("<img src='{0}' alt='Failed (Ignored)' />", System.Web.VirtualPathUtility.ToAbsolute("~/Images/Ignored.gif"));
                     }

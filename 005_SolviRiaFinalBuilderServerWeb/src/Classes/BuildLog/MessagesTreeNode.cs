@@ -102,7 +102,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
 
                     // create a new parent node for the start group
                     currentNode.SelectAction = System.Web.UI.WebControls.TreeNodeSelectAction.Expand;
-                    currentNode.Text = this.FormatMessageNode(ServerAPI.BuildLogRowTagType.Unknown, groupText);
+                    currentNode.Text = this.FormatMessageNode(ServerAPI.BuildLogRowTagType.Information, groupText);
                     currentNode.ImageUrl = this.GetGroupImage(groupType);
 
                     // then add it and make it the new parent
@@ -166,7 +166,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
 
             switch (tag)
             {
-                case ServerAPI.BuildLogRowTagType.Unknown: // default to format html/fbscript
+                case ServerAPI.BuildLogRowTagType.Information: // default to format html/fbscript
                     return string.Format("<div>{0}</div>", ContentFormatters.ConvertToHtml(adjustedText));
 
                 case ServerAPI.BuildLogRowTagType.Warning:
@@ -192,7 +192,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
         {
             switch (type)
             {
-                case ServerAPI.BuildLogRowGroupType.Event:
+                case ServerAPI.BuildLogRowGroupType.Messages:
                     return "~/Images/Messages.gif";
 
                 case ServerAPI.BuildLogRowGroupType.Console:

@@ -92,7 +92,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
                         "~/Images/errorAction.gif",
                         errorRows.Length == 0 ?
                             "No actions with an error status to show" : "Showing all actions with an error status", true, (BuildLogRowType)100,
-                                true, DateTime.MinValue, DateTime.MinValue, BuildLogRowTagType.Unknown));
+                                true, DateTime.MinValue, DateTime.MinValue, BuildLogRowTagType.Information));
 
                     errorRowData.Children.AddRange(RowData.Create(errorRows));
 
@@ -106,7 +106,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
                         "~/Images/ignoredErrorAction.gif",
                         ignoredErrorRows.Length == 0 ? 
                             "No actions with an ignored error status to show" : "Showing all actions with an ignored error status", true, (BuildLogRowType)100,
-                                true, DateTime.MinValue, DateTime.MinValue, BuildLogRowTagType.Unknown));
+                                true, DateTime.MinValue, DateTime.MinValue, BuildLogRowTagType.Information));
 
                     ignoredErrorRowData.Children.AddRange(RowData.Create(ignoredErrorRows));
 
@@ -120,7 +120,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
                         "~/Images/actionRunning.gif",
                         runningRows.Length == 0 ?
                             "No running actions to show" : "Showing all actions which are running", true, (BuildLogRowType)100,
-                                true, DateTime.MinValue, DateTime.MinValue, BuildLogRowTagType.Unknown));
+                                true, DateTime.MinValue, DateTime.MinValue, BuildLogRowTagType.Information));
 
                     runningRowData.Children.AddRange(RowData.Create(runningRows));
 
@@ -134,7 +134,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
                         "~/Images/Filter.gif",
                         findRows.Length == 0 ?
                             string.Format("No actions which match '{0}' to show", keyword) : string.Format("Showing all actions which match '{0}'", keyword), true, (BuildLogRowType)100,
-                            true, DateTime.MinValue, DateTime.MinValue, BuildLogRowTagType.Unknown));
+                            true, DateTime.MinValue, DateTime.MinValue, BuildLogRowTagType.Information));
 
                     findRowData.Children.AddRange(RowData.Create(findRows));
 

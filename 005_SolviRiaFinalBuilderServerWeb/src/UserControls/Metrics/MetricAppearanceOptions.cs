@@ -6,7 +6,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using SolviRia.FinalBuilderServer.Web.amChart.ObjectModel;
-using SolviRia.FinalBuilderServer.Metrics;
 
 using SolviRia.FinalBuilderServer.Web;
 using SolviRia.FinalBuilderServer.Web.Classes;
@@ -19,6 +18,7 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls.Metrics
 	[Flags()]
 	public enum MetricAppearanceOptions
 	{
+		None = 0x0,
 		EnableHorizontalGridLines = 0x1,
 		EnableVerticalGridLines = 0x2,
 	}

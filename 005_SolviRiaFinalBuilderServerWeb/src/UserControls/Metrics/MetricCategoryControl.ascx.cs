@@ -92,9 +92,9 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls.Metrics
         {
             var authentication = CommonPage.GetAuthentication();
 
-            if (CommonPage.Profile.HasValue(authentication, CommonPage.Username, SolviRia.FinalBuilderServer.Management.Profiles.ProfileProperty.MetricSettings))
+            if (CommonPage.Profile.HasValue(authentication, CommonPage.Username, SolviRia.FinalBuilderServer.Management.Profiles.ProfileProperty.MetricsAppearance))
             {
-                string settings = CommonPage.Profile.GetValue(authentication, CommonPage.Username, SolviRia.FinalBuilderServer.Management.Profiles.ProfileProperty.MetricSettings);
+                string settings = CommonPage.Profile.GetValue(authentication, CommonPage.Username, SolviRia.FinalBuilderServer.Management.Profiles.ProfileProperty.MetricsAppearance);
 
                 if (!String.IsNullOrEmpty(settings))
                 {
@@ -119,7 +119,7 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls.Metrics
                 options |= MetricAppearanceOptions.EnableVerticalGridLines;
             }
 
-            CommonPage.Profile.SetValue(CommonPage.GetAuthentication(), CommonPage.Username, SolviRia.FinalBuilderServer.Management.Profiles.ProfileProperty.MetricSettings, options.ToString());
+            CommonPage.Profile.SetValue(CommonPage.GetAuthentication(), CommonPage.Username, SolviRia.FinalBuilderServer.Management.Profiles.ProfileProperty.MetricsAppearance, options.ToString());
         }
 
         protected void LinkButtonDefault_Click(object sender, EventArgs e)
