@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
@@ -18,15 +19,19 @@ namespace FinalBuilderServer.Tests
     {
         public const int Port = 59130;
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
-        private static readonly string Exe = Path.Combine(Bin, "SolviRia.FinalBuilderServer.BuildService.exe");
         public static readonly string DataFolder = Path.Combine(Bin, "BuildData");
+        // A copy of its own, so the configuration tool's tests can write beside the test assembly.
+        private static readonly string ServiceFolder = Path.Combine(DataFolder, "bin");
+        private static readonly string Exe = Path.Combine(ServiceFolder, "SolviRia.FinalBuilderServer.BuildService.exe");
         private Process _process;
 
         public BuildServiceFixture()
         {
             if (Directory.Exists(DataFolder))
                 Directory.Delete(DataFolder, true);
-            Directory.CreateDirectory(DataFolder);
+            Directory.CreateDirectory(ServiceFolder);
+            foreach (string file in Directory.GetFiles(Bin, "*.dll").Concat(Directory.GetFiles(Bin, "*.exe")))
+                File.Copy(file, Path.Combine(ServiceFolder, Path.GetFileName(file)));
             File.WriteAllText(Exe + ".config", string.Format(
 @"<?xml version='1.0' encoding='utf-8'?>
 <configuration>
