@@ -27,8 +27,17 @@ namespace FinalBuilderServer.Notification
 
         internal static void ShowFormNonActivated(Form form)
         {
-            ShowWindow(form.Handle, SW_SHOWNOACTIVATE);
-            SetWindowPos(form.Handle.ToInt32(), HWND_TOPMOST, form.Left, form.Top, form.Width, form.Height, SWP_NOACTIVATE);
+            try
+            {
+                ShowWindow(form.Handle, SW_SHOWNOACTIVATE);
+                SetWindowPos(form.Handle.ToInt32(), HWND_TOPMOST, form.Left, form.Top, form.Width, form.Height, SWP_NOACTIVATE);
+            }
+            catch (DllNotFoundException)
+            {
+                // No user32 (Mono on Linux): a plain topmost window.
+                form.TopMost = true;
+                form.Show();
+            }
         }
     }
 

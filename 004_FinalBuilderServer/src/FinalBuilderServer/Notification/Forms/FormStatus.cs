@@ -18,7 +18,7 @@ namespace FinalBuilderServer.Notification.Forms
             // The keys 0, 1 and 2 must match the Tag strings on the Group By menu items: server
             // "0", project group "1", project status "2".
             _groupSelectors.Add(0, p => p.ServerUrl);
-            _groupSelectors.Add(1, p => p.Project.Group);
+            _groupSelectors.Add(1, p => p.Project.Group ?? string.Empty);
             // Grouping by status uses the same spaced text as the status column, so the header
             // reads "Never Run".
             _groupSelectors.Add(2, p => ConvertFromPascalCase(p.Project.Status.ToString("g")));

@@ -80,7 +80,7 @@ namespace FinalBuilderServer.Notification.Forms.Options
                     }
                     else
                     {
-                        openFileDialog.InitialDirectory = Path.Combine(Environment.GetEnvironmentVariable("windir"), "Media");
+                        openFileDialog.InitialDirectory = MediaDirectory;
                     }
 
                     // Cancelling keeps the previous Value.
@@ -91,6 +91,12 @@ namespace FinalBuilderServer.Notification.Forms.Options
                 }
             }
         }
+
+        /// <summary>
+        /// The system sounds: %windir%\Media, or the ALSA sample sounds where there is no windir.
+        /// </summary>
+        private static readonly string MediaDirectory = Environment.GetEnvironmentVariable("windir") != null
+            ? Path.Combine(Environment.GetEnvironmentVariable("windir"), "Media") : "/usr/share/sounds/alsa";
 
         public FrameNotifications()
         {
@@ -104,7 +110,7 @@ namespace FinalBuilderServer.Notification.Forms.Options
             // This is a blank "no sound" entry. Its null Value saves as no sound.
             comboBox.Items.Add(new ComboBoxStandardItem(string.Empty, null));
 
-            string mediaDirectory = Path.Combine(Environment.GetEnvironmentVariable("windir"), "Media");
+            string mediaDirectory = MediaDirectory;
             if (Directory.Exists(mediaDirectory))
             {
                 string[] files = Directory.GetFiles(mediaDirectory, "*.wav");

@@ -32,9 +32,14 @@ namespace FinalBuilderServer.Notification.Forms.Options
     private void UpdateListItem(ListViewItem item, string url, string username, string password, string name, bool useWindowsAuthentication)
     {
       item.ToolTipText = url;
-      // Tag is replaced with a new ServerDescription built only from the five dialog values, not
-      // updated in place.
-      item.Tag = new ServerDescription(url, username, password, name, useWindowsAuthentication);
+      // The five dialog values are copied into the existing ServerDescription, so its menu layout
+      // and filters are kept.
+      ServerDescription description = (ServerDescription)item.Tag;
+      description.WebSiteUrl = url;
+      description.Username = username;
+      description.SetPassword(password);
+      description.Name = name;
+      description.UseWindowsAuthentication = useWindowsAuthentication;
       item.Text = url;
 
       // Items built by CreateListItem always have two sub-items: the URL and the username.

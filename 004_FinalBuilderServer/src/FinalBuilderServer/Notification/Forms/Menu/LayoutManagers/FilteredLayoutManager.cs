@@ -74,9 +74,8 @@ namespace FinalBuilderServer.Notification.Forms.Menu.LayoutManagers
         }
 
         /// <summary>
-        /// A project matched by several filters is listed once. The list is sorted, then reversed,
-        /// because each Add goes in above the anchor; for example A, B, C added in the order C, B,
-        /// A can show in A, B, C order.
+        /// A project matched by several filters is listed once. The list is sorted; each Add goes
+        /// in below the earlier ones, so A, B, C show in that order.
         /// </summary>
         private String[] GetFilteredProjects(ServiceProxy service)
         {
@@ -95,7 +94,6 @@ namespace FinalBuilderServer.Notification.Forms.Menu.LayoutManagers
                 }
             }
             projects.Sort();
-            projects.Reverse();
 
             return projects.ToArray();
         }
