@@ -32,9 +32,9 @@ namespace FinalBuilderServer.Notification
                 ShowWindow(form.Handle, SW_SHOWNOACTIVATE);
                 SetWindowPos(form.Handle.ToInt32(), HWND_TOPMOST, form.Left, form.Top, form.Width, form.Height, SWP_NOACTIVATE);
             }
-            catch (DllNotFoundException)
+            catch (TypeLoadException)
             {
-                // No user32 (Mono on Linux): a plain topmost window.
+                // No user32 (Mono on Linux: DllNotFound or EntryPointNotFound): a plain topmost window.
                 form.TopMost = true;
                 form.Show();
             }

@@ -51,6 +51,8 @@ namespace FinalBuilderServer.Notification.Forms
             // FormException
             // 
             this.AcceptButton = this.buttonClose;
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(484, 297);
             this.Controls.Add(this.labelMessage);
             this.Controls.Add(this.textBoxDetails);

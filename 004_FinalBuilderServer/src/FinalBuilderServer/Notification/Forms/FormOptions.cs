@@ -136,6 +136,8 @@ namespace FinalBuilderServer.Notification.Forms
             // 
             this.AcceptButton = this.buttonOK;
             this.CancelButton = this.buttonCancel;
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(584, 407);
             this.Controls.Add(this.listViewPages);
             this.Controls.Add(this.panelFrame);

@@ -89,6 +89,8 @@ namespace FinalBuilderServer.Notification.Forms
             // 
             this.AcceptButton = this.buttonStart;
             this.CancelButton = this.buttonCancel;
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(344, 337);
             this.Controls.Add(this.flowLayoutPanelVariables);
             this.Controls.Add(this.buttonStart);

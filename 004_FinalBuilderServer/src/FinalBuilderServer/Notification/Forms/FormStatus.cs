@@ -268,8 +268,8 @@ namespace FinalBuilderServer.Notification.Forms
             foreach (var group in selectedItems)
             {
                 var listViewGroup = new ListViewGroup(group.Key, HorizontalAlignment.Left);
-                listViewGroup.Items.AddRange(group.Value.ToArray());
                 listViewProjects.Groups.Add(listViewGroup);
+                listViewGroup.Items.AddRange(group.Value.ToArray());
                 listViewProjects.Items.AddRange(group.Value.ToArray());
             }
 

@@ -40,6 +40,8 @@ namespace FinalBuilderServer.Notification.Forms
             // 
             // FormViewLog
             // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(584, 362);
             this.Controls.Add(this.listBoxMessages);
             this.Name = "FormViewLog";
