@@ -1,0 +1,89 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using System.Xml;
+using FinalBuilderServer.Notification.Configuration;
+using FinalBuilderServer.Notification.Forms;
+using FinalBuilderServer.Notification.Service;
+using SoapExtensions;
+using Xunit;
+using ContextMenu = FinalBuilderServer.Notification.Forms.Menu.ContextMenu;
+using Settings = SolviRia.FinalBuilderServer.Notification.Properties.Settings;
+
+namespace FinalBuilderServer.Tests.Notifier
+{
+    /// <summary>The tray notifier's own rules, without the web site.</summary>
+    public class NotifierTests
+    {
+        private static ProjectInformation Project(string name, string group, ProjectStatus status)
+        {
+            return new ProjectInformation { Name = name, Group = group, Status = status };
+        }
+
+        [Fact]
+        public void SecureAuthenticateMessageIsEncryptedAndDecryptsBack()
+        {
+            var attribute = (EncryptionExtensionAttribute)typeof(FinalBuilderServerService).GetMethod("SecureAuthenticate")
+                .GetCustomAttributes(typeof(EncryptionExtensionAttribute), false).Single();
+            var extension = new EncryptionExtension();
+            extension.Initialize(extension.GetInitializer(null, attribute));
+            string envelope = "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                + "<SecureAuthenticate xmlns=\"http://buildserver.example/FinalBuilderServer/Services\"><username>admin</username><password>secret</password></SecureAuthenticate>"
+                + "</soap:Body></soap:Envelope>";
+
+            string encrypted = new StreamReader(extension.EncryptSoap(new MemoryStream(Encoding.UTF8.GetBytes(envelope)))).ReadToEnd();
+            Assert.DoesNotContain("secret", encrypted);
+            Assert.Contains("<SecureAuthenticate", encrypted);
+
+            var document = new XmlDocument();
+            document.Load(extension.DecryptSoap(new MemoryStream(Encoding.UTF8.GetBytes(encrypted))));
+            Assert.Equal("admin", document.GetElementsByTagName("username")[0].InnerText);
+            Assert.Equal("secret", document.GetElementsByTagName("password")[0].InnerText);
+        }
+
+        [Fact]
+        public void ChangeDetectionReportsBuildsThatJustSucceededOrFailed()
+        {
+            var service = new ServiceProxy(new ServerDescription { WebSiteUrl = "http://server" });
+            var detector = new ProjectChangeDetector();
+            service.Projects = new[] { Project("A", null, ProjectStatus.Running), Project("B", null, ProjectStatus.Running), Project("C", null, ProjectStatus.Success) }.ToDictionary(p => p.Name);
+            Assert.Empty(detector.Update(service));
+
+            service.Projects = new[] { Project("A", null, ProjectStatus.Success), Project("B", null, ProjectStatus.Failure), Project("C", null, ProjectStatus.Success) }.ToDictionary(p => p.Name);
+            var finished = detector.Update(service);
+
+            Assert.Equal(new[] { "A Success", "B Failure" }, finished.Select(i => i.Project.Name + " " + i.Project.Status).ToArray());
+            Assert.All(finished, i => Assert.Equal("http://server", i.ServerURL));
+        }
+    }
+
+    [Collection("Display")]
+    public class MenuLayoutTests
+    {
+        [Theory]
+        [InlineData(MenuLayout.Normal, "Alpha,Beta,Delta,Gamma,Zeta")]
+        [InlineData(MenuLayout.Hierarchical, "Tools,Web,Delta,Zeta")]
+        [InlineData(MenuLayout.Filtered, "All Projects,Alpha,Beta")]
+        public void ServerSectionFollowsTheLayout(MenuLayout layout, string expected)
+        {
+            var server = new ServerDescription { WebSiteUrl = "http://server", MenuLayout = layout,
+                Filters = new[] { new ProjectFilter("Group", StringComparisonMethod.EqualTo, "web") } };
+            Settings.Default.Servers = new[] { server };
+            var service = new ServiceProxy(server);
+            service.Projects = new[] {
+                new ProjectInformation { Name = "Zeta" }, new ProjectInformation { Name = "Alpha", Group = "Web" },
+                new ProjectInformation { Name = "Gamma", Group = "Tools" }, new ProjectInformation { Name = "Beta", Group = "Web" },
+                new ProjectInformation { Name = "Delta", Group = "" } }.ToDictionary(p => p.Name);
+
+            using (var menu = new ContextMenu())
+            {
+                menu.Update(service);
+                var items = menu.Items.Cast<ToolStripItem>().ToList();
+                Assert.Equal("http://server", items[0].Text);
+                Assert.Equal(expected, string.Join(",", items.Skip(2).TakeWhile(i => !(i is ToolStripSeparator)).Select(i => i.Text)));
+                Assert.Equal("&Status", items[items.Count - 5].Text);
+            }
+        }
+    }
+}
