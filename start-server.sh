@@ -1,7 +1,8 @@
 #!/bin/bash
 # Starts the server side on loopback, each service in its own process group, logs and data in
 # ./run (the services' configs name the data folder "Data", relative to it):
-#   management service (003, WCF from port 59020), build service (010, remoting port 59030).
+#   management service (003, WCF from port 59020), build service (010, remoting port 59030),
+#   web site (005) in Mono's FastCGI server (port 59040) behind nginx (http://127.0.0.1:8080/).
 # "./start-server.sh stop" stops them.
 set -e
 ROOT="$(cd "$(dirname "$0")" && pwd)"
@@ -18,10 +19,10 @@ stop() {
     done
 }
 
-# start NAME PORT EXE ARGS...: runs EXE under mono with stdin held open, waits for PORT.
+# start NAME PORT COMMAND ARGS...: runs COMMAND with stdin held open, waits for PORT.
 start() {
     local name=$1 port=$2; shift 2
-    setsid bash -c 'sleep infinity | exec mono "$@"' _ "$@" > "$RUN/$name.log" 2>&1 &
+    setsid bash -c 'sleep infinity | exec "$@"' _ "$@" > "$RUN/$name.log" 2>&1 &
     echo $! > "$RUN/$name.pid"
     for _ in $(seq 60); do
         (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null && return 0
@@ -33,6 +34,9 @@ start() {
 
 if [ "$1" = stop ]; then stop; exit 0; fi
 stop
-start management 59020 "$ROOT/003_SolviRiaFinalBuilderServerManage/$BIN/SolviRia.FinalBuilderServer.Management.Service.exe" -console
-start build 59030 "$ROOT/010_SolviRiaFinalBuilderServerBuildS/$BIN/SolviRia.FinalBuilderServer.BuildService.exe" -console
-echo "Server side running; logs in $RUN"
+start management 59020 mono "$ROOT/003_SolviRiaFinalBuilderServerManage/$BIN/SolviRia.FinalBuilderServer.Management.Service.exe" -console
+start build 59030 mono "$ROOT/010_SolviRiaFinalBuilderServerBuildS/$BIN/SolviRia.FinalBuilderServer.BuildService.exe" -console
+start web 59040 fastcgi-mono-server4 --applications=/:"$ROOT/005_SolviRiaFinalBuilderServerWeb/src" --socket=tcp:127.0.0.1:59040
+mkdir -p "$RUN/nginx"
+start nginx 8080 nginx -p "$RUN" -e "$RUN/nginx/error.log" -c "$ROOT/005_SolviRiaFinalBuilderServerWeb/nginx.conf" -g "daemon off;"
+echo "Server side running (web site: http://127.0.0.1:8080/); logs in $RUN"
