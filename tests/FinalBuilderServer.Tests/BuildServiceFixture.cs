@@ -17,7 +17,7 @@ namespace FinalBuilderServer.Tests
     /// </summary>
     public class BuildServiceFixture : ManagementFixture
     {
-        public const int Port = 59130;
+        public static readonly int Port = 59130 + PortOffset;
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
         public static readonly string DataFolder = Path.Combine(Bin, "BuildData");
         // A copy of its own, so the configuration tool's tests can write beside the test assembly.
@@ -40,7 +40,7 @@ namespace FinalBuilderServer.Tests
     <add key='DataFileLocation' value='{0}' />
     <add key='ProjectLogLocation' value='{0}/Logs' />
     <add key='ManagementServiceHostName' value='127.0.0.1' />
-    <add key='ManagementServicePort' value='59120' />
+    <add key='ManagementServicePort' value='{2}' />
   </appSettings>
   <system.runtime.remoting>
     <application>
@@ -51,7 +51,7 @@ namespace FinalBuilderServer.Tests
       </channels>
     </application>
   </system.runtime.remoting>
-</configuration>", DataFolder, Port));
+</configuration>", DataFolder, Port, 59120 + PortOffset));
             ChannelServices.RegisterChannel(new TcpChannel(0), false);
             RemotingConfiguration.RegisterWellKnownClientType(typeof(IFBServerManager), string.Format("tcp://127.0.0.1:{0}/FBServerManager.rem", Port));
             Start();

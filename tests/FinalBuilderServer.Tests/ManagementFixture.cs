@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using SolviRia.FinalBuilderServer;
 using SolviRia.FinalBuilderServer.Management;
@@ -14,8 +15,16 @@ namespace FinalBuilderServer.Tests
     /// </summary>
     public class ManagementFixture : IDisposable
     {
+        /// <summary>Moves every test port (59120 and up) so several checkouts can test at once.</summary>
+        public static readonly int PortOffset = int.Parse(Environment.GetEnvironmentVariable("FBS_TEST_PORT_OFFSET") ?? "0");
+
         public ManagementFixture()
         {
+            var file = new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
+            System.Configuration.Configuration config = ConfigurationManager.OpenMappedExeConfiguration(file, ConfigurationUserLevel.None);
+            config.AppSettings.Settings["ManagementServicePort"].Value = (59120 + PortOffset).ToString();
+            config.Save();
+            ConfigurationManager.RefreshSection("appSettings");
             if (Directory.Exists(ApplicationConfiguration.ApplicationDataPath))
                 Directory.Delete(ApplicationConfiguration.ApplicationDataPath, true);
             Directory.CreateDirectory(ApplicationConfiguration.ApplicationDataPath);

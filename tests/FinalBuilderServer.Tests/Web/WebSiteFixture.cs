@@ -12,7 +12,7 @@ namespace FinalBuilderServer.Tests.Web
     /// </summary>
     public class WebSiteFixture : IDisposable
     {
-        public const string Url = "http://127.0.0.1:59180/";
+        public static readonly string Url = "http://127.0.0.1:" + (59180 + ManagementFixture.PortOffset) + "/";
         private static readonly string Run = Path.GetFullPath("WebRun");
         private static readonly string Site = Path.Combine(Run, "Site");
         private readonly string _nginxConfig = Path.Combine(Run, "nginx.conf");
@@ -30,15 +30,15 @@ namespace FinalBuilderServer.Tests.Web
             Copy(Path.Combine(part, "src"), Site);
             Directory.CreateDirectory(Path.Combine(Run, "nginx"));
             string webConfig = Path.Combine(Site, "Web.config");
-            File.WriteAllText(webConfig, File.ReadAllText(webConfig).Replace("59020", "59120").Replace("59030", "59130"));
+            File.WriteAllText(webConfig, File.ReadAllText(webConfig).Replace("59020", (59120 + ManagementFixture.PortOffset).ToString()).Replace("59030", (59130 + ManagementFixture.PortOffset).ToString()));
             File.WriteAllText(_nginxConfig, File.ReadAllText(Path.Combine(part, "nginx.conf"))
-                .Replace("127.0.0.1:8080", "127.0.0.1:59180").Replace("127.0.0.1:59040", "127.0.0.1:59140")
+                .Replace("127.0.0.1:8080", "127.0.0.1:" + (59180 + ManagementFixture.PortOffset)).Replace("127.0.0.1:59040", "127.0.0.1:" + (59140 + ManagementFixture.PortOffset))
                 .Replace("../005_SolviRiaFinalBuilderServerWeb/src", Site));
 
-            _fastCgi = Process.Start(new ProcessStartInfo("fastcgi-mono-server4", "--applications=/:" + Site + " --socket=tcp:127.0.0.1:59140") { UseShellExecute = false, WorkingDirectory = Run });
-            WaitFor(59140);
+            _fastCgi = Process.Start(new ProcessStartInfo("fastcgi-mono-server4", "--applications=/:" + Site + " --socket=tcp:127.0.0.1:" + (59140 + ManagementFixture.PortOffset)) { UseShellExecute = false, WorkingDirectory = Run });
+            WaitFor(59140 + ManagementFixture.PortOffset);
             Nginx("-g \"daemon on;\"");
-            WaitFor(59180);
+            WaitFor(59180 + ManagementFixture.PortOffset);
         }
 
         private void Nginx(string arguments)
