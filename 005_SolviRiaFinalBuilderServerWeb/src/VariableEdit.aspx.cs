@@ -67,7 +67,7 @@ namespace SolviRia.FinalBuilderServer.Web
                 if (CheckBoxPrompt.Checked)
                 {
                     RowPromptType.Style["display"] = "table-row";
-                    RowAvailableValues.Style["display"] = DropDownListPromptType.SelectedValue == "2" || DropDownListPromptType.SelectedValue == "4" ? "table-row" : "none";
+                    RowAvailableValues.Style["display"] = DropDownListPromptType.SelectedValue == "2" || DropDownListPromptType.SelectedValue == "5" ? "table-row" : "none";
                 }
                 else
                     RowPromptType.Style["display"] = "none";                

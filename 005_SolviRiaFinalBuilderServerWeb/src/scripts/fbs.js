@@ -48,3 +48,20 @@ function SetVariablePromptFocus(link) {
     for (var i = 0; i < inputs.length; i++)
         if (inputs[i].offsetParent) { inputs[i].focus(); return; }
 }
+
+// ManageProjectFiles: asks before an upload replaces a file of the same name, and before leaving with a chosen file not uploaded.
+function checkExisting(uploadId, filesId) {
+    var name = document.getElementById(uploadId).value.replace(/^.*[\\\/]/, '');
+    return name == '' || ('|' + document.getElementById(filesId).value).indexOf('|' + name + '|') < 0 || confirm('Replace the existing file ' + name + '?');
+}
+
+function checkHasUploaded(uploadId, filesId, panelId) {
+    var upload = document.getElementById(uploadId);
+    return !upload || upload.value == '' || confirm('The chosen file has not been uploaded. Leave anyway?');
+}
+
+// ucTimeTrigger: the interval box keeps digits only.
+function ValidateIntervalValue(id) {
+    var box = document.getElementById(id);
+    box.value = box.value.replace(/\D/g, '');
+}
