@@ -6,7 +6,7 @@ using SolviRia.FinalBuilderServer;
 
 namespace SolviRia.FinalBuilderServer.Web.TriggerControls
 {
-    [NotesPath("~/TriggerControls/Notes/ucVaultNotes.ascx")]
+    [NotesPath("~/TriggerControls/Notes/ucVaultNotes.ascx"), System.Web.UI.ViewStateModeById]
     public partial class ucVaultTrigger : System.Web.UI.UserControl, 
         ITriggerUserControl, 
         IUpdatableUserEditControl<TriggerDef>

@@ -6,7 +6,7 @@ using SolviRia.FinalBuilderServer;
 
 namespace SolviRia.FinalBuilderServer.Web.TriggerControls
 {
-    [NotesPath("~/TriggerControls/Notes/ucVSSNotes.ascx")]
+    [NotesPath("~/TriggerControls/Notes/ucVSSNotes.ascx"), System.Web.UI.ViewStateModeById]
     public partial class ucVssTrigger : System.Web.UI.UserControl, 
         ITriggerUserControl, 
         IUpdatableUserEditControl<TriggerDef>

@@ -8,6 +8,7 @@ using SolviRia.FinalBuilderServer;
 
 namespace SolviRia.FinalBuilderServer.Web.UserControls
 {
+    [System.Web.UI.ViewStateModeById]
     public partial class ucTimeTrigger : System.Web.UI.UserControl, ITriggerUserControl, IUpdatableUserEditControl<TriggerDef>
     {
         /// <summary>

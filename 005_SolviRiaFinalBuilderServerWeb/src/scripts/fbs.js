@@ -65,3 +65,8 @@ function ValidateIntervalValue(id) {
     var box = document.getElementById(id);
     box.value = box.value.replace(/\D/g, '');
 }
+
+// ucRunProcessTrigger: a check box shows or hides its details row.
+function showHide(checkBox, id) {
+    document.getElementById(id).style.display = checkBox.checked ? '' : 'none';
+}

@@ -1,0 +1,6 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="SolviRia.FinalBuilderServer.Web.TriggerControls.ucBazaarTrigger" %>
+<asp:Panel ID="PanelSpecifyRepository" runat="server">Repository <asp:TextBox ID="txtRepositoryLocation" runat="server" Columns="50" /> <asp:RequiredFieldValidator ID="validateRepository" runat="server" ControlToValidate="txtRepositoryLocation" Display="Dynamic" ErrorMessage="A repository is required." /></asp:Panel>
+<asp:Panel ID="Panel1" runat="server"><asp:CheckBox ID="chkPassword" runat="server" Text="Password" /> <asp:TextBox ID="txtPassword" runat="server" TextMode="Password" /></asp:Panel>
+<asp:Panel ID="PanelSpecifyExecutable" runat="server">bzr executable <asp:TextBox ID="txtExecutablePath" runat="server" Columns="50" /> <asp:RequiredFieldValidator ID="validateExecutable" runat="server" ControlToValidate="txtExecutablePath" Display="Dynamic" ErrorMessage="The bzr executable is required." /></asp:Panel>
+<asp:Panel ID="PanelUpdateOnTrigger" runat="server"><asp:CheckBox ID="chkUpdateOnTrigger" runat="server" Text="Update the local branch when triggered" /></asp:Panel>
+<asp:Panel ID="PanelUpdateOptions" runat="server">Local branch <asp:TextBox ID="txtLocalRepository" runat="server" Columns="50" /></asp:Panel>
