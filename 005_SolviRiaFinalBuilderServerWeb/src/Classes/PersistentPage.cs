@@ -111,6 +111,8 @@ namespace SolviRia.FinalBuilderServer.Web.Classes
             //hack: if the media type is not supporting view state, then determine post back mode by form variables.
             if (IsRestoreStateLoad && SavedViewState != null)
             {
+                // Mono loads view state only for a request its own DeterminePostBackMode has seen.
+                base.DeterminePostBackMode();
                 return Request.Form;
             }
             else
@@ -181,6 +183,9 @@ namespace SolviRia.FinalBuilderServer.Web.Classes
                 tb.TextChanged += DummyEvent;
             }
 
+            // Mono: a grid's Controls read before its view state loads lays the old rows over a later DataBind.
+            if (aControl is CompositeDataBoundControl)
+                return;
             foreach (Control child in aControl.Controls)
             {
                 MakePersistent(child);
