@@ -1,0 +1,366 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using SolviRia.FinalBuilderServer.Management;
+using SolviRia.FinalBuilderServer.Management.Authentication;
+using SolviRia.FinalBuilderServer.Management.Licensing;
+using SolviRia.FinalBuilderServer.Management.Profiles;
+using SolviRia.FinalBuilderServer.Management.Remoting;
+using SolviRia.FinalBuilderServer.Management.Roles;
+using SolviRia.FinalBuilderServer.Management.Users;
+using SolviRia.FinalBuilderServer.ServerAPI;
+using Xunit;
+
+namespace FinalBuilderServer.Tests.Web
+{
+    /// <summary>The administration pages as the default user works them, checked against the services.</summary>
+    [Collection("Services")]
+    public class AdministrationTests : IClassFixture<WebSiteFixture>
+    {
+        private const string P = "ctl00$ContentPlaceHolderMain$";
+
+        /// <summary>A browser session: follows redirects, posts a page's whole form back to its action.</summary>
+        private sealed class Browser
+        {
+            private readonly CookieContainer _cookies = new CookieContainer();
+            public string Page;
+            public Uri Uri;
+            public WebHeaderCollection Headers;
+
+            public string Get(string path)
+            {
+                return Send(new Uri(new Uri(WebSiteFixture.Url), path), null, null);
+            }
+
+            public string LogOn(string user, string password)
+            {
+                Get("Login.aspx");
+                return Post(P + "LoginControl$UserName", user, P + "LoginControl$Password", password, P + "LoginControl$LoginButton", "Log In");
+            }
+
+            /// <summary>The form's fields as a browser sends them (disabled and button fields left out).</summary>
+            public Dictionary<string, string> Form()
+            {
+                var form = new Dictionary<string, string>();
+                foreach (Match input in Regex.Matches(Page, "<input[^>]*>"))
+                {
+                    string type = Attribute(input.Value, "type") ?? "text", name = Attribute(input.Value, "name");
+                    if (name == null || input.Value.Contains("disabled=") || new[] { "submit", "image", "button", "file" }.Contains(type)
+                        || ((type == "checkbox" || type == "radio") && !input.Value.Contains("checked=")))
+                        continue;
+                    form[name] = Attribute(input.Value, "value") ?? (type == "checkbox" ? "on" : "");
+                }
+                foreach (Match select in Regex.Matches(Page, "<select [^>]*>(.*?)</select>", RegexOptions.Singleline))
+                {
+                    Match option = Regex.Match(select.Groups[1].Value, "<option selected=\"selected\"[^>]*>");
+                    if (!option.Success)
+                        option = Regex.Match(select.Groups[1].Value, "<option[^>]*>");
+                    if (option.Success && !select.Value.StartsWith("<select disabled"))
+                        form[Attribute(select.Value, "name")] = Attribute(option.Value, "value");
+                }
+                foreach (Match area in Regex.Matches(Page, "<textarea ([^>]*)>(.*?)</textarea>", RegexOptions.Singleline))
+                    form[Attribute(area.Value, "name")] = WebUtility.HtmlDecode(area.Groups[2].Value).TrimStart('\r', '\n');
+                return form;
+            }
+
+            private static string Attribute(string tag, string name)
+            {
+                Match value = Regex.Match(tag, " " + name + "=\"([^\"]*)\"");
+                return value.Success ? WebUtility.HtmlDecode(value.Groups[1].Value) : null;
+            }
+
+            public string Post(params string[] fields)
+            {
+                return PostFile(null, null, fields);
+            }
+
+            /// <summary>Posts the form with the given fields set; a file field makes it multipart.</summary>
+            public string PostFile(string fileField, string fileText, params string[] fields)
+            {
+                Dictionary<string, string> form = Form();
+                for (int i = 0; i < fields.Length; i += 2)
+                    form[fields[i]] = fields[i + 1];
+                var action = new Uri(Uri, WebUtility.HtmlDecode(Regex.Match(Page, "<form [^>]*action=\"([^\"]*)\"").Groups[1].Value));
+                if (fileField == null)
+                    return Send(action, "application/x-www-form-urlencoded", string.Join("&", form.Select(f => f.Key + "=" + WebUtility.UrlEncode(f.Value))));
+                const string boundary = "----fbs";
+                var body = new StringBuilder();
+                foreach (var field in form)
+                    body.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + field.Key + "\"\r\n\r\n" + field.Value + "\r\n");
+                body.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + fileField + "\"; filename=\"upload.license\"\r\nContent-Type: text/plain\r\n\r\n" + fileText + "\r\n--" + boundary + "--\r\n");
+                return Send(action, "multipart/form-data; boundary=" + boundary, body.ToString());
+            }
+
+            private string Send(Uri uri, string contentType, string body)
+            {
+                var request = (HttpWebRequest)WebRequest.Create(uri);
+                request.CookieContainer = _cookies;
+                if (body != null)
+                {
+                    request.Method = "POST";
+                    request.ContentType = contentType;
+                    byte[] bytes = Encoding.UTF8.GetBytes(body);
+                    using (var stream = request.GetRequestStream())
+                        stream.Write(bytes, 0, bytes.Length);
+                }
+                using (var response = (HttpWebResponse)request.GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    Uri = response.ResponseUri;
+                    Headers = response.Headers;
+                    return Page = reader.ReadToEnd();
+                }
+            }
+        }
+
+        private static string Token
+        {
+            get { return ManagementFixture.Login("admin", "admin"); }
+        }
+
+        private static Browser Admin()
+        {
+            var browser = new Browser();
+            browser.LogOn("admin", "admin");
+            return browser;
+        }
+
+        /// <summary>The radio button field that allows (or denies) a permission on RoleEdit.</summary>
+        private static string[] SetPermission(Browser browser, Permission permission, bool allow)
+        {
+            string hidden = browser.Form().First(f => f.Key.EndsWith("$HiddenFieldPermission") && f.Value == permission.ToString()).Key;
+            return new[] { hidden.Replace("$HiddenFieldPermission", "$Permission"), allow ? "RadioButtonAllow" : "RadioButtonDisallow" };
+        }
+
+        private static bool MayDo(string user, Permission permission)
+        {
+            return ManagementMain.Engine.Authorization.UserHasPermission(user, permission, null, null);
+        }
+
+        [Fact]
+        public void AddedUserGetsARoleAndStaysInactiveUnderTheTrial()
+        {
+            Browser admin = Admin();
+            admin.Get("Users.aspx");
+            admin.Get(Regex.Match(admin.Page, "href=\"(UserEdit.aspx\\?Add=true)\"").Groups[1].Value);
+            Assert.Contains("No further user can be active", admin.Page);
+            admin.Post(P + "TextBoxUsername", "webuser", P + "TextBoxName", "Web User", P + "TextBoxEmail", "web@localhost", "__EVENTTARGET", P + "slbAddRole");
+            Assert.EndsWith("/UserRoleEdit.aspx", admin.Uri.AbsolutePath);
+            admin.Post(P + "cmbRoles", "BuildMaster", P + "ButtonSave", "OK");
+            Assert.Contains("<td>BuildMaster</td>", admin.Page);
+            admin.Post(P + "txtNewPassword", "webpw", P + "txtRepeatPassword", "webpw", P + "ButtonSave", "Save");
+
+            Assert.EndsWith("/Users.aspx", admin.Uri.AbsolutePath);
+            Assert.Contains("Standard, BuildMaster", admin.Page);
+            User user = null;
+            ManagementFixture.Use<IUsersService>(s => user = s.GetUser("webuser"));
+            Assert.Equal("Web User", user.FullName);
+            Assert.False(user.IsActive);
+            Assert.True(MayDo("webuser", Permission.CreateProjects));
+            Assert.Contains("Incorrect user name and/or password", new Browser().LogOn("webuser", "webpw"));
+        }
+
+        [Fact]
+        public void EmptyRequiredNameShowsItsValidationMessage()
+        {
+            Browser admin = Admin();
+            admin.Get("UserEdit.aspx?Add=true");
+            admin.Post(P + "TextBoxUsername", "nameless", P + "TextBoxEmail", "n@localhost", P + "txtNewPassword", "pw", P + "txtRepeatPassword", "pw", P + "ButtonSave", "Save");
+            Assert.EndsWith("/UserEdit.aspx", admin.Uri.AbsolutePath);
+            Assert.Matches("RequiredFieldValidatorName\" style=\"color:Red;\">A name is required.", admin.Page);
+            ManagementFixture.Use<IUsersService>(s => Assert.False(s.Exists("nameless")));
+        }
+
+        [Fact]
+        public void UsersPageEditsAndDeletesAUser()
+        {
+            ManagementFixture.Use<IUsersService>(s => s.CreateUser(new ClientAuthentication(Token), "edited", AuthenticationMethod.Standard, "Old Name", "e@localhost", "", ""));
+            Browser admin = Admin();
+            admin.Get("Users.aspx");
+            string row = Regex.Match(admin.Page, "name=\"([^\"]+)\\$ImageButtonEdit\"[^<]*</td><td>edited<").Groups[1].Value;
+            admin.Post(row + "$ImageButtonEdit.x", "1", row + "$ImageButtonEdit.y", "1");
+            Assert.EndsWith("/UserEdit.aspx", admin.Uri.AbsolutePath);
+            admin.Post(P + "TextBoxName", "New Name", P + "ButtonSave", "Save");
+            Assert.Contains("New Name", admin.Page);
+
+            admin.Post(row + "$ImageButtonDelete.x", "1", row + "$ImageButtonDelete.y", "1");
+            Assert.DoesNotContain("New Name", admin.Page);
+            ManagementFixture.Use<IUsersService>(s => Assert.False(s.Exists("edited")));
+        }
+
+        [Fact]
+        public void RolePermissionsDecideWhatItsUsersMayDo()
+        {
+            Browser admin = Admin();
+            admin.Get("RoleEdit.aspx");
+            admin.Post(new[] { P + "TextBoxName", "Starters", P + "ButtonSave", "Save" }
+                .Concat(SetPermission(admin, Permission.ViewProjects, true)).Concat(SetPermission(admin, Permission.StartProjects, true)).ToArray());
+            Assert.EndsWith("/Roles.aspx", admin.Uri.AbsolutePath);
+            Assert.Contains("Starters", admin.Page);
+            ManagementFixture.Use<IUsersService>(s =>
+            {
+                s.CreateUser(new ClientAuthentication(Token), "starter", AuthenticationMethod.Standard, "Starter", "s@localhost", "", "");
+                s.SetRoles(new ClientAuthentication(Token), "starter", new[] { new RoleForServers("Starters") });
+            });
+            Assert.True(MayDo("starter", Permission.StartProjects));
+
+            admin.Get("RoleEdit.aspx?Role=Starters");
+            admin.Post(SetPermission(admin, Permission.StartProjects, false).Concat(new[] { P + "ButtonSave", "Save" }).ToArray());
+            Assert.False(MayDo("starter", Permission.StartProjects));
+            Assert.True(MayDo("starter", Permission.ViewProjects));
+        }
+
+        [Fact]
+        public void UnsignedLicenseIsRefusedAndTheTrialBannerStays()
+        {
+            const string license = "<Licenses><License Product=\"FinalBuilder Server\" Version=\"7\"><Quantity>5</Quantity><ExpirationDate /><LicenseId>WEB-1</LicenseId>"
+                + "<Type>User</Type><LicenseeName>Web Test</LicenseeName><LicenseeDescription /><Signature>AAAA</Signature></License></Licenses>";
+            Browser admin = Admin();
+            admin.Get("ManageLicenses.aspx");
+            Assert.Contains("No licenses have been uploaded.", admin.Page);
+            admin.PostFile(P + "FileUploadLicense", license, P + "ButtonUploadLicense", "Upload");
+            Assert.Contains("Error: The specified license is no longer valid as either the license data has been changed or the license is not valid for this version.", admin.Page);
+            Assert.Contains("running in trial mode with one administrative user", admin.Page);
+            ManagementFixture.Use<ILicenseService>(s => Assert.Equal(0, s.GetLicenseCount(LicenseType.User)));
+        }
+
+        [Fact]
+        public void PreferencesPersist()
+        {
+            Browser admin = Admin();
+            try
+            {
+                admin.Get("UserPreferences.aspx");
+                admin.Post("__EVENTTARGET", P + "CheckBoxResetPassword", P + "CheckBoxResetPassword", "on");
+                admin.Post(P + "TextBoxName", "Ada Admin", P + "TextBoxEmail", "admin@localhost", P + "DropDownListFormat", "de-DE", P + "DropDownListThemes", "Modern",
+                    P + "TextBoxOldPassword", "admin", P + "TextBoxNewPassword", "changed", P + "TextBoxPasswordRepeated", "changed", P + "ButtonSave", "Save");
+                Assert.EndsWith("/Default.aspx", admin.Uri.AbsolutePath);
+
+                Browser again = new Browser();
+                again.LogOn("admin", "changed");
+                again.Get("UserPreferences.aspx");
+                Assert.Equal("de-DE", again.Form()[P + "DropDownListFormat"]);
+                Assert.Equal("Ada Admin", again.Form()[P + "TextBoxName"]);
+                string token = ManagementFixture.Login("admin", "changed");
+                ManagementFixture.Use<IProfileService>(s => Assert.Equal("Modern", s.GetValue(new ClientAuthentication(token), "admin", ProfileProperty.Theme)));
+            }
+            finally
+            {
+                ManagementMain.Engine.UserProvider.SetPassword("admin", "admin");
+                ManagementMain.Engine.ProfileProvider.DeleteProfileProperty("admin", ProfileProperty.Format);
+            }
+        }
+
+        [Fact]
+        public void ConfigurationSavesTheServerOptions()
+        {
+            ServerOptions original = BuildServiceFixture.Server.GetServerOptions();
+            Browser admin = Admin();
+            try
+            {
+                admin.Get("Configuration.aspx");
+                admin.Post(P + "TextBoxEmailAddress", "builds@localhost", P + "TextBoxSMTPServer", "127.0.0.1", P + "TextBoxSMTPPort", "2525", P + "TextBoxMessage", "Freeze on Friday",
+                    P + "DropDownListImages", "Logo.gif", P + "TextBoxConcurrentBuilds", "3", P + "TextBoxImpersonationUsername", "BUILD\\bot",
+                    P + "OptionalTextBoxPassword$CheckBoxVisible", "on", P + "OptionalTextBoxPassword$TextBoxValue", "secret", P + "ButtonSaveOptions", "Save");
+                Assert.EndsWith("/AdministrationDefault.aspx", admin.Uri.AbsolutePath);
+
+                ServerOptions options = BuildServiceFixture.Server.GetServerOptions();
+                Assert.Equal("127.0.0.1:2525 builds@localhost", options.Mail.SmtpHostname + ":" + options.Mail.SmtpPort + " " + options.Mail.Sender);
+                Assert.Equal("Freeze on Friday|Logo.gif", options.Appearance.Message + "|" + options.Appearance.ImageURL);
+                Assert.Equal("3 BUILD\\bot", options.Project.ConcurrentBuilds + " " + options.Project.ImpersonationUsername);
+                admin.Get("Default.aspx");
+                Assert.Contains("Freeze on Friday", admin.Page);
+                Assert.Contains("src=\"Images/Logos/Logo.gif\"", admin.Page);
+            }
+            finally
+            {
+                BuildServiceFixture.Server.UpdateServerOptions(Token, original.Mail, original.Appearance, original.Project, null);
+            }
+        }
+
+        /// <summary>Runs the project to its end (a configuration error: its file is missing); with diagnostics on each run logs a dozen lines.</summary>
+        private static void RunOnce(string project)
+        {
+            BuildServiceFixture.Server.StartProject(Token, project, false);
+            for (int i = 0; i < 60 && BuildServiceFixture.Server.GetProject(Token, project).Status == ProjectStatus.Running; i++)
+                System.Threading.Thread.Sleep(500);
+        }
+
+        [Fact]
+        public void ApplicationLogPagesTheEngineLogAndSwitchesDiagnostics()
+        {
+            Browser admin = Admin();
+            admin.Get("ApplicationLog.aspx");
+            Assert.Contains("FinalBuilder Server starting", admin.Page);
+            bool diagnostic = BuildServiceFixture.Server.GetServerOptions().Global.Enable_Diagnostic_Logging;
+            admin.Post("__EVENTTARGET", P + "LinkButtonToggleDiagnosticLogging");
+            Assert.Equal(!diagnostic, BuildServiceFixture.Server.GetServerOptions().Global.Enable_Diagnostic_Logging);
+            try
+            {
+                BuildServiceFixture.Server.AddProject(Token, "Logged", "", "Web", "/tmp/Logged.fbp7", false, true, 10, false, 0, "", "");
+                RunOnce("Logged");
+                RunOnce("Logged");
+                admin.Get("ApplicationLog.aspx");
+                Assert.Equal(25, Regex.Matches(admin.Page, "LabelMessage").Count);
+                admin.Post("__EVENTTARGET", P + "LinkButtonMore");
+                Assert.True(Regex.Matches(admin.Page, "LabelMessage").Count > 25);
+            }
+            finally
+            {
+                admin.Get("ApplicationLog.aspx");
+                admin.Post("__EVENTTARGET", P + "LinkButtonToggleDiagnosticLogging");
+            }
+            Assert.Equal(diagnostic, BuildServiceFixture.Server.GetServerOptions().Global.Enable_Diagnostic_Logging);
+        }
+
+        [Fact]
+        public void AdministrationSuspendsAndResumesAllProjects()
+        {
+            BuildServiceFixture.Server.AddProject(Token, "Suspended", "", "Web", "/tmp/Suspended.fbp7", false, true, 10, false, 0, "", "");
+            Browser admin = Admin();
+            try
+            {
+                admin.Get("AdministrationDefault.aspx");
+                admin.Post("__EVENTTARGET", P + "LinkButton1", P + "TextBoxSuspendFor", "2", P + "DropDownListUnits", "Hours", P + "TextBoxReason", "Upgrade");
+                Assert.True(BuildServiceFixture.Server.AllProjectsSuspended());
+                Assert.Equal("Upgrade", BuildServiceFixture.Server.GetProject(Token, "Suspended").Suspension.Reason);
+                admin.Post("__EVENTTARGET", P + "LinkButtonResume");
+                Assert.False(BuildServiceFixture.Server.AllProjectsSuspended());
+                Assert.Contains("Suspend All Projects", admin.Page);
+            }
+            finally
+            {
+                BuildServiceFixture.Server.ResumeAllSuspendedProjects(Token);
+            }
+        }
+
+        [Fact]
+        public void ErrorPageOffersTheBugReport()
+        {
+            Browser admin = Admin();
+            admin.Get("AdministrationDefault.aspx");
+            admin.Post("__EVENTTARGET", P + "LinkButton1", P + "TextBoxSuspendFor", "soon");
+            Assert.Contains("Error: The specified suspension time is not in the corrent format", admin.Page);
+            admin.Post("__EVENTTARGET", "LinkButtonSave");
+            Assert.Contains("filename=BugReport.txt", admin.Headers["Content-Disposition"]);
+            Assert.Contains("System.FormatException", admin.Page);
+            Assert.False(BuildServiceFixture.Server.AllProjectsSuspended());
+        }
+
+        [Fact]
+        public void AboutShowsTheVersionAndTheUpdateCheckAnswers()
+        {
+            Browser admin = Admin();
+            admin.Get("About.aspx");
+            Assert.Contains(BuildServiceFixture.Server.GetProductVersion(), admin.Page);
+            Assert.Contains("Unlicensed", admin.Page);
+            admin.Get("AdministrationDefault.aspx");
+            admin.Post("__EVENTTARGET", P + "ServerUpdateControlMain$LinkButtonCheckForUpdate");
+            Assert.Contains("You have the latest version of FinalBuilder Server", admin.Page);
+        }
+    }
+}
