@@ -328,6 +328,10 @@ namespace FinalBuilderServer.Tests.Web
                 admin.Post("__EVENTTARGET", P + "LinkButton1", P + "TextBoxSuspendFor", "2", P + "DropDownListUnits", "Hours", P + "TextBoxReason", "Upgrade");
                 Assert.True(BuildServiceFixture.Server.AllProjectsSuspended());
                 Assert.Equal("Upgrade", BuildServiceFixture.Server.GetProject(Token, "Suspended").Suspension.Reason);
+                string name = null;
+                ManagementFixture.Use<IUsersService>(s => name = s.GetUser("admin").FullName);
+                Assert.Matches("The project was suspended by\\s*<a[^>]*UserPopupSuspendedBy_HyperLinkUser[^>]*>" + Regex.Escape(name) + "</a>", admin.Get("Default.aspx"));
+                admin.Get("AdministrationDefault.aspx");
                 admin.Post("__EVENTTARGET", P + "LinkButtonResume");
                 Assert.False(BuildServiceFixture.Server.AllProjectsSuspended());
                 Assert.Contains("Suspend All Projects", admin.Page);
