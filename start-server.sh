@@ -1,7 +1,9 @@
 #!/bin/bash
 # Starts the server side on loopback, each service in its own process group, logs and data in
 # ./run (the services' configs name the data folder "Data", relative to it):
-#   management service (003, WCF from port 59020), build service (010, remoting port 59030).
+#   management service (003, WCF from port 59020), log service stand-in (named pipes
+#   FBServer7.Log/FBServer7.Nexus), build service (010, remoting port 59030), which runs the FBCMD
+#   stand-in from the folder registered in ./run/registry (MONO_REGISTRY_PATH).
 # "./start-server.sh stop" stops them.
 set -e
 ROOT="$(cd "$(dirname "$0")" && pwd)"
@@ -18,13 +20,18 @@ stop() {
     done
 }
 
-# start NAME PORT EXE ARGS...: runs EXE under mono with stdin held open, waits for PORT.
+# start NAME READY EXE ARGS...: runs EXE under mono with stdin held open, waits until READY
+# (a port, or else a text in its log).
 start() {
-    local name=$1 port=$2; shift 2
+    local name=$1 ready=$2; shift 2
     setsid bash -c 'sleep infinity | exec mono "$@"' _ "$@" > "$RUN/$name.log" 2>&1 &
     echo $! > "$RUN/$name.pid"
     for _ in $(seq 60); do
-        (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null && return 0
+        if [[ $ready =~ ^[0-9]+$ ]]; then
+            (exec 3<>"/dev/tcp/127.0.0.1/$ready") 2>/dev/null && return 0
+        else
+            grep -q "$ready" "$RUN/$name.log" && return 0
+        fi
         sleep 1
     done
     echo "$name did not start; see $RUN/$name.log" >&2
@@ -34,5 +41,11 @@ start() {
 if [ "$1" = stop ]; then stop; exit 0; fi
 stop
 start management 59020 "$ROOT/003_SolviRiaFinalBuilderServerManage/$BIN/SolviRia.FinalBuilderServer.Management.Service.exe" -console
+start log "listening" "$ROOT/stubs/LogService/$BIN/LogService.exe"
+# The key the build service reads for the build tool's folder, in Mono's file registry.
+export MONO_REGISTRY_PATH="$RUN/registry"
+KEY="$MONO_REGISTRY_PATH/LocalMachine/software/rentarel/finalbuilder/7.0"
+mkdir -p "$KEY"
+printf '<values>\n<value name="Directory"\ntype="string">%s</value>\n</values>\n' "$ROOT/stubs/FBCMD/$BIN" > "$KEY/values.xml"
 start build 59030 "$ROOT/010_SolviRiaFinalBuilderServerBuildS/$BIN/SolviRia.FinalBuilderServer.BuildService.exe" -console
 echo "Server side running; logs in $RUN"

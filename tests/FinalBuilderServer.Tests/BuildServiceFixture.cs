@@ -6,13 +6,16 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Threading;
+using System.Xml.Linq;
 using SolviRia.FinalBuilderServer.Remoting;
 
 namespace FinalBuilderServer.Tests
 {
     /// <summary>
-    /// Runs the build service (010) as its own process, as the start script does, with a config
-    /// pointing at the test management service, and reaches it over remoting as the web does.
+    /// Runs the log service stand-in and the build service (010) as their own processes, as the start
+    /// script does, with a config pointing at the test management service, the build tool stand-in
+    /// (FBCMD.exe, next to the tests) registered in a Mono file registry and the named pipes in a
+    /// temp folder of their own; reaches the build service over remoting as the web does.
     /// </summary>
     public class BuildServiceFixture : ManagementFixture
     {
@@ -20,7 +23,9 @@ namespace FinalBuilderServer.Tests
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
         private static readonly string Exe = Path.Combine(Bin, "SolviRia.FinalBuilderServer.BuildService.exe");
         public static readonly string DataFolder = Path.Combine(Bin, "BuildData");
+        private static readonly string PipeFolder = Path.Combine(Path.GetTempPath(), "FBServerTests." + Process.GetCurrentProcess().Id);
         private Process _process;
+        private readonly Process _logService;
 
         public BuildServiceFixture()
         {
@@ -47,6 +52,15 @@ namespace FinalBuilderServer.Tests
     </application>
   </system.runtime.remoting>
 </configuration>", DataFolder, Port));
+            string key = Path.Combine(DataFolder, "registry/LocalMachine/software/rentarel/finalbuilder/7.0");
+            Directory.CreateDirectory(key);
+            new XElement("values", new XElement("value", new XAttribute("name", "Directory"), new XAttribute("type", "string"), Bin)).Save(Path.Combine(key, "values.xml"));
+            Directory.CreateDirectory(PipeFolder);
+            ProcessStartInfo logService = Mono(Path.Combine(Bin, "LogService.exe"), "");
+            logService.RedirectStandardOutput = true;
+            _logService = Process.Start(logService);
+            if (!_logService.StandardOutput.ReadLine().Contains("listening"))
+                throw new InvalidOperationException("The log service did not start.");
             ChannelServices.RegisterChannel(new TcpChannel(0), false);
             RemotingConfiguration.RegisterWellKnownClientType(typeof(IFBServerManager), string.Format("tcp://127.0.0.1:{0}/FBServerManager.rem", Port));
             Start();
@@ -59,12 +73,8 @@ namespace FinalBuilderServer.Tests
 
         public void Start()
         {
-            var info = new ProcessStartInfo("mono", "\"" + Exe + "\" -console")
-            {
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                WorkingDirectory = DataFolder
-            };
+            ProcessStartInfo info = Mono(Exe, "-console");
+            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(DataFolder, "registry");
             _process = Process.Start(info);
             for (int i = 0; i < 120; i++)
             {
@@ -81,6 +91,18 @@ namespace FinalBuilderServer.Tests
             throw new InvalidOperationException("The build service did not start.");
         }
 
+        private static ProcessStartInfo Mono(string exe, string arguments)
+        {
+            var info = new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments)
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                WorkingDirectory = DataFolder
+            };
+            info.EnvironmentVariables["TMPDIR"] = PipeFolder;
+            return info;
+        }
+
         /// <summary>Enter stops the console service, as a user would.</summary>
         public void Stop()
         {
@@ -93,6 +115,9 @@ namespace FinalBuilderServer.Tests
         public override void Dispose()
         {
             Stop();
+            _logService.Kill();
+            _logService.Dispose();
+            Directory.Delete(PipeFolder, true);
             base.Dispose();
         }
     }

@@ -221,7 +221,7 @@ namespace SolviRia.FinalBuilderServer.ProjectRunner
                 }
                 
             }
-            catch (IdentityNotMappedException iEx)
+            catch (IdentityNotMappedException iEx) when (!ServerMain.Instance.IsInteractive)
             {
                 // An account name that cannot be mapped ends the run. Any other failure below only
                 // disables graceful stop, and the build still starts.

@@ -32,7 +32,7 @@ namespace FinalBuilderServer.Tests.Engine
             string token = Token;
             var server = BuildServiceFixture.Server;
             Add(token, "Alpha");
-            Assert.NotNull(server.GetProject(token, "Alpha"));
+            Assert.Contains("Alpha", server.GetProjectCollection(token, new AllProjectsFilter()).Select(p => p.Name));
 
             server.UpdateProject(token, "Alpha", "Beta", "second", "Group B", "/tmp/Beta.fbp7", false, true, 10, false, 0, "", "", 0);
             ProjectDef beta = server.GetProject(token, "Beta");
