@@ -3,7 +3,8 @@
 # ./run (the services' configs name the data folder "Data", relative to it):
 #   management service (003, WCF from port 59020), log service stand-in (named pipes
 #   FBServer7.Log/FBServer7.Nexus), build service (010, remoting port 59030), which runs the FBCMD
-#   stand-in from the folder registered in ./run/registry (MONO_REGISTRY_PATH).
+#   stand-in from the folder registered in ./run/registry (MONO_REGISTRY_PATH). The named pipes live
+#   in ./run/tmp (TMPDIR), so checkouts running side by side keep to their own.
 # "./start-server.sh stop" stops them.
 set -e
 ROOT="$(cd "$(dirname "$0")" && pwd)"
@@ -41,6 +42,8 @@ start() {
 if [ "$1" = stop ]; then stop; exit 0; fi
 stop
 start management 59020 "$ROOT/003_SolviRiaFinalBuilderServerManage/$BIN/SolviRia.FinalBuilderServer.Management.Service.exe" -console
+export TMPDIR="$RUN/tmp"
+mkdir -p "$TMPDIR"
 start log "listening" "$ROOT/stubs/LogService/$BIN/LogService.exe"
 # The key the build service reads for the build tool's folder, in Mono's file registry.
 export MONO_REGISTRY_PATH="$RUN/registry"
