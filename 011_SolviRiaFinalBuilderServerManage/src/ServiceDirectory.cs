@@ -56,6 +56,7 @@ namespace SolviRia.FinalBuilderServer.Management
                 binding.MaxReceivedMessageSize = 4194304;
                 binding.MaxBufferSize = 4194304;
                 binding.MaxBufferPoolSize = 4194304;
+                binding.ReceiveTimeout = TimeSpan.MaxValue; // kept client channels may idle
                 host.AddServiceEndpoint(interfaceType, binding, url);
                 _serviceHosts.Add(interfaceType, host);
             }
@@ -86,30 +87,45 @@ namespace SolviRia.FinalBuilderServer.Management
             return (T)channel;
         }
 
+        // Mono's net.tcp now and then stalls in the handshake when a new channel is opened for every
+        // call, so one open channel is kept per contract and address, and calls on it take turns.
+        private static readonly Dictionary<string, IClientChannel> _openChannels = new Dictionary<string, IClientChannel>();
+
         public static void Use<T>(Action<T> action, string hostName, int port) where T:class
         {
-            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-            binding.Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
-            binding.Security.Message.ClientCredentialType = MessageCredentialType.None;
-            binding.MaxReceivedMessageSize = 4194304;
-            binding.MaxBufferSize = 4194304;
-            binding.MaxBufferPoolSize = 4194304;
-            Uri endpointUri = new Uri(String.Format(CultureInfo.InvariantCulture, "net.tcp://{0}:{1}/{2}",
-                hostName, port + PortOffset(typeof(T)), typeof(T).Name));
-            EndpointAddress remoteAddress = new EndpointAddress(endpointUri);
-            ChannelFactory<T> factory = new ChannelFactory<T>(binding, remoteAddress);
-            IClientChannel channel = (IClientChannel)factory.CreateChannel();
-            bool closeExceptionThrown = false;
-            try
+            string key = String.Format(CultureInfo.InvariantCulture, "{0}@{1}:{2}", typeof(T).Name, hostName, port);
+            for (int attempt = 0; ; attempt++)
             {
-                action((T)channel);
-                channel.Close();
-                closeExceptionThrown = true;
-            }
-            finally
-            {
-                if (!closeExceptionThrown)
+                IClientChannel channel;
+                bool reused;
+                lock (_openChannels)
+                {
+                    reused = _openChannels.TryGetValue(key, out channel) && channel.State == CommunicationState.Opened;
+                    if (!reused)
+                    {
+                        channel = (IClientChannel)Connect<T>(hostName, port);
+                        _openChannels[key] = channel;
+                    }
+                }
+                try
+                {
+                    lock (channel)
+                        action((T)channel);
+                    return;
+                }
+                catch (Exception ex)
+                {
+                    lock (_openChannels)
+                    {
+                        IClientChannel kept;
+                        if (_openChannels.TryGetValue(key, out kept) && kept == channel)
+                            _openChannels.Remove(key);
+                    }
                     channel.Abort();
+                    // A kept channel whose session has gone (the service restarted) is tried once on a new one.
+                    if (!reused || attempt > 0 || ex is FaultException || !(ex is CommunicationException))
+                        throw;
+                }
             }
         }
 
