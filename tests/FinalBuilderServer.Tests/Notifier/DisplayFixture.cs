@@ -8,27 +8,20 @@ namespace FinalBuilderServer.Tests.Notifier
 {
     /// <summary>
     /// Mono's WinForms needs an X display even for controls that are never shown: without
-    /// DISPLAY an Xvfb is started for the collection.
+    /// DISPLAY one Xvfb is started for the test process and shared by every class that needs a
+    /// display. WinForms keeps its connection, so Xvfb ends with it (-terminate).
     /// </summary>
-    public class DisplayFixture : IDisposable
+    public class DisplayFixture
     {
-        private readonly Process _xvfb;
-
-        public DisplayFixture()
+        static DisplayFixture()
         {
             if (!String.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
                 return;
             int display = 90 + Process.GetCurrentProcess().Id % 100;
-            _xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -screen 0 1024x768x24") { UseShellExecute = false });
+            Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -screen 0 1024x768x24 -terminate") { UseShellExecute = false });
             for (int i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display); i++)
                 Thread.Sleep(100);
             Environment.SetEnvironmentVariable("DISPLAY", ":" + display);
-        }
-
-        public void Dispose()
-        {
-            if (_xvfb != null)
-                _xvfb.Kill();
         }
     }
 

@@ -21,6 +21,11 @@ namespace FinalBuilderServer.Notification {
                 // that can be started.
                 process.StartInfo.UseShellExecute = true;
                 process.StartInfo.FileName = url;
+                // Mono cannot shell-execute a URL on Linux; xdg-open hands it to the default browser.
+                if (Environment.OSVersion.Platform == PlatformID.Unix) {
+                    process.StartInfo.FileName = "xdg-open";
+                    process.StartInfo.Arguments = "\"" + url + "\"";
+                }
                 process.Start();
             }
         }

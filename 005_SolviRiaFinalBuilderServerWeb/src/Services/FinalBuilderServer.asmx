@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="SolviRia.FinalBuilderServer.Web.Services.FinalBuilderServer" %>
