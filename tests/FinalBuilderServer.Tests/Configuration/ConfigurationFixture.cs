@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using Microsoft.Win32;
 using Xunit;
@@ -8,12 +7,11 @@ namespace FinalBuilderServer.Tests.Configuration
 {
     /// <summary>
     /// Points Mono's file registry and the IIS stand-in's file into a fresh folder, records IIS 7
-    /// as installed, and, with no display set, starts Xvfb for the tests that build controls.
+    /// as installed, and makes sure of a display for the tests that build controls.
     /// </summary>
-    public class ConfigurationFixture : IDisposable
+    public class ConfigurationFixture
     {
         public static readonly string Folder = Path.GetFullPath("ConfigurationData");
-        private Process _xvfb;
 
         public ConfigurationFixture()
         {
@@ -28,20 +26,7 @@ namespace FinalBuilderServer.Tests.Configuration
                 key.SetValue("MinorVersion", 0);
             }
 
-            if (Environment.OSVersion.Platform == PlatformID.Unix && String.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-            {
-                _xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
-                Environment.SetEnvironmentVariable("DISPLAY", ":" + _xvfb.StandardOutput.ReadLine());
-            }
-        }
-
-        public void Dispose()
-        {
-            if (_xvfb != null)
-            {
-                _xvfb.Kill();
-                _xvfb.Dispose();
-            }
+            new Notifier.DisplayFixture();
         }
     }
 

@@ -1,15 +1,13 @@
 using System;
 using System.Diagnostics;
-using System.IO;
-using System.Threading;
 using Xunit;
 
 namespace FinalBuilderServer.Tests.Notifier
 {
     /// <summary>
-    /// Mono's WinForms needs an X display even for controls that are never shown: without
-    /// DISPLAY one Xvfb is started for the test process and shared by every class that needs a
-    /// display. WinForms keeps its connection, so Xvfb ends with it (-terminate).
+    /// Mono's WinForms needs an X display even for controls that are never shown, and keeps its
+    /// connection: without DISPLAY one Xvfb is started for the whole test process, on a free
+    /// display, and stopped by its shell once the process has gone.
     /// </summary>
     public class DisplayFixture
     {
@@ -17,11 +15,9 @@ namespace FinalBuilderServer.Tests.Notifier
         {
             if (!String.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
                 return;
-            int display = 90 + Process.GetCurrentProcess().Id % 100;
-            Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -screen 0 1024x768x24 -terminate") { UseShellExecute = false });
-            for (int i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display); i++)
-                Thread.Sleep(100);
-            Environment.SetEnvironmentVariable("DISPLAY", ":" + display);
+            Process xvfb = Process.Start(new ProcessStartInfo("sh", "-c \"Xvfb -displayfd 1 -nolisten tcp -screen 0 1024x768x24 & while kill -0 "
+                + Process.GetCurrentProcess().Id + " 2>/dev/null; do sleep 1; done; kill $!\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            Environment.SetEnvironmentVariable("DISPLAY", ":" + xvfb.StandardOutput.ReadLine());
         }
     }
 
