@@ -1,6 +1,10 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using FinalBuilderServer.Notification;
 using FinalBuilderServer.Notification.Configuration;
@@ -10,6 +14,7 @@ using FinalBuilderServer.Tests.Web;
 using Xunit;
 using ContextMenu = FinalBuilderServer.Notification.Forms.Menu.ContextMenu;
 using Settings = SolviRia.FinalBuilderServer.Notification.Properties.Settings;
+using ServerAPI = SolviRia.FinalBuilderServer.ServerAPI;
 
 namespace FinalBuilderServer.Tests.Notifier
 {
@@ -26,9 +31,33 @@ namespace FinalBuilderServer.Tests.Notifier
             return service;
         }
 
-        private static void AddProject(string name, string group)
+        /// <summary>Adds a project whose build tool file holds the lines (see the FBCMD stand-in).</summary>
+        private static void AddProject(string name, string group, params string[] lines)
         {
-            BuildServiceFixture.Server.AddProject(ManagementFixture.Login("admin", "admin"), name, "", group, "/tmp/" + name + ".fbp7", false, true, 10, false, 0, "", "");
+            string file = Path.Combine(BuildServiceFixture.DataFolder, name + ".fbp7");
+            File.WriteAllLines(file, lines);
+            BuildServiceFixture.Server.AddProject(ManagementFixture.Login("admin", "admin"), name, "", group, file, false, true, 10, false, 0, "", "");
+        }
+
+        /// <summary>Polls the site until the project's build has ended.</summary>
+        private static ProjectInformation Finished(ServiceProxy service, string name)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (true)
+            {
+                service.Update();
+                ProjectStatus status = service.Projects[name].Status;
+                if (status != ProjectStatus.NeverRun && status != ProjectStatus.Running && status != ProjectStatus.Stopping && status != ProjectStatus.Terminating)
+                    return service.Projects[name];
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), "timed out");
+                Thread.Sleep(250);
+            }
+        }
+
+        private static string[] BuildVariables(string name)
+        {
+            string buildId = BuildServiceFixture.Server.GetBuildHistory(name, false, 1, 1).Items.Single().BuildID;
+            return BuildServiceFixture.Server.GetBuildVariables(name, buildId).Select(v => v.ToString()).ToArray();
         }
 
         [Fact]
@@ -42,7 +71,7 @@ namespace FinalBuilderServer.Tests.Notifier
         [Fact]
         public void MenuListsTheSitesProjects()
         {
-            AddProject("NotifierListed", "");
+            AddProject("NotifierListed", "", "action Compile");
             ServiceProxy service = Connect("admin");
             Assert.Equal(ProjectStatus.NeverRun, service.Projects["NotifierListed"].Status);
             using (var menu = new ContextMenu())
@@ -57,16 +86,60 @@ namespace FinalBuilderServer.Tests.Notifier
         [Fact]
         public void StartReachesTheBuildService()
         {
-            AddProject("NotifierStarted", "");
-            Connect("admin").Start("NotifierStarted");
-            Assert.NotEqual(SolviRia.FinalBuilderServer.ServerAPI.ProjectStatus.NeverRun, BuildServiceFixture.Server.GetProject(ManagementFixture.Login("admin", "admin"), "NotifierStarted").Status);
+            AddProject("NotifierStarted", "", "action Compile");
+            ServiceProxy service = Connect("admin");
+            service.Start("NotifierStarted");
+            Assert.Equal(ProjectStatus.Success, Finished(service, "NotifierStarted").Status);
+        }
+
+        [Fact]
+        public void StartFormSendsThePromptedVariables()
+        {
+            AddProject("NotifierPrompted", "", "action Compile");
+            var variable = new ServerAPI.VariableDef("Target", "Debug", true) { Prompt = new ServerAPI.VariablePrompt(ServerAPI.VariablePromptType.DropDownList) { Values = "Debug\nRelease" } };
+            BuildServiceFixture.Server.AddProjectVariable(ManagementFixture.Login("admin", "admin"), "NotifierPrompted", variable);
+            ServiceProxy service = Connect("admin");
+            typeof(Program).GetProperty("ServicePolling", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new ServicePoller());
+            using (var form = new FormStart(service, "NotifierPrompted"))
+            {
+                form.Show();
+                ((ComboBox)form.Controls.Find("comboBoxValue", true).Single()).SelectedItem = "Release";
+                ((Button)form.AcceptButton).PerformClick();
+            }
+            Finished(service, "NotifierPrompted");
+            Assert.Contains("Target = Release", BuildVariables("NotifierPrompted"));
+        }
+
+        [Fact]
+        public void StopReachesTheBuildService()
+        {
+            AddProject("NotifierStopped", "", "action Start", "wait 120");
+            ServiceProxy service = Connect("admin");
+            service.Start("NotifierStopped");
+            // The first stop asks the build to stop, a second one terminates the build tool.
+            service.Stop("NotifierStopped");
+            Thread.Sleep(1500);
+            service.Stop("NotifierStopped");
+            Assert.Equal(ProjectStatus.Terminated, Finished(service, "NotifierStopped").Status);
+        }
+
+        [Fact]
+        public void LastErrorIsTheFailedBuildsReason()
+        {
+            AddProject("NotifierFailed", "", "action Compile", "fail Tests broke");
+            ServiceProxy service = Connect("admin");
+            service.Start("NotifierFailed");
+            Assert.Equal(ProjectStatus.Failure, Finished(service, "NotifierFailed").Status);
+            Assert.Equal("Tests broke", service.GetLastError("NotifierFailed"));
         }
 
         [Fact]
         public void TakingResponsibilityShowsTheUserAndComment()
         {
-            AddProject("NotifierOwned", "");
+            AddProject("NotifierOwned", "", "fail Broken");
             ServiceProxy service = Connect("admin");
+            service.Start("NotifierOwned");
+            Assert.Equal(ProjectStatus.Failure, Finished(service, "NotifierOwned").Status);
             service.TakeResponsiblity("NotifierOwned", "on it");
             service.Update();
             Assert.Equal("Administrator", service.Projects["NotifierOwned"].ResponsibleUserName);
@@ -76,8 +149,8 @@ namespace FinalBuilderServer.Tests.Notifier
         [Fact]
         public void StatusWindowListsTheProjectsAndGroupsThem()
         {
-            AddProject("NotifierGroupedA", "Alpha");
-            AddProject("NotifierGroupedB", "Beta");
+            AddProject("NotifierGroupedA", "Alpha", "action Compile");
+            AddProject("NotifierGroupedB", "Beta", "action Compile");
             ServiceProxy service = Connect("admin");
             Settings.Default.CurrentGrouping = 0;
             using (var form = new FormStatus())
@@ -92,6 +165,33 @@ namespace FinalBuilderServer.Tests.Notifier
                 var groups = list.Groups.Cast<ListViewGroup>().ToDictionary(g => g.Header, g => g.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text).ToArray());
                 Assert.Equal(new[] { "NotifierGroupedA" }, groups["Alpha"]);
                 Assert.Equal(new[] { "NotifierGroupedB" }, groups["Beta"]);
+            }
+        }
+
+        [Fact]
+        public void FinishedBuildsRaiseThePopups()
+        {
+            AddProject("NotifierSucceeds", "", "action Compile");
+            AddProject("NotifierBreaks", "", "fail Broken");
+            ServiceProxy service = Connect("admin");
+            Settings.Default.EnableVisualSuccessNotification = Settings.Default.EnableVisualFailureNotification = true;
+            Settings.Default.NotificationTimeout = 1000;
+            using (var form = new FormNotification())
+            {
+                form.ServiceChanged(null, new ServiceChangedEventArgs(service));
+                service.Start("NotifierSucceeds");
+                service.Start("NotifierBreaks");
+                Finished(service, "NotifierSucceeds");
+                Finished(service, "NotifierBreaks");
+                form.ServiceChanged(null, new ServiceChangedEventArgs(service));
+
+                var popups = new System.Collections.Generic.HashSet<string>();
+                for (Stopwatch watch = Stopwatch.StartNew(); popups.Count < 2 && watch.Elapsed < TimeSpan.FromSeconds(5); Thread.Sleep(50))
+                {
+                    Application.DoEvents();
+                    popups.UnionWith(Application.OpenForms.Cast<Form>().Select(f => f.Text).Where(t => t.StartsWith("Notifier")));
+                }
+                Assert.Equal(new[] { "NotifierBreaks - Failure", "NotifierSucceeds - Success" }, popups.OrderBy(t => t));
             }
         }
 

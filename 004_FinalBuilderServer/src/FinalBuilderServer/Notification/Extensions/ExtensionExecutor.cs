@@ -65,6 +65,8 @@ namespace FinalBuilderServer.Notification.Extensions
 
         public static ExtensionExecutor GetExtensionExecutor(ExtensionInformation extensionInformation)
         {
+            // Builds that end in the same update run their extensions on parallel threads.
+            lock (_domainCache)
             if (!_domainCache.ContainsKey(extensionInformation.Identifier))
             {
                 Type executorType = typeof(ExtensionExecutor);
