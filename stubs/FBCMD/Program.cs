@@ -44,7 +44,7 @@ namespace FBCMD
                 Console.WriteLine("Project file not found: " + project);
                 return 3;
             }
-            string[][] lines = File.ReadAllLines(project).Select(l => l.Trim().Split(new[] { ' ' }, 2)).Where(l => l[0] != string.Empty && !l[0].StartsWith("#")).ToArray();
+            string[][] lines = File.ReadAllLines(project).Select(l => l.Trim().Split(new[] { ' ' }, 2)).Where(l => l[0] != string.Empty && !l[0].StartsWith("#") && !l[0].StartsWith("<")).ToArray();
             string[] invalid = lines.FirstOrDefault(l => !Keywords.Contains(l[0]));
             if (invalid != null)
             {

@@ -70,3 +70,13 @@ function ValidateIntervalValue(id) {
 function showHide(checkBox, id) {
     document.getElementById(id).style.display = checkBox.checked ? '' : 'none';
 }
+
+// ConditionEdit and its editors: a radio button shows or hides its panel; a validator follows it.
+function toggleElement(elementId, radioId, display) {
+    document.getElementById(elementId).style.display = document.getElementById(radioId).checked ? display : 'none';
+}
+
+function toggleValidation(id, enabled) {
+    var validator = document.getElementById(id);
+    if (validator && typeof ValidatorEnable == 'function') ValidatorEnable(validator, enabled);
+}

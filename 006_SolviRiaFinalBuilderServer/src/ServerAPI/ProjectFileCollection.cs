@@ -273,7 +273,7 @@ namespace SolviRia.FinalBuilderServer.ServerAPI
             string combinedFullPath = Path.GetFullPath(combinedPath);
             if (!combinedFullPath.StartsWith(baseFullPath, StringComparison.OrdinalIgnoreCase))
                 throw new ArgumentException(string.Format("The project file path '{0}' is not inside the project files directory.", projectFilePath), "projectFilePath");
-            return combinedPath;
+            return combinedFullPath;
         }
         internal static DateTime GetLastModified(string path)
         {
