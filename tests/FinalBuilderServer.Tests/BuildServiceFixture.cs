@@ -18,6 +18,8 @@ namespace FinalBuilderServer.Tests
     public class BuildServiceFixture : ManagementFixture
     {
         public const int Port = 59130;
+        /// <summary>Where the build service looks for update information.</summary>
+        public const int UpdatePort = 59140;
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
         public static readonly string DataFolder = Path.Combine(Bin, "BuildData");
         // A copy of its own, so the configuration tool's tests can write beside the test assembly.
@@ -41,6 +43,7 @@ namespace FinalBuilderServer.Tests
     <add key='ProjectLogLocation' value='{0}/Logs' />
     <add key='ManagementServiceHostName' value='127.0.0.1' />
     <add key='ManagementServicePort' value='59120' />
+    <add key='UpdateURL' value='http://127.0.0.1:{2}/FBServer7Updates.xml' />
   </appSettings>
   <system.runtime.remoting>
     <application>
@@ -51,7 +54,7 @@ namespace FinalBuilderServer.Tests
       </channels>
     </application>
   </system.runtime.remoting>
-</configuration>", DataFolder, Port));
+</configuration>", DataFolder, Port, UpdatePort));
             ChannelServices.RegisterChannel(new TcpChannel(0), false);
             RemotingConfiguration.RegisterWellKnownClientType(typeof(IFBServerManager), string.Format("tcp://127.0.0.1:{0}/FBServerManager.rem", Port));
             Start();

@@ -161,7 +161,7 @@ namespace SolviRia.FinalBuilderServer.ServerAPI
     {
         private ProjectFileCollection _ProjectFiles;
         private static readonly string _DataFileLocation = Path.Combine(ApplicationConfiguration.ApplicationDataPath, "FBProjectFiles.xml");
-        private static readonly string _DefaultProjectDirectory = Path.Combine(ApplicationConfiguration.ApplicationDataPath, @"ProjectFiles\");
+        private static readonly string _DefaultProjectDirectory = Path.Combine(ApplicationConfiguration.ApplicationDataPath, "ProjectFiles");
         
                      
         internal ProjectFileManager()

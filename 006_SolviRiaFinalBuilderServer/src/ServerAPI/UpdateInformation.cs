@@ -69,7 +69,7 @@ namespace SolviRia.FinalBuilderServer.ServerAPI
             {
                 // The base URL already ends in '/', so the result has a double slash before the
                 // file name.
-                XmlDocument doc = ReadUpdates(webSiteURL + "/" + updateXmlFilename);
+                XmlDocument doc = ReadUpdates(ApplicationConfiguration.GetConfiguration("UpdateURL", webSiteURL + "/" + updateXmlFilename));
                 PopulateUpdateInformation(doc, result);
             }
             catch (Exception ex)
