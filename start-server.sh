@@ -1,7 +1,8 @@
 #!/bin/bash
 # Starts the server side on loopback, each service in its own process group, logs and data in
 # ./run (the services' configs name the data folder "Data", relative to it):
-#   management service (003, WCF from port 59020), build service (010, remoting port 59030).
+#   management service (003, WCF from port 59020), build service (010, remoting port 59030),
+#   an SMTP sink (port 2525) and the update-site stand-in (port 59040).
 # "./start-server.sh stop" stops them.
 set -e
 ROOT="$(cd "$(dirname "$0")" && pwd)"
@@ -34,5 +35,10 @@ start() {
 if [ "$1" = stop ]; then stop; exit 0; fi
 stop
 start management 59020 "$ROOT/003_SolviRiaFinalBuilderServerManage/$BIN/SolviRia.FinalBuilderServer.Management.Service.exe" -console
+# SMTP sink (messages printed to smtp.log) and the update-site stand-in the build service's UpdateURL names.
+setsid python3 -u -W ignore -m smtpd -n -c DebuggingServer 127.0.0.1:2525 > "$RUN/smtp.log" 2>&1 &
+echo $! > "$RUN/smtp.pid"
+setsid python3 -m http.server 59040 --bind 127.0.0.1 --directory "$ROOT/stubs/UpdateSite" > "$RUN/updates.log" 2>&1 &
+echo $! > "$RUN/updates.pid"
 start build 59030 "$ROOT/010_SolviRiaFinalBuilderServerBuildS/$BIN/SolviRia.FinalBuilderServer.BuildService.exe" -console
 echo "Server side running; logs in $RUN"
