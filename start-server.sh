@@ -2,7 +2,8 @@
 # Starts the server side on loopback, each service in its own process group, logs and data in
 # ./run (the services' configs name the data folder "Data", relative to it):
 #   management service (003, WCF from port 59020), build service (010, remoting port 59030),
-#   an SMTP sink (port 2525) and the update-site stand-in (port 59040).
+#   web site (005) in Mono's FastCGI server (port 59040) behind nginx (http://127.0.0.1:8080/),
+#   an SMTP sink (port 2525) and the update-site stand-in (port 59050).
 # "./start-server.sh stop" stops them.
 set -e
 ROOT="$(cd "$(dirname "$0")" && pwd)"
@@ -19,10 +20,10 @@ stop() {
     done
 }
 
-# start NAME PORT EXE ARGS...: runs EXE under mono with stdin held open, waits for PORT.
+# start NAME PORT COMMAND ARGS...: runs COMMAND with stdin held open, waits for PORT.
 start() {
     local name=$1 port=$2; shift 2
-    setsid bash -c 'sleep infinity | exec mono "$@"' _ "$@" > "$RUN/$name.log" 2>&1 &
+    setsid bash -c 'sleep infinity | exec "$@"' _ "$@" > "$RUN/$name.log" 2>&1 &
     echo $! > "$RUN/$name.pid"
     for _ in $(seq 60); do
         (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null && return 0
@@ -34,11 +35,12 @@ start() {
 
 if [ "$1" = stop ]; then stop; exit 0; fi
 stop
-start management 59020 "$ROOT/003_SolviRiaFinalBuilderServerManage/$BIN/SolviRia.FinalBuilderServer.Management.Service.exe" -console
+start management 59020 mono "$ROOT/003_SolviRiaFinalBuilderServerManage/$BIN/SolviRia.FinalBuilderServer.Management.Service.exe" -console
 # SMTP sink (messages printed to smtp.log) and the update-site stand-in the build service's UpdateURL names.
-setsid python3 -u -W ignore -m smtpd -n -c DebuggingServer 127.0.0.1:2525 > "$RUN/smtp.log" 2>&1 &
-echo $! > "$RUN/smtp.pid"
-setsid python3 -m http.server 59040 --bind 127.0.0.1 --directory "$ROOT/stubs/UpdateSite" > "$RUN/updates.log" 2>&1 &
-echo $! > "$RUN/updates.pid"
-start build 59030 "$ROOT/010_SolviRiaFinalBuilderServerBuildS/$BIN/SolviRia.FinalBuilderServer.BuildService.exe" -console
-echo "Server side running; logs in $RUN"
+start smtp 2525 python3 -u -W ignore -m smtpd -n -c DebuggingServer 127.0.0.1:2525
+start updates 59050 python3 -m http.server 59050 --bind 127.0.0.1 --directory "$ROOT/stubs/UpdateSite"
+start build 59030 mono "$ROOT/010_SolviRiaFinalBuilderServerBuildS/$BIN/SolviRia.FinalBuilderServer.BuildService.exe" -console
+start web 59040 fastcgi-mono-server4 --applications=/:"$ROOT/005_SolviRiaFinalBuilderServerWeb/src" --socket=tcp:127.0.0.1:59040
+mkdir -p "$RUN/nginx"
+start nginx 8080 nginx -p "$RUN" -e "$RUN/nginx/error.log" -c "$ROOT/005_SolviRiaFinalBuilderServerWeb/nginx.conf" -g "daemon off;"
+echo "Server side running (web site: http://127.0.0.1:8080/); logs in $RUN"
