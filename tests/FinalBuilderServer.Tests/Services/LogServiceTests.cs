@@ -32,11 +32,11 @@ namespace FinalBuilderServer.Tests.Services
         public void ListsAndReadsAProjectsLog()
         {
             string token = ManagementFixture.Login("admin", "admin");
-            MailServiceTests.AddProject(token, "Logged");
-            Server.UpdateProject(token, "Logged", "Logged", "changed", "Mail", "/tmp/Logged.fbp7", false, true, 10, false, 0, "", "", 0);
+            MailServiceTests.AddProject(token, "ProjectLogged");
+            Server.UpdateProject(token, "ProjectLogged", "ProjectLogged", "changed", "Mail", "/tmp/ProjectLogged.fbp7", false, true, 10, false, 0, "", "", 0);
 
-            string file = Server.GetProjectLogFileNames(token, "Logged").Single();
-            LogEntry entry = Server.GetProjectLogMessages(token, "Logged", file, 0, 10).Single();
+            string file = Server.GetProjectLogFileNames(token, "ProjectLogged").Single();
+            LogEntry entry = Server.GetProjectLogMessages(token, "ProjectLogged", file, 0, 10).Single();
             Assert.StartsWith("Project has been updated by", entry.Message);
         }
 
@@ -56,6 +56,8 @@ namespace FinalBuilderServer.Tests.Services
             Func<string, bool> logged = name => ApplicationLog().Any(e => e.Importance == LogEntryImportance.Debug && e.Message == "<+> Adding thread to collection: " + name);
             Assert.True(logged("Diagnosed"));
             Assert.False(logged("Quiet"));
+            options.Global.Enable_Diagnostic_Logging = false;
+            Server.UpdateServerOptions(token, null, null, null, options.Global);
         }
     }
 }

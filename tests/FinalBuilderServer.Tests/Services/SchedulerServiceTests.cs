@@ -52,6 +52,9 @@ namespace FinalBuilderServer.Tests.Services
                 Assert.Equal("1.0.0.7", update.LatestVersion);
                 Assert.Equal("Faster builds", update.Changes.Single());
             }
+            // A start without the update site leaves "no update" for the tests after this one.
+            _services.Stop();
+            _services.Start();
         }
 
         [Fact]
