@@ -1,3 +1,5 @@
+using System.IO;
+using System.Threading;
 using SolviRia.FinalBuilderServer.Mail.Notifications;
 using SolviRia.FinalBuilderServer.Management.Authentication;
 using SolviRia.FinalBuilderServer.Management.Remoting;
@@ -32,6 +34,20 @@ namespace FinalBuilderServer.Tests.Services
         internal static void AddProject(string token, string name)
         {
             Server.AddProject(token, name, "mailed", "Mail", "/tmp/" + name + ".fbp7", false, true, 10, false, 0, "", "");
+        }
+
+        /// <summary>Adds a project whose build tool file holds the one line, builds it at once and returns it as listed.</summary>
+        private static ProjectDef Build(string token, string name, string line, NotificationType notifications)
+        {
+            string file = Path.Combine(BuildServiceFixture.DataFolder, name + ".fbp7");
+            File.WriteAllLines(file, new[] { line });
+            Server.AddProject(token, name, "", "Mail", file, false, true, 10, false, 0, "", "");
+            Server.AddProjectNotification(token, name, "admin", notifications);
+            Server.StartProject(token, name, false);
+            ProjectDef project = null;
+            for (int i = 0; i < 300 && (project == null || project.IsRunning || project.Status == ProjectStatus.NeverRun); i++, Thread.Sleep(100))
+                project = Server.GetProjectCollection(token, new AllProjectsFilter())[name];
+            return project;
         }
 
         [Fact]
@@ -77,6 +93,42 @@ namespace FinalBuilderServer.Tests.Services
                 Assert.NotNull(sink.WaitFor("Project: Notified", "Now edited twice"));
                 Server.ResetGlobalNotificationTemplate(token, "BuildEdit");
                 Assert.Equal("%ProjectName% : Build edited.", Server.GetServerOptions().Notification.GetTemplate(NotificationType.BuildEdit).MessageSubject);
+            }
+        }
+
+        [Fact]
+        public void MailsSuccessAndFailureWithTheDefaultTemplatesFilled()
+        {
+            using (var sink = new SmtpSink())
+            {
+                string token = UseSink(sink);
+                Build(token, "Passing", "action Compile", NotificationType.Success | NotificationType.Failure);
+                Build(token, "Failing", "fail Compile", NotificationType.Success | NotificationType.Failure);
+
+                string success = sink.WaitFor("Subject: Passing : Build Succeeded.", "Passing : The Build succeeded.");
+                string failure = sink.WaitFor("Subject: Failing : Build failed.", "Failing : Build has failed.");
+                Assert.Matches(@"Build ID: [0-9a-f-]{36}\.", success);
+                Assert.Matches(@"Build ID: [0-9a-f-]{36}\.", failure);
+            }
+        }
+
+        [Fact]
+        public void TakesSetsAndRemovesResponsibilityForAFailedProject()
+        {
+            using (var sink = new SmtpSink())
+            {
+                string token = UseSink(sink);
+                Assert.Equal(ProjectStatus.Failure, Build(token, "Blamed", "fail Link", NotificationType.ResponsibleForBuild).Status);
+                ManagementFixture.Use<IUsersService>(s => s.CreateUser(new ClientAuthentication(token), "bob", AuthenticationMethod.Standard, "Bob Builder", "bob@localhost", "", ""));
+
+                Server.SetProjectResponsibility(token, "Blamed", "admin", "Looking into it");
+                Assert.Equal("Looking into it", Server.GetProject(token, "Blamed").FailureResponsibility.Comment);
+                Assert.NotNull(sink.WaitFor("Blamed : Possible Responsibility", "Reason For Failure: Looking into it", "Responsible: Ada Admin"));
+                Server.SetProjectResponsibility(token, "Blamed", "bob", "Your change");
+                Assert.Equal("bob", Server.GetCurrentProjectResponsibility("Blamed").Username);
+
+                Server.RemoveCurrentProjectResponsibility(token, "Blamed");
+                Assert.Null(Server.GetCurrentProjectResponsibility("Blamed"));
             }
         }
     }

@@ -371,9 +371,9 @@ namespace FinalBuilderServer.Tests.Web
             Assert.Equal(!diagnostic, BuildServiceFixture.Server.GetServerOptions().Global.Enable_Diagnostic_Logging);
             try
             {
-                BuildServiceFixture.Server.AddProject(Token, "Logged", "", "Web", "/tmp/Logged.fbp7", false, true, 10, false, 0, "", "");
-                RunOnce("Logged");
-                RunOnce("Logged");
+                BuildServiceFixture.Server.AddProject(Token, "WebLogged", "", "Web", "/tmp/WebLogged.fbp7", false, true, 10, false, 0, "", "");
+                RunOnce("WebLogged");
+                RunOnce("WebLogged");
                 admin.Get("ApplicationLog.aspx");
                 Assert.Equal(25, Regex.Matches(admin.Page, "LabelMessage").Count);
                 admin.Post("__EVENTTARGET", P + "LinkButtonMore");
