@@ -22,7 +22,7 @@ namespace FinalBuilderServer.Tests
     {
         public static readonly int Port = 59130 + PortOffset;
         /// <summary>Where the build service looks for update information.</summary>
-        public static readonly int UpdatePort = 59140 + PortOffset;
+        public static readonly int UpdatePort = 59150 + PortOffset;
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
         public static readonly string DataFolder = Path.Combine(Bin, "BuildData");
         // A copy of its own, so the configuration tool's tests can write beside the test assembly.
