@@ -21,6 +21,8 @@ namespace FinalBuilderServer.Tests
     public class BuildServiceFixture : ManagementFixture
     {
         public static readonly int Port = 59130 + PortOffset;
+        /// <summary>Where the build service looks for update information.</summary>
+        public static readonly int UpdatePort = 59150 + PortOffset;
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
         public static readonly string DataFolder = Path.Combine(Bin, "BuildData");
         // A copy of its own, so the configuration tool's tests can write beside the test assembly.
@@ -46,6 +48,7 @@ namespace FinalBuilderServer.Tests
     <add key='ProjectLogLocation' value='{0}/Logs' />
     <add key='ManagementServiceHostName' value='127.0.0.1' />
     <add key='ManagementServicePort' value='{2}' />
+    <add key='UpdateURL' value='http://127.0.0.1:{3}/FBServer7Updates.xml' />
   </appSettings>
   <system.runtime.remoting>
     <application>
@@ -56,7 +59,7 @@ namespace FinalBuilderServer.Tests
       </channels>
     </application>
   </system.runtime.remoting>
-</configuration>", DataFolder, Port, 59120 + PortOffset));
+</configuration>", DataFolder, Port, 59120 + PortOffset, UpdatePort));
             string key = Path.Combine(DataFolder, "registry/LocalMachine/software/rentarel/finalbuilder/7.0");
             Directory.CreateDirectory(key);
             new XElement("values", new XElement("value", new XAttribute("name", "Directory"), new XAttribute("type", "string"), Bin)).Save(Path.Combine(key, "values.xml"));
