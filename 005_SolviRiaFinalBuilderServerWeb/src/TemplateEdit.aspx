@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/MasterPage.Master" AutoEventWireup="true" Inherits="SolviRia.FinalBuilderServer.Web.TemplateEdit" Title="FinalBuilder Server - Edit Alert Template" %>
+<%@ Page Language="C#" MasterPageFile="~/MasterPage.Master" AutoEventWireup="true" Inherits="SolviRia.FinalBuilderServer.Web.TemplateEdit" ValidateRequest="false" Title="FinalBuilder Server - Edit Alert Template" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolderMain" runat="server">
     <h1><asp:Label ID="LabelTemplateName" runat="server" Text="Template" /></h1>
     <table>
