@@ -25,9 +25,10 @@ namespace FinalBuilderServer.Tests.Web
             return Send(new Uri(new Uri(WebSiteFixture.Url), path), null, null);
         }
 
-        public string LogOn(string user, string password)
+        /// <summary>Logs on through the login page; lands on the dashboard unless another page is given.</summary>
+        public string LogOn(string user, string password, string returnUrl = null)
         {
-            Get("Login.aspx");
+            Get(returnUrl == null ? "Login.aspx" : "Login.aspx?ReturnUrl=" + WebUtility.UrlEncode(returnUrl));
             return Post(P + "LoginControl$UserName", user, P + "LoginControl$Password", password, P + "LoginControl$LoginButton", "Log In");
         }
 
@@ -91,7 +92,7 @@ namespace FinalBuilderServer.Tests.Web
         {
             var request = (HttpWebRequest)WebRequest.Create(uri);
             request.CookieContainer = _cookies;
-        request.UserAgent = UserAgent;
+            request.UserAgent = UserAgent;
             if (body != null)
             {
                 request.Method = "POST";

@@ -34,7 +34,7 @@ namespace FinalBuilderServer.Tests.Web
         private static Browser Admin()
         {
             var browser = new Browser();
-            browser.LogOn("admin", "admin");
+            browser.LogOn("admin", "admin", "/About.aspx");
             return browser;
         }
 
@@ -135,6 +135,25 @@ namespace FinalBuilderServer.Tests.Web
             admin.Post(P + "txtProjectName", "", P + "txtDescription", "Unsaved", P + "btnSave", "Save");
             Assert.Contains("A project name is required.", admin.Page);
             Assert.Equal("", Project("PgNameless").Description);
+        }
+
+        [Fact]
+        public void VariableEditSetsASpecialValueAndADropDownPrompt()
+        {
+            AddProject("PgVariables");
+            Browser admin = Admin();
+            admin.Get("ProjectEdit.aspx?ProjectName=PgVariables");
+            admin.Post("__EVENTTARGET", P + "edtProjectVariables$SecureLinkButtonAddVariable");
+            admin.Post(P + "DropDownListVariables", "Target", P + "CheckBoxSpecialType", "on", P + "DropDownSpecialTypes", "BuildStartedBy", P + "ButtonSave", "OK");
+            admin.Post("__EVENTTARGET", P + "edtProjectVariables$SecureLinkButtonAddVariable");
+            admin.Post(P + "DropDownListVariables", "Greeting", P + "CheckBoxPrompt", "on", P + "DropDownListPromptType", "2", P + "TextBoxAvailableValues", "Hi\r\nHello", P + "ButtonSave", "OK");
+
+            admin.Post("__EVENTTARGET", P + "edtProjectVariables$gvSetProjVariables", "__EVENTARGUMENT", "Edit$1");
+            Assert.EndsWith("Hi\r\nHello", admin.Form()[P + "TextBoxAvailableValues"]);
+            VariablePrompt greeting = Project("PgVariables").VariablesToSet["Greeting"].Prompt;
+            Assert.Equal(new object[] { VariablePromptType.DropDownList, "Hi\r\nHello" }, new object[] { greeting.PromptType, greeting.Values });
+            BuildServiceFixture.Server.StartProject(Token, "PgVariables", false);
+            Assert.Contains("Target = admin", BuildVariables("PgVariables"));
         }
 
         [Fact]
