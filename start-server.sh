@@ -34,5 +34,9 @@ start() {
 if [ "$1" = stop ]; then stop; exit 0; fi
 stop
 start management 59020 "$ROOT/003_SolviRiaFinalBuilderServerManage/$BIN/SolviRia.FinalBuilderServer.Management.Service.exe" -console
+# Version-control clients the triggers find (stand-ins, Git, Mono registry keys), Perforce depot and
+# SourceSafe database under ./run; Breezy loads the stand-in of its XML log plug-in.
+"$ROOT/stubs/VersionControlClients/setup.sh" "$RUN"
+export MONO_REGISTRY_PATH="$RUN/registry" P4ROOT="$RUN/repos/perforce" BRZ_PLUGIN_PATH="$ROOT/stubs/BzrXmlOutput"
 start build 59030 "$ROOT/010_SolviRiaFinalBuilderServerBuildS/$BIN/SolviRia.FinalBuilderServer.BuildService.exe" -console
 echo "Server side running; logs in $RUN"

@@ -70,6 +70,7 @@ namespace FinalBuilderServer.Tests
                 RedirectStandardInput = true,
                 WorkingDirectory = DataFolder
             };
+            VersionControl.VersionControlTools.Prepare(info);
             _process = Process.Start(info);
             for (int i = 0; i < 120; i++)
             {

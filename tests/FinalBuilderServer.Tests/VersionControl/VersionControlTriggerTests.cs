@@ -1,0 +1,243 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using SolviRia.FinalBuilderServer.Build.Triggers;
+using SolviRia.FinalBuilderServer.Remoting;
+using SolviRia.FinalBuilderServer.ServerAPI;
+using SolviRia.FinalBuilderServer.Triggers;
+using SolviRia.FinalBuilderServer.Triggers.Output;
+using Xunit;
+
+namespace FinalBuilderServer.Tests.VersionControl
+{
+    /// <summary>
+    /// Each version-control trigger on the running build service, against a repository made here: a
+    /// file that only the exclude filter covers fires nothing, a change fires a build whose trigger
+    /// output lists the changed file, and a second trigger on a wrong repository path logs its error.
+    /// </summary>
+    [Collection("Services")]
+    public class VersionControlTriggerTests : IDisposable
+    {
+        private readonly string _token = ManagementFixture.Login("admin", "admin");
+        private readonly string _name = "Repo" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly string _folder;
+
+        public VersionControlTriggerTests()
+        {
+            _folder = Path.Combine(BuildServiceFixture.DataFolder, "vcs", _name);
+            Directory.CreateDirectory(_folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_folder, true);
+        }
+
+        private static IFBServerManager Server
+        {
+            get { return BuildServiceFixture.Server; }
+        }
+
+        private static string Tool(string name)
+        {
+            return Path.Combine(VersionControlTools.Folder("tools"), name);
+        }
+
+        private string Missing
+        {
+            get { return _folder + "-missing"; }
+        }
+
+        /// <summary>Writes a file of the folder, as a change dropped into a stand-in's repository.</summary>
+        private static string Drop(string folder, string file)
+        {
+            string path = Path.Combine(folder, file);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, file + " " + Guid.NewGuid());
+            return path;
+        }
+
+        private static void WaitUntil(Func<bool> condition, string what)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(40), "timed out waiting for " + what);
+                Thread.Sleep(200);
+            }
+        }
+
+        private string Log(string project)
+        {
+            return string.Join("\n", Server.GetProjectLogFileNames(_token, project)
+                .SelectMany(file => Server.GetProjectLogMessages(_token, project, file, 0, 1000)).Select(entry => entry.Message));
+        }
+
+        private BuildHistoryDef[] Builds(string project)
+        {
+            return Server.GetBuildHistory(project, false, 1, 50).Items.ToArray();
+        }
+
+        private static T Watch<T>(T trigger, string name) where T : BaseVersionControlTrigger
+        {
+            trigger.Name = name;
+            trigger.PollingInterval = 1000;
+            trigger.ExcludeFiles = "*.log";
+            trigger.VerboseLogging = true;
+            trigger.Active = true;
+            return trigger;
+        }
+
+        /// <summary>
+        /// Adds a project with the trigger and the trigger on the wrong path, commits a file the
+        /// filter excludes, then a change; checks the build, its trigger output and the error.
+        /// </summary>
+        private void Check<T>(Func<string, T> trigger, string repository, string wrongPath, Action<string> commit, string error) where T : BaseVersionControlTrigger
+        {
+            string project = "VersionControl " + typeof(T).Name;
+            string file = Path.Combine(_folder, "build.fbp7");
+            File.WriteAllText(file, "action Compile\n");
+            Server.AddProject(_token, project, "", "Triggers", file, false, true, 10, false, 0, "", "");
+            try
+            {
+                Server.AddTrigger(_token, project, Watch(trigger(repository), "Watch"));
+                Server.AddTrigger(_token, project, Watch(trigger(wrongPath), "Wrong"));
+                commit("notes.log");
+                WaitUntil(() => Log(project).Contains("which were all excluded"), "the excluded file");
+                Assert.Empty(Builds(project));
+                commit("src/Main.cs");
+                WaitUntil(() => Builds(project).Length > 0, "a build");
+                FileModificationItem[] items = Server.GetTriggerOutputFromLog(project, Builds(project).Last().BuildID);
+                Assert.Contains(items, item => item.Name.EndsWith("src/Main.cs"));
+                Assert.DoesNotContain(items, item => item.Name.EndsWith(".log"));
+                WaitUntil(() => Log(project).Contains(error), "the error of the wrong path");
+            }
+            finally
+            {
+                Server.DeleteProject(_token, project);
+            }
+        }
+
+        private void Command(string program, string arguments, string folder = null)
+        {
+            VersionControlTools.Run(program, arguments, folder ?? _folder, "BRZ_EMAIL", "Tester <tester@example.org>");
+        }
+
+        [Fact]
+        public void Git()
+        {
+            Command("git", "init -q");
+            // An empty repository has no log; the first commit is older than what the trigger asks for.
+            Command("bash", "-c \"GIT_AUTHOR_DATE=2000-01-01T00:00:00 GIT_COMMITTER_DATE=2000-01-01T00:00:00 git -c user.name=Tester -c user.email=t@example.org commit -q --allow-empty -m start\"");
+            Check(path => new GitTrigger { InstallDirectory = Tool("git"), LocalRepository = path }, _folder, Missing, file =>
+            {
+                Drop(_folder, file);
+                Command("git", "add -A");
+                Command("git", "-c user.name=Tester -c user.email=t@example.org commit -q -m \"Add " + file + "\"");
+            }, "The repository location specified does not exist");
+        }
+
+        [Fact]
+        public void Subversion()
+        {
+            string repository = Path.Combine(_folder, "repository"), workingCopy = Path.Combine(_folder, "wc");
+            Command("svnadmin", "create repository");
+            Command("svn", "checkout -q file://" + repository + " wc");
+            Check(path => new SubversionTrigger { SvnExecutable = "/usr/bin/svn", Method = SubversionTrigger.SvnMethod.FILE, SvnPath = path }, repository, Missing, file =>
+            {
+                Drop(workingCopy, file);
+                Command("svn", "add -q --force .", workingCopy);
+                Command("svn", "commit -q -m \"Add " + file + "\"", workingCopy);
+            }, "svn.exe failed with exit code 1");
+        }
+
+        [Fact]
+        public void Mercurial()
+        {
+            Command("hg", "init");
+            Check(path => new MercurialTrigger { ExecutablePath = "/usr/bin/hg", Repository = path }, _folder, Missing, file =>
+            {
+                Drop(_folder, file);
+                Command("hg", "commit -q -A -u Tester -m \"Add " + file + "\"");
+            }, "Could not run process to query trigger state");
+        }
+
+        [Fact]
+        public void Bazaar()
+        {
+            Command("brz", "init -q");
+            Check(path => new BazaarTrigger { ExecutablePath = "/usr/bin/brz", Repository = path }, _folder, Missing, file =>
+            {
+                Drop(_folder, file);
+                Command("brz", "add -q");
+                Command("brz", "commit -q -m \"Add " + file + "\"");
+            }, "The output from Bazaar was not in the format expected");
+        }
+
+        [Fact]
+        public void Perforce()
+        {
+            string depot = Path.Combine(VersionControlTools.Folder("repos/perforce"), "depot", _name);
+            Check(path => new PerforceTrigger { Server = "localhost:1666", Filespec = path }, "//depot/" + _name + "/...", "//depot/missing/...",
+                file => Drop(depot, file), "p4.exe exited with error code 1");
+        }
+
+        [Fact]
+        public void AccuRev()
+        {
+            Check(path => new AccurevTrigger { Depot = path, Stream = "main" }, _folder, Missing,
+                file => Drop(_folder, file), "Accurev.exe returned exit code 1. Unknown depot");
+        }
+
+        [Fact]
+        public void StarTeam()
+        {
+            Check(path => new StarTeamTrigger { Server = "localhost", Port = 49201, Username = "tester", ProjectPath = path }, _folder, Missing,
+                file => Drop(_folder, file), "StarTeam Client failed with exit code 1");
+        }
+
+        [Fact]
+        public void Surround()
+        {
+            Check(path => new SurroundTrigger { Repository = path, Recursive = true }, _folder, Missing,
+                file => Drop(_folder, file), "Surround failed with exit code 1");
+        }
+
+        [Fact]
+        public void Vault()
+        {
+            Check(path => new VaultTrigger { Host = "localhost", Repository = _folder, RepositoryPath = path, Recursive = true }, "$/", "$/missing",
+                file => Drop(_folder, file), "Vault failed due to an error condition");
+        }
+
+        [Fact]
+        public void Plastic()
+        {
+            Directory.CreateDirectory(Path.Combine(_folder, ".plastic"));
+            Directory.CreateDirectory(Missing);
+            Check(path => new PlasticSCMTrigger { ExecutablePath = Tool("cm.exe"), Workspace = path }, _folder, Missing,
+                file => Drop(_folder, file), "is not in a workspace");
+            Directory.Delete(Missing);
+        }
+
+        [Fact]
+        public void SourceSafe()
+        {
+            string project = Path.Combine(VersionControlTools.Folder("repos/sourcesafe"), "data", _name);
+            Directory.CreateDirectory(project);
+            Check(path => new VssTrigger { Username = "admin", Recursive = true, Project = path }, "$/" + _name, "$/missing",
+                file => Drop(project, file), "is not an existing filename or project");
+        }
+
+        [Fact]
+        public void TeamSystem()
+        {
+            string project = Path.Combine(_folder, "Proj");
+            Directory.CreateDirectory(project);
+            Check(path => new VsTsTrigger { ServerName = _folder, SourceControlPath = path, Recursive = true }, "$/Proj", "$/Missing",
+                file => Drop(project, file), "Failed to query history");
+        }
+    }
+}
