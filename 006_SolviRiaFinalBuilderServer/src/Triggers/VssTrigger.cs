@@ -20,6 +20,7 @@ namespace SolviRia.FinalBuilderServer.Triggers
         string _culture;
         [NonSerialized]
         RegistryChanger _regMod;
+        [NonSerialized]
         Regex _validModificationRegex;
         public string Project { get; set; }
         public string Culture

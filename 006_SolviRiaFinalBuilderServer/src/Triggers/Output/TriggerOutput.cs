@@ -227,6 +227,9 @@ namespace SolviRia.FinalBuilderServer.Triggers.Output
            if (!Directory.Exists(subDirectory))
            {
                DirectoryInfo info = Directory.CreateDirectory(subDirectory);  
+               // Builds under the service's own account need no rule for other users (and Mono has no ACLs).
+               if (ServerMain.Instance.IsInteractive)
+                   return Path.Combine(subDirectory, extName);
                NTAccount account = new NTAccount(@"BUILTIN\Users");
                DirectorySecurity sec = info.GetAccessControl();
                sec.AddAccessRule(new FileSystemAccessRule(account, FileSystemRights.ReadAndExecute, InheritanceFlags.ObjectInherit, PropagationFlags.None, AccessControlType.Allow));
