@@ -30,7 +30,7 @@ namespace FinalBuilderServer.Tests
             if (Directory.Exists(DataFolder))
                 Directory.Delete(DataFolder, true);
             Directory.CreateDirectory(ServiceFolder);
-            foreach (string file in Directory.GetFiles(Bin, "*.dll").Concat(Directory.GetFiles(Bin, "*.exe")))
+            foreach (string file in new[] { "*.dll", "*.exe", "*.dll.config", "*.so" }.SelectMany(pattern => Directory.GetFiles(Bin, pattern)))
                 File.Copy(file, Path.Combine(ServiceFolder, Path.GetFileName(file)));
             File.WriteAllText(Exe + ".config", string.Format(
 @"<?xml version='1.0' encoding='utf-8'?>
