@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using SolviRia.FinalBuilderServer.Remoting;
+using SolviRia.FinalBuilderServer.ServerAPI;
+using SolviRia.FinalBuilderServer.ServerAPI.Exceptions;
+using SolviRia.FinalBuilderServer.Triggers;
+
+namespace FinalBuilderServer.Tests.Triggers
+{
+    /// <summary>
+    /// Projects with triggers and conditions on the running build service (IFBServerManager), and
+    /// waits on what the engine records: trigger state and the project log.
+    /// </summary>
+    public abstract class TriggerTestBase : IDisposable
+    {
+        protected const int Polling = 500;
+        protected readonly string Token = ManagementFixture.Login("admin", "admin");
+        private readonly List<string> _projects = new List<string>();
+
+        protected TriggerTestBase()
+        {
+            // A trigger that never fires, polled often: the trigger queue sleeps 10 s when empty.
+            try
+            {
+                Server.GetProject(Token, "Ticker");
+            }
+            catch (ProjectNotFoundException)
+            {
+                AddProject("Ticker");
+                Server.AddTrigger(Token, "Ticker", Scheduled("Never", TriggerFrequency.tfOnceOff, DateTime.MaxValue.AddDays(-1)));
+                _projects.Remove("Ticker");
+            }
+        }
+
+        protected static IFBServerManager Server
+        {
+            get { return BuildServiceFixture.Server; }
+        }
+
+        protected void AddProject(string name)
+        {
+            Server.AddProject(Token, name, "", "Triggers", "/tmp/" + name + ".fbp7", false, true, 10, false, 0, "", "");
+            _projects.Add(name);
+        }
+
+        protected static TimeTrigger Scheduled(string name, TriggerFrequency frequency, DateTime at)
+        {
+            var trigger = new TimeTrigger { Name = name, PollingInterval = Polling, Active = true };
+            trigger.CreateProperties();
+            trigger.Properties[TimeTrigger.cFrequency].AsInteger = (int)frequency;
+            trigger.Properties[TimeTrigger.cStartDateTime].AsDateTime = at;
+            return trigger;
+        }
+
+        protected TriggerDef Trigger(string project, TriggerDef trigger)
+        {
+            return Server.GetTriggerForProject(Token, project, trigger.TriggerID);
+        }
+
+        protected string[] Log(string project)
+        {
+            return Server.GetProjectLogMessages(Token, project, null, 0, 10000).Select(entry => entry.Message).ToArray();
+        }
+
+        /// <summary>Whether the build queue has started a build of the project for the trigger.</summary>
+        protected bool Started(string project, TriggerDef trigger)
+        {
+            return Log(project).Contains(string.Format("Project has been triggered by '[Trigger] {0}'.", trigger.Name));
+        }
+
+        protected static bool WaitUntil(Func<bool> condition, int seconds = 20)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                    return false;
+                Thread.Sleep(200);
+            }
+            return true;
+        }
+
+        public void Dispose()
+        {
+            foreach (string project in _projects)
+                Server.DeleteProject(Token, project);
+        }
+    }
+}
