@@ -1,10 +1,9 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using FinalBuilderServer.Tests.Triggers;
 using SolviRia.FinalBuilderServer.Build.Triggers;
-using SolviRia.FinalBuilderServer.Remoting;
 using SolviRia.FinalBuilderServer.ServerAPI;
 using SolviRia.FinalBuilderServer.Triggers;
 using SolviRia.FinalBuilderServer.Triggers.Output;
@@ -15,12 +14,11 @@ namespace FinalBuilderServer.Tests.VersionControl
     /// <summary>
     /// Each version-control trigger on the running build service, against a repository made here: a
     /// file that only the exclude filter covers fires nothing, a change fires a build whose trigger
-    /// output lists the changed file, and a second trigger on a wrong repository path logs its error.
+    /// output lists the changed file, and the trigger on a wrong repository path logs its error.
     /// </summary>
     [Collection("Services")]
-    public class VersionControlTriggerTests : IDisposable
+    public class VersionControlTriggerTests : TriggerTestBase
     {
-        private readonly string _token = ManagementFixture.Login("admin", "admin");
         private readonly string _name = "Repo" + Guid.NewGuid().ToString("N").Substring(0, 8);
         private readonly string _folder;
 
@@ -28,16 +26,6 @@ namespace FinalBuilderServer.Tests.VersionControl
         {
             _folder = Path.Combine(BuildServiceFixture.DataFolder, "vcs", _name);
             Directory.CreateDirectory(_folder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_folder, true);
-        }
-
-        private static IFBServerManager Server
-        {
-            get { return BuildServiceFixture.Server; }
         }
 
         private static string Tool(string name)
@@ -59,20 +47,9 @@ namespace FinalBuilderServer.Tests.VersionControl
             return path;
         }
 
-        private static void WaitUntil(Func<bool> condition, string what)
+        private bool Logged(string project, string text)
         {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(40), "timed out waiting for " + what);
-                Thread.Sleep(200);
-            }
-        }
-
-        private string Log(string project)
-        {
-            return string.Join("\n", Server.GetProjectLogFileNames(_token, project)
-                .SelectMany(file => Server.GetProjectLogMessages(_token, project, file, 0, 1000)).Select(entry => entry.Message));
+            return Log(project).Any(message => message.Contains(text));
         }
 
         private BuildHistoryDef[] Builds(string project)
@@ -83,7 +60,7 @@ namespace FinalBuilderServer.Tests.VersionControl
         private static T Watch<T>(T trigger, string name) where T : BaseVersionControlTrigger
         {
             trigger.Name = name;
-            trigger.PollingInterval = 1000;
+            trigger.PollingInterval = Polling;
             trigger.ExcludeFiles = "*.log";
             trigger.VerboseLogging = true;
             trigger.Active = true;
@@ -91,32 +68,35 @@ namespace FinalBuilderServer.Tests.VersionControl
         }
 
         /// <summary>
-        /// Adds a project with the trigger and the trigger on the wrong path, commits a file the
-        /// filter excludes, then a change; checks the build, its trigger output and the error.
+        /// Adds a project with the trigger, commits a file the filter excludes, then a change, and
+        /// checks the build and its trigger output; then the trigger on the wrong path and its error.
         /// </summary>
         private void Check<T>(Func<string, T> trigger, string repository, string wrongPath, Action<string> commit, string error) where T : BaseVersionControlTrigger
         {
-            string project = "VersionControl " + typeof(T).Name;
-            string file = Path.Combine(_folder, "build.fbp7");
+            string project = "Vcs" + typeof(T).Name, file = _folder + ".fbp7";
             File.WriteAllText(file, "action Compile\n");
-            Server.AddProject(_token, project, "", "Triggers", file, false, true, 10, false, 0, "", "");
+            Server.AddProject(Token, project, "", "Triggers", file, false, true, 10, false, 0, "", "");
             try
             {
-                Server.AddTrigger(_token, project, Watch(trigger(repository), "Watch"));
-                Server.AddTrigger(_token, project, Watch(trigger(wrongPath), "Wrong"));
+                T watch = Watch(trigger(repository), "Watch");
+                Server.AddTrigger(Token, project, watch);
                 commit("notes.log");
-                WaitUntil(() => Log(project).Contains("which were all excluded"), "the excluded file");
+                Assert.True(WaitUntil(() => Logged(project, "which were all excluded")), "the excluded file was not seen");
                 Assert.Empty(Builds(project));
                 commit("src/Main.cs");
-                WaitUntil(() => Builds(project).Length > 0, "a build");
+                Assert.True(WaitUntil(() => Builds(project).Length > 0 && !Server.GetProject(Token, project).IsRunning), "no build");
                 FileModificationItem[] items = Server.GetTriggerOutputFromLog(project, Builds(project).Last().BuildID);
                 Assert.Contains(items, item => item.Name.EndsWith("src/Main.cs"));
                 Assert.DoesNotContain(items, item => item.Name.EndsWith(".log"));
-                WaitUntil(() => Log(project).Contains(error), "the error of the wrong path");
+                // One trigger at a time: Mono's file registry, where most of them find their client, is
+                // not safe for use from two threads.
+                Server.DeleteTrigger(Token, project, watch.TriggerID);
+                Server.AddTrigger(Token, project, Watch(trigger(wrongPath), "Wrong"));
+                Assert.True(WaitUntil(() => Logged(project, error)), "no error");
             }
             finally
             {
-                Server.DeleteProject(_token, project);
+                Server.DeleteProject(Token, project);
             }
         }
 
@@ -187,15 +167,23 @@ namespace FinalBuilderServer.Tests.VersionControl
         [Fact]
         public void AccuRev()
         {
-            Check(path => new AccurevTrigger { Depot = path, Stream = "main" }, _folder, Missing,
-                file => Drop(_folder, file), "Accurev.exe returned exit code 1. Unknown depot");
+            // The trigger asks for the history from 2 s after its last check.
+            Check(path => new AccurevTrigger { Depot = path, Stream = "main" }, _folder, Missing, file =>
+            {
+                Thread.Sleep(2000);
+                Drop(_folder, file);
+            }, "Accurev.exe returned exit code 1. Unknown depot");
         }
 
         [Fact]
         public void StarTeam()
         {
-            Check(path => new StarTeamTrigger { Server = "localhost", Port = 49201, Username = "tester", ProjectPath = path }, _folder, Missing,
-                file => Drop(_folder, file), "StarTeam Client failed with exit code 1");
+            // History dates are to the second, and the trigger takes those after its last check.
+            Check(path => new StarTeamTrigger { Server = "localhost", Port = 49201, Username = "tester", ProjectPath = path }, _folder, Missing, file =>
+            {
+                Thread.Sleep(1000);
+                Drop(_folder, file);
+            }, "StarTeam Client failed with exit code 1");
         }
 
         [Fact]
@@ -229,6 +217,8 @@ namespace FinalBuilderServer.Tests.VersionControl
             Directory.CreateDirectory(project);
             Check(path => new VssTrigger { Username = "admin", Recursive = true, Project = path }, "$/" + _name, "$/missing",
                 file => Drop(project, file), "is not an existing filename or project");
+            // ss.exe ran with its UI language switched in the user's hive of Mono's file registry.
+            Assert.True(Directory.Exists(VersionControlTools.Folder("registry/Users/" + Environment.UserName.ToLowerInvariant() + "/software/microsoft/sourcesafe")));
         }
 
         [Fact]
