@@ -81,22 +81,22 @@ namespace FinalBuilderServer.Tests.Triggers
         [Fact]
         public void ProjectQueuedConditionDiscardsASecondBuildOfTheProject()
         {
-            AddProject("Queued");
-            Server.AddCondition(Token, "Queued", Condition<ProjectQueuedCondition>(ConditionAction.Discard, "*"));
+            AddProject("QueuedByCondition");
+            Server.AddCondition(Token, "QueuedByCondition", Condition<ProjectQueuedCondition>(ConditionAction.Discard, "*"));
             RunProcessTrigger first = Once("First");
             first.TriggerDelay = 5;
-            Server.AddTrigger(Token, "Queued", first);
-            Assert.True(WaitUntil(() => Server.IsProjectQueued("Queued")));
+            Server.AddTrigger(Token, "QueuedByCondition", first);
+            Assert.True(WaitUntil(() => Server.IsProjectQueued("QueuedByCondition")));
 
             RunProcessTrigger second = Once("Second");
-            Server.AddTrigger(Token, "Queued", second);
+            Server.AddTrigger(Token, "QueuedByCondition", second);
 
-            Assert.True(WaitUntil(() => Held("Queued")));
-            Assert.True(Trigger("Queued", second).LastTriggered.HasValue);
-            Assert.Single(Server.GetQueuedBuilds(new SolviRia.FinalBuilderServer.Management.Authentication.ClientAuthentication(Token)), item => item.ProjectId == Server.GetProject(Token, "Queued").ProjectID);
-            Server.ReevaluateQueueItem(Server.GetNextBuildQueueItem("Queued"));
-            Assert.True(WaitUntil(() => Started("Queued", first)));
-            Assert.False(Started("Queued", second));
+            Assert.True(WaitUntil(() => Held("QueuedByCondition")));
+            Assert.True(Trigger("QueuedByCondition", second).LastTriggered.HasValue);
+            Assert.Single(Server.GetQueuedBuilds(new SolviRia.FinalBuilderServer.Management.Authentication.ClientAuthentication(Token)), item => item.ProjectId == Server.GetProject(Token, "QueuedByCondition").ProjectID);
+            Server.ReevaluateQueueItem(Server.GetNextBuildQueueItem("QueuedByCondition"));
+            Assert.True(WaitUntil(() => Started("QueuedByCondition", first)));
+            Assert.False(Started("QueuedByCondition", second));
         }
     }
 }
