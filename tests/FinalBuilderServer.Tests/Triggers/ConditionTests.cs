@@ -79,24 +79,71 @@ namespace FinalBuilderServer.Tests.Triggers
         }
 
         [Fact]
+        public void LastResultConditionQueuesTheBuildWhileTheOtherProjectIsBroken()
+        {
+            AddProject("Dependency", "fail Broken");
+            AddProject("Dependent");
+            Server.StartProject(Token, "Dependency", false);
+            Assert.True(WaitUntil(() => Built("Dependency") != null));
+            var condition = Condition<LastResultCondition>(ConditionAction.Queue, "*");
+            condition.ProjectId = Id("Dependency");
+            condition.RequiredResult = false;
+            Server.AddCondition(Token, "Dependent", condition);
+            RunProcessTrigger trigger = Once("Once");
+            Server.AddTrigger(Token, "Dependent", trigger);
+
+            Assert.True(WaitUntil(() => Log("Dependent").Contains("Build condition has not been satisfied - 'Do not start when Dependency's last build result was a failure.'")));
+            Assert.False(Started("Dependent", trigger));
+
+            File.WriteAllText(Path.Combine(BuildServiceFixture.DataFolder, "Dependency.fbp7"), "action Compile");
+            Server.StartProject(Token, "Dependency", false);
+            Assert.True(WaitUntil(() => Built("Dependency") != null && Built("Dependency").RunStatus));
+            Server.ReevaluateQueueItem(Server.GetNextBuildQueueItem("Dependent"));
+            Assert.True(WaitUntil(() => Started("Dependent", trigger)));
+        }
+
+        [Fact]
+        public void ConcurrencyConditionDiscardsTheBuildWhileAnotherProjectRuns()
+        {
+            AddProject("Running", "wait 5");
+            AddProject("Concurrent");
+            var condition = Condition<ConcurrencyCondition>(ConditionAction.Discard, "*");
+            condition.Projects.Add(Id("Running"));
+            Server.AddCondition(Token, "Concurrent", condition);
+            Server.StartProject(Token, "Running", false);
+            Assert.True(Server.GetProject(Token, "Running").IsRunning);
+            RunProcessTrigger whileRunning = Once("While running");
+            Server.AddTrigger(Token, "Concurrent", whileRunning);
+
+            Assert.True(WaitUntil(() => Held("Concurrent")));
+            Assert.False(Server.IsProjectQueued("Concurrent"));
+
+            Assert.True(WaitUntil(() => Built("Running") != null));
+            RunProcessTrigger afterwards = Once("Afterwards");
+            Server.AddTrigger(Token, "Concurrent", afterwards);
+            Assert.True(WaitUntil(() => Started("Concurrent", afterwards)));
+            Assert.False(Started("Concurrent", whileRunning));
+        }
+
+        [Fact]
         public void ProjectQueuedConditionDiscardsASecondBuildOfTheProject()
         {
-            AddProject("Queued");
-            Server.AddCondition(Token, "Queued", Condition<ProjectQueuedCondition>(ConditionAction.Discard, "*"));
+            AddProject("QueuedTwice");
+            Server.AddCondition(Token, "QueuedTwice", Condition<ProjectQueuedCondition>(ConditionAction.Discard, "*"));
             RunProcessTrigger first = Once("First");
             first.TriggerDelay = 5;
-            Server.AddTrigger(Token, "Queued", first);
-            Assert.True(WaitUntil(() => Server.IsProjectQueued("Queued")));
+            Server.AddTrigger(Token, "QueuedTwice", first);
+            Assert.True(WaitUntil(() => Server.IsProjectQueued("QueuedTwice")));
 
             RunProcessTrigger second = Once("Second");
-            Server.AddTrigger(Token, "Queued", second);
+            Server.AddTrigger(Token, "QueuedTwice", second);
 
-            Assert.True(WaitUntil(() => Held("Queued")));
-            Assert.True(Trigger("Queued", second).LastTriggered.HasValue);
-            Assert.Single(Server.GetQueuedBuilds(new SolviRia.FinalBuilderServer.Management.Authentication.ClientAuthentication(Token)), item => item.ProjectId == Server.GetProject(Token, "Queued").ProjectID);
-            Server.ReevaluateQueueItem(Server.GetNextBuildQueueItem("Queued"));
-            Assert.True(WaitUntil(() => Started("Queued", first)));
-            Assert.False(Started("Queued", second));
+            Assert.True(WaitUntil(() => Held("QueuedTwice")));
+            Assert.True(Trigger("QueuedTwice", second).LastTriggered.HasValue);
+            Assert.Single(Server.GetQueuedBuilds(new SolviRia.FinalBuilderServer.Management.Authentication.ClientAuthentication(Token)), item => item.ProjectId == Server.GetProject(Token, "QueuedTwice").ProjectID);
+            Server.ReevaluateQueueItem(Server.GetNextBuildQueueItem("QueuedTwice"));
+            Assert.True(WaitUntil(() => Started("QueuedTwice", first)));
+            Assert.False(Started("QueuedTwice", second));
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
+using SolviRia.FinalBuilderServer.Build.Log_Manager;
 using SolviRia.FinalBuilderServer.Remoting;
 using SolviRia.FinalBuilderServer.ServerAPI;
 using SolviRia.FinalBuilderServer.ServerAPI.Exceptions;
@@ -39,10 +41,25 @@ namespace FinalBuilderServer.Tests.Triggers
             get { return BuildServiceFixture.Server; }
         }
 
-        protected void AddProject(string name)
+        /// <summary>Adds a project whose build tool file (FBCMD stand-in) holds the lines, by default one action.</summary>
+        protected void AddProject(string name, params string[] lines)
         {
-            Server.AddProject(Token, name, "", "Triggers", "/tmp/" + name + ".fbp7", false, true, 10, false, 0, "", "");
+            string file = Path.Combine(BuildServiceFixture.DataFolder, name + ".fbp7");
+            File.WriteAllLines(file, lines.Length > 0 ? lines : new[] { "action Compile" });
+            Server.AddProject(Token, name, "", "Triggers", file, false, true, 10, false, 0, "", "");
             _projects.Add(name);
+        }
+
+        protected string Id(string project)
+        {
+            return Server.GetProject(Token, project).ProjectID;
+        }
+
+        /// <summary>The project's last build once it has ended, else null.</summary>
+        protected BuildHistoryDef Built(string project)
+        {
+            Subset<BuildHistoryDef> builds = Server.GetBuildHistory(project, false, 1, 1);
+            return builds.Count > 0 && !Server.GetProject(Token, project).IsRunning ? builds.Items.Single() : null;
         }
 
         protected static TimeTrigger Scheduled(string name, TriggerFrequency frequency, DateTime at)

@@ -4,6 +4,7 @@ using System.Linq;
 using SolviRia.FinalBuilderServer.Scripting;
 using SolviRia.FinalBuilderServer.ServerAPI;
 using SolviRia.FinalBuilderServer.Triggers;
+using SolviRia.FinalBuilderServer.Triggers.Output;
 using Xunit;
 
 namespace FinalBuilderServer.Tests.Triggers
@@ -56,6 +57,29 @@ namespace FinalBuilderServer.Tests.Triggers
         }
 
         [Fact]
+        public void ProjectCompletionTriggerFiresWhenTheOtherProjectSucceedsOnly()
+        {
+            AddProject("Upstream");
+            AddProject("UpstreamBroken", "fail Broken");
+            AddProject("Downstream");
+            var afterGood = new ProjectCompletionTrigger { Name = "After Upstream", ProjectID = Id("Upstream"), CompletionType = ProjectCompletionType.Success, PollingInterval = Polling, Active = true };
+            var afterBroken = new ProjectCompletionTrigger { Name = "After UpstreamBroken", ProjectID = Id("UpstreamBroken"), CompletionType = ProjectCompletionType.Success, PollingInterval = Polling, Active = true };
+            Server.AddTrigger(Token, "Downstream", afterBroken);
+            Server.AddTrigger(Token, "Downstream", afterGood);
+
+            Server.StartProject(Token, "UpstreamBroken", false);
+            Server.StartProject(Token, "Upstream", false);
+
+            Assert.True(WaitUntil(() => Started("Downstream", afterGood)));
+            Assert.True(WaitUntil(() => Built("UpstreamBroken") != null));
+            Assert.False(Built("UpstreamBroken").RunStatus);
+            System.Threading.Thread.Sleep(4 * Polling);
+            Assert.Null(Trigger("Downstream", afterBroken).LastTriggered);
+            Assert.True(WaitUntil(() => Built("Downstream") != null));
+            Assert.True(Built("Downstream").RunStatus);
+        }
+
+        [Fact]
         public void RunProcessTriggerFiresOnItsExitCodeOrOutputOnly()
         {
             AddProject("RunProcess");
@@ -86,7 +110,7 @@ namespace FinalBuilderServer.Tests.Triggers
                     "result = Context.ExecuteProgram('/bin/sh', '" + folder + "', '-c \"cat flag\"')",
                     "print('flag says %s' % result.StdOut.strip())",
                     "if result.ExitCode == 0:",
-                    "    Context.AddTriggerOutputMessage(result.StdOut)",
+                    "    Context.AddFileModificationItem('src/main.c', 'Modified', 'alice', result.StdOut, 'File', '42')",
                     "    Context.SetTriggered()")
             };
             Server.AddTrigger(Token, "Script", script);
@@ -97,6 +121,11 @@ namespace FinalBuilderServer.Tests.Triggers
             File.WriteAllText(Path.Combine(folder, "flag"), "go");
             Assert.True(WaitUntil(() => Started("Script", script)));
             Assert.Contains("[Information] flag says go", ((ScriptBasedTrigger)Trigger("Script", script)).DebuggingMessages);
+            // The build gets the trigger's file list (-*C file) and logs it.
+            Assert.True(WaitUntil(() => Built("Script") != null));
+            FileModificationItem item = Server.GetTriggerOutputFromLog("Script", Built("Script").BuildID).Single();
+            Assert.Equal("src/main.c", item.Name);
+            Assert.Equal("alice", item.Attributes[FileModificationItemAttribute.User]);
         }
 
         [Fact]

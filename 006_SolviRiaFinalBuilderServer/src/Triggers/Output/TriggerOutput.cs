@@ -227,6 +227,8 @@ namespace SolviRia.FinalBuilderServer.Triggers.Output
            if (!Directory.Exists(subDirectory))
            {
                DirectoryInfo info = Directory.CreateDirectory(subDirectory);  
+               // With UseServiceCredentials the build tool runs as this service's own account.
+               if (ServerMain.Instance.IsInteractive) return Path.Combine(subDirectory, extName);
                NTAccount account = new NTAccount(@"BUILTIN\Users");
                DirectorySecurity sec = info.GetAccessControl();
                sec.AddAccessRule(new FileSystemAccessRule(account, FileSystemRights.ReadAndExecute, InheritanceFlags.ObjectInherit, PropagationFlags.None, AccessControlType.Allow));
