@@ -55,6 +55,10 @@ printf '<values>\n<value name="Directory"\ntype="string">%s</value>\n</values>\n
 # SMTP sink (messages printed to smtp.log) and the update-site stand-in the build service's UpdateURL names.
 start smtp 2525 python3 -u -W ignore -m smtpd -n -c DebuggingServer 127.0.0.1:2525
 start updates 59050 python3 -m http.server 59050 --bind 127.0.0.1 --directory "$ROOT/stubs/UpdateSite"
+# Version-control clients the triggers find (stand-ins, Git, Mono registry keys), Perforce depot and
+# SourceSafe database under ./run; Breezy loads the stand-in of its XML log plug-in.
+"$ROOT/stubs/VersionControlClients/setup.sh" "$RUN"
+export P4ROOT="$RUN/repos/perforce" BRZ_PLUGIN_PATH="$ROOT/stubs/BzrXmlOutput"
 start build 59030 mono "$ROOT/010_SolviRiaFinalBuilderServerBuildS/$BIN/SolviRia.FinalBuilderServer.BuildService.exe" -console
 start web 59040 fastcgi-mono-server4 --applications=/:"$ROOT/005_SolviRiaFinalBuilderServerWeb/src" --socket=tcp:127.0.0.1:59040
 mkdir -p "$RUN/nginx"
