@@ -14,7 +14,7 @@ namespace AjaxControlToolkit
         public string HeaderText { get; set; }
     }
 
-    [ParseChildren(typeof(TabPanel), DefaultProperty = "Tabs")]
+    [ParseChildren(false)]
     public class TabContainer : WebControl, IPostBackEventHandler
     {
         private readonly List<TabPanel> _tabs = new List<TabPanel>();
@@ -32,16 +32,14 @@ namespace AjaxControlToolkit
             set { ViewState["ActiveTabIndex"] = value; }
         }
 
-        protected override void CreateChildControls()
+        protected override void AddParsedSubObject(object obj)
         {
-            foreach (TabPanel tab in _tabs)
+            var tab = obj as TabPanel;
+            if (tab != null)
+            {
+                _tabs.Add(tab);
                 Controls.Add(tab);
-        }
-
-        protected override void OnInit(EventArgs e)
-        {
-            EnsureChildControls();
-            base.OnInit(e);
+            }
         }
 
         public void RaisePostBackEvent(string eventArgument)

@@ -107,7 +107,8 @@ namespace LogService
                 case "GetBuildLogRow":
                     return Xml(build.Rows.Single(r => r.Id == p("RowID")).ToDef(build));
                 case "GetBuildLogAsXML":
-                    return Rows(build, build.Rows);
+                    // The whole log, texts plain, for the server's static (XSLT) view.
+                    return Xml(build.Rows.Select(r => { BuildLogRowDef row = r.ToDef(build); row.Text = r.Text; return row; }).ToArray());
                 case "GetMetricCategories":
                     var categories = new MetricCategories();
                     categories.AddRange(Builds(projectId, false).SelectMany(b => b.Metrics).Select(m => m.Category).Distinct());

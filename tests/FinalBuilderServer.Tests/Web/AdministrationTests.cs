@@ -26,7 +26,7 @@ namespace FinalBuilderServer.Tests.Web
         private const string P = "ctl00$ContentPlaceHolderMain$";
 
         /// <summary>A browser session: follows redirects, posts a page's whole form back to its action.</summary>
-        private sealed class Browser
+        internal sealed class Browser
         {
             private readonly CookieContainer _cookies = new CookieContainer();
             public string Page;

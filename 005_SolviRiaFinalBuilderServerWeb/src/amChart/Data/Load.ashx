@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="SolviRia.FinalBuilderServer.Web.amChart.Data.Load" %>
