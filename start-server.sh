@@ -3,8 +3,9 @@
 # ./run (the services' configs name the data folder "Data", relative to it):
 #   management service (003, WCF from port 59020), log service stand-in (named pipes
 #   FBServer7.Log/FBServer7.Nexus), build service (010, remoting port 59030), which runs the FBCMD
-#   stand-in from the folder registered in ./run/registry (MONO_REGISTRY_PATH), and the
-#   web site (005) in Mono's FastCGI server (port 59040) behind nginx (http://127.0.0.1:8080/).
+#   stand-in from the folder registered in ./run/registry (MONO_REGISTRY_PATH), the
+#   web site (005) in Mono's FastCGI server (port 59040) behind nginx (http://127.0.0.1:8080/),
+#   an SMTP sink (port 2525) and the update-site stand-in (port 59050).
 #   The named pipes live in ./run/tmp (TMPDIR), so checkouts running side by side keep to their own.
 # "./start-server.sh stop" stops them.
 set -e
@@ -51,6 +52,9 @@ export MONO_REGISTRY_PATH="$RUN/registry"
 KEY="$MONO_REGISTRY_PATH/LocalMachine/software/rentarel/finalbuilder/7.0"
 mkdir -p "$KEY"
 printf '<values>\n<value name="Directory"\ntype="string">%s</value>\n</values>\n' "$ROOT/stubs/FBCMD/$BIN" > "$KEY/values.xml"
+# SMTP sink (messages printed to smtp.log) and the update-site stand-in the build service's UpdateURL names.
+start smtp 2525 python3 -u -W ignore -m smtpd -n -c DebuggingServer 127.0.0.1:2525
+start updates 59050 python3 -m http.server 59050 --bind 127.0.0.1 --directory "$ROOT/stubs/UpdateSite"
 start build 59030 mono "$ROOT/010_SolviRiaFinalBuilderServerBuildS/$BIN/SolviRia.FinalBuilderServer.BuildService.exe" -console
 start web 59040 fastcgi-mono-server4 --applications=/:"$ROOT/005_SolviRiaFinalBuilderServerWeb/src" --socket=tcp:127.0.0.1:59040
 mkdir -p "$RUN/nginx"
