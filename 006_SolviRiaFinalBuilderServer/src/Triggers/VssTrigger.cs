@@ -203,10 +203,10 @@ namespace SolviRia.FinalBuilderServer.Triggers
             {
                 if (_regMod == null)
                 {
-                    // The key sits under the impersonated user's name in HKEY_USERS (Mono has no SIDs), so the UI
+                    // The key sits under the impersonated user's SID in HKEY_USERS (its name on Mono, whose identities have no SID), so the UI
                     // language is changed for the account ss.exe runs as. The changer is kept
                     // across runs so Revert can restore the prior value.
-                    _regMod = new RegistryChanger(Microsoft.Win32.Registry.Users, winid.Name + @"\Software\Microsoft\Sourcesafe", "UILanguage", Microsoft.Win32.RegistryValueKind.DWord);
+                    _regMod = new RegistryChanger(Microsoft.Win32.Registry.Users, (Environment.OSVersion.Platform == PlatformID.Unix ? winid.Name : winid.User.Value) + @"\Software\Microsoft\Sourcesafe", "UILanguage", Microsoft.Win32.RegistryValueKind.DWord);
                 }
                 // 1033 is the English (US) locale ID; history output is parsed expecting English
                 // change words.
