@@ -62,12 +62,14 @@ namespace FinalBuilderServer.Configuration.Web.Handlers
             // radioButtonCreateNewVirtualDirectory
             // 
             this.radioButtonCreateNewVirtualDirectory.AutoSize = true;
+            this.radioButtonCreateNewVirtualDirectory.Enabled = false;
             this.radioButtonCreateNewVirtualDirectory.Location = new System.Drawing.Point(4, 168);
             this.radioButtonCreateNewVirtualDirectory.Name = "radioButtonCreateNewVirtualDirectory";
             this.radioButtonCreateNewVirtualDirectory.Size = new System.Drawing.Size(156, 17);
             this.radioButtonCreateNewVirtualDirectory.TabIndex = 2;
             this.radioButtonCreateNewVirtualDirectory.Text = "Create new Virtual Directory";
             this.radioButtonCreateNewVirtualDirectory.UseVisualStyleBackColor = true;
+            this.radioButtonCreateNewVirtualDirectory.Visible = false;
             // 
             // labelCreateNewSite
             // 
@@ -101,6 +103,7 @@ namespace FinalBuilderServer.Configuration.Web.Handlers
             this.labelCreateNewVirtualDirectory.Size = new System.Drawing.Size(378, 65);
             this.labelCreateNewVirtualDirectory.TabIndex = 5;
             this.labelCreateNewVirtualDirectory.Text = resources.GetString("labelCreateNewVirtualDirectory.Text");
+            this.labelCreateNewVirtualDirectory.Visible = false;
             // 
             // IIS7WizardPageSelectConfiguration
             // 

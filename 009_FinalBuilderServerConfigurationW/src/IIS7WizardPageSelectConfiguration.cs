@@ -50,7 +50,7 @@ namespace FinalBuilderServer.Configuration.Web.Handlers
                 data.SetValue("ConfigurationType", IISConfigurationType.NewApplication);
 
             else
-                data.SetValue("ConfigurationType", IISConfigurationType.NewVirtualDirectory);
+                data.SetValue("ConfigurationType", IISConfigurationType.NewApplication);
 
 
         }

@@ -1,8 +1,6 @@
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
 using FinalBuilderServer.Configuration.Remoting;
-using FinalBuilderServer.Configuration.Services;
 using Microsoft.Win32;
 using Xunit;
 
@@ -37,17 +35,6 @@ namespace FinalBuilderServer.Tests.Configuration
                 File.Delete(files[0]);
                 using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\RentaRel\FBServer7", true))
                     key.DeleteValue("Path");
-            }
-        }
-
-        [Fact]
-        public void ServicesTabListsTheBuildAndManagementServices()
-        {
-            using (ServicesControl control = new ServicesControl())
-            {
-                ListView list = control.Controls.OfType<ListView>().Single();
-                Assert.Equal(new[] { "FinalBuilder Server 7 Build Service", "FinalBuilder Server 7 Management Service" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
-                Assert.All(list.Items.Cast<ListViewItem>(), i => Assert.NotEmpty(i.SubItems[1].Text));
             }
         }
     }

@@ -54,18 +54,18 @@ namespace FinalBuilderServer.Tests.Configuration
         }
 
         [Fact]
-        public void VirtualDirectoryIsAddedToAnExistingApplicationAndRemovedAlone()
+        public void ApplicationIsAddedToAnExistingSiteAndRemovedAlone()
         {
-            string path = Path.Combine(ConfigurationFixture.Folder, "vdir");
-            IWebConfigurationHandler handler = RunWizard("ConfigurationType", IISConfigurationType.NewVirtualDirectory, "Name", "FBServer7", "Path", path,
-                "Site", new FinalBuilderServer.Configuration.Site(1, "Default Web Site"), "Application", "/");
+            string path = Path.Combine(ConfigurationFixture.Folder, "app");
+            IWebConfigurationHandler handler = RunWizard("ConfigurationType", IISConfigurationType.NewApplication, "Name", "FBServer7", "Path", path,
+                "Site", new FinalBuilderServer.Configuration.Site(1, "Default Web Site"));
 
             handler.Create();
-            Assert.Equal(path, new ServerManager().Sites["Default Web Site"].Applications["/"].VirtualDirectories["/FBServer7"].PhysicalPath);
+            Assert.Equal(path, new ServerManager().Sites["Default Web Site"].Applications["/FBServer7"].VirtualDirectories[0].PhysicalPath);
             Assert.Equal(String.Format("http://{0}:80/FBServer7/Default.aspx", Environment.MachineName), handler.GetUrl());
 
             handler.Delete();
-            Assert.Null(new ServerManager().Sites["Default Web Site"].Applications["/"].VirtualDirectories["/FBServer7"]);
+            Assert.Null(new ServerManager().Sites["Default Web Site"].Applications["/FBServer7"]);
             Assert.NotNull(new ServerManager().Sites["Default Web Site"]);
         }
 

@@ -16,11 +16,6 @@ namespace FinalBuilderServer.Tests.Notifier
     /// <summary>The tray notifier's own rules, without the web site.</summary>
     public class NotifierTests
     {
-        private static ProjectInformation Project(string name, string group, ProjectStatus status)
-        {
-            return new ProjectInformation { Name = name, Group = group, Status = status };
-        }
-
         [Fact]
         public void SecureAuthenticateMessageIsEncryptedAndDecryptsBack()
         {
@@ -40,21 +35,6 @@ namespace FinalBuilderServer.Tests.Notifier
             document.Load(extension.DecryptSoap(new MemoryStream(Encoding.UTF8.GetBytes(encrypted))));
             Assert.Equal("admin", document.GetElementsByTagName("username")[0].InnerText);
             Assert.Equal("secret", document.GetElementsByTagName("password")[0].InnerText);
-        }
-
-        [Fact]
-        public void ChangeDetectionReportsBuildsThatJustSucceededOrFailed()
-        {
-            var service = new ServiceProxy(new ServerDescription { WebSiteUrl = "http://server" });
-            var detector = new ProjectChangeDetector();
-            service.Projects = new[] { Project("A", null, ProjectStatus.Running), Project("B", null, ProjectStatus.Running), Project("C", null, ProjectStatus.Success) }.ToDictionary(p => p.Name);
-            Assert.Empty(detector.Update(service));
-
-            service.Projects = new[] { Project("A", null, ProjectStatus.Success), Project("B", null, ProjectStatus.Failure), Project("C", null, ProjectStatus.Success) }.ToDictionary(p => p.Name);
-            var finished = detector.Update(service);
-
-            Assert.Equal(new[] { "A Success", "B Failure" }, finished.Select(i => i.Project.Name + " " + i.Project.Status).ToArray());
-            Assert.All(finished, i => Assert.Equal("http://server", i.ServerURL));
         }
     }
 

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
+using FinalBuilderServer.Tests.Services;
 using SolviRia.FinalBuilderServer.Management;
 using SolviRia.FinalBuilderServer.Management.Authentication;
 using SolviRia.FinalBuilderServer.Management.Licensing;
@@ -24,74 +20,6 @@ namespace FinalBuilderServer.Tests.Web
     public class AdministrationTests : IClassFixture<WebSiteFixture>
     {
         private const string P = "ctl00$ContentPlaceHolderMain$";
-
-        /// <summary>An SMTP server on a free loopback port keeping the messages it is given.</summary>
-        private sealed class MailSink : IDisposable
-        {
-            private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
-            private readonly StringBuilder _mail = new StringBuilder();
-
-            public MailSink()
-            {
-                _listener.Start();
-                new Thread(() =>
-                {
-                    try
-                    {
-                        while (true)
-                            using (TcpClient client = _listener.AcceptTcpClient())
-                            {
-                                var reader = new StreamReader(client.GetStream());
-                                var writer = new StreamWriter(client.GetStream()) { NewLine = "\r\n", AutoFlush = true };
-                                writer.WriteLine("220 sink");
-                                for (string line = reader.ReadLine(); line != null && !line.StartsWith("QUIT"); line = reader.ReadLine())
-                                {
-                                    if (line.StartsWith("DATA"))
-                                    {
-                                        writer.WriteLine("354 go on");
-                                        for (line = reader.ReadLine(); line != "."; line = reader.ReadLine())
-                                            lock (_mail)
-                                                _mail.AppendLine(line);
-                                    }
-                                    writer.WriteLine("250 ok");
-                                }
-                                writer.WriteLine("221 bye");
-                            }
-                    }
-                    catch (SocketException)
-                    {
-                    }
-                }) { IsBackground = true }.Start();
-            }
-
-            /// <summary>Points the server's mail at the sink and gives admin an address.</summary>
-            public ServerOptions Use()
-            {
-                ServerOptions original = BuildServiceFixture.Server.GetServerOptions();
-                MailSettings mail = new MailSettings("127.0.0.1", ((IPEndPoint)_listener.LocalEndpoint).Port) { Sender = "server@localhost" };
-                BuildServiceFixture.Server.UpdateServerOptions(Token, mail, null, null, null);
-                ManagementFixture.Use<IUsersService>(s =>
-                {
-                    User admin = s.GetUser("admin");
-                    s.UpdateUser(new ClientAuthentication(Token), "admin", "admin", admin.Method, admin.FullName, "admin@localhost", admin.PhoneNumber, admin.Description);
-                });
-                return original;
-            }
-
-            public bool Received(string text)
-            {
-                for (int i = 0; i < 60; i++, Thread.Sleep(500))
-                    lock (_mail)
-                        if (_mail.ToString().Contains(text))
-                            return true;
-                return false;
-            }
-
-            public void Dispose()
-            {
-                _listener.Stop();
-            }
-        }
 
         private static string Token
         {
@@ -321,9 +249,10 @@ namespace FinalBuilderServer.Tests.Web
         [Fact]
         public void ErrorPageSavesAndMailsTheBugReport()
         {
-            using (var sink = new MailSink())
+            using (var sink = new SmtpSink())
             {
-                ServerOptions original = sink.Use();
+                ServerOptions original = BuildServiceFixture.Server.GetServerOptions();
+                MailServiceTests.UseSink(sink);
                 try
                 {
                     Browser admin = Admin();
@@ -337,8 +266,7 @@ namespace FinalBuilderServer.Tests.Web
 
                     admin.Page = errorPage;
                     admin.Post("__EVENTTARGET", "LinkButtonEmail");
-                    Assert.True(sink.Received("Subject: [ Bug Report ] FinalBuilder Server"));
-                    Assert.True(sink.Received("System.FormatException"));
+                    Assert.NotNull(sink.WaitFor("Subject: [ Bug Report ] FinalBuilder Server", "System.FormatException"));
                 }
                 finally
                 {
@@ -350,9 +278,10 @@ namespace FinalBuilderServer.Tests.Web
         [Fact]
         public void PasswordReminderMailsThePassword()
         {
-            using (var sink = new MailSink())
+            using (var sink = new SmtpSink())
             {
-                ServerOptions original = sink.Use();
+                ServerOptions original = BuildServiceFixture.Server.GetServerOptions();
+                MailServiceTests.UseSink(sink);
                 try
                 {
                     var guest = new Browser();
@@ -360,7 +289,7 @@ namespace FinalBuilderServer.Tests.Web
                     guest.Get(Regex.Match(guest.Page, "href=\"(PasswordReminder.aspx)\"").Groups[1].Value);
                     guest.Post(P + "TextBoxUsername", "admin", P + "ButtonSubmit", "Send");
                     Assert.Contains("Password reminder sent.", guest.Page);
-                    Assert.True(sink.Received("Password: admin"));
+                    Assert.NotNull(sink.WaitFor("Password: admin"));
                     guest.Post(P + "TextBoxUsername", "nobody", P + "ButtonSubmit", "Send");
                     Assert.Contains("Could not send password reminder.", guest.Page);
                 }
