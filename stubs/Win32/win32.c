@@ -271,6 +271,24 @@ static char *find_program(const char *name)
     return NULL;
 }
 
+/* A copy of this process's environment: another thread may set a variable (and so move environ)
+ * while a child is spawned with it. */
+static char **copy_environment(void)
+{
+    char **from = environ;
+    int count = 0;
+    while (from[count]) count++;
+    char **env = calloc(count + 1, sizeof(char *));
+    for (int i = 0; i < count; i++) env[i] = strdup(from[i]);
+    return env;
+}
+
+static void free_environment(char **env)
+{
+    for (char **e = env; *e; e++) free(*e);
+    free(env);
+}
+
 static void std_handle(posix_spawn_file_actions_t *actions, HANDLE h, int target)
 {
     if (IS_FD(h)) posix_spawn_file_actions_adddup2(actions, (int)(uintptr_t)h, target);
@@ -283,7 +301,7 @@ BOOL CreateProcessAsUser(HANDLE token, const WCHAR *application, const WCHAR *co
 {
     char *line = to_utf8(commandLine ? commandLine : application, -1), *dir = to_utf8(currentDirectory, -1);
     int argc, error = 0;
-    char **argv = parse_command_line(line, &argc), **envp = environ, *program = NULL;
+    char **argv = parse_command_line(line, &argc), **envp = NULL, *program = NULL;
     if (application) { free(argv[0]); argv[0] = to_utf8(application, -1); }
     if (argc == 0 || !(program = find_program(argv[0]))) error = ERROR_FILE_NOT_FOUND;
 
@@ -299,6 +317,8 @@ BOOL CreateProcessAsUser(HANDLE token, const WCHAR *application, const WCHAR *co
             e += len + 1;
         }
     }
+    else
+        envp = copy_environment();
 
     /* A .NET executable (PE image) runs under Mono, as Windows would run it directly. */
     char **args = argv, magic[2] = {0};
@@ -338,7 +358,7 @@ BOOL CreateProcessAsUser(HANDLE token, const WCHAR *application, const WCHAR *co
     if (args != argv) free(args);
     for (int i = 0; i < argc; i++) free(argv[i]);
     free(argv);
-    if (envp != environ) { for (char **e = envp; *e; e++) free(*e); free(envp); }
+    free_environment(envp);
     free(program); free(line); free(dir);
     return error ? fail(error) : 1;
 }
@@ -468,12 +488,6 @@ static char **user_environment(HANDLE token)
     asprintf(&env[count++], "USERNAME=%s", user);
     asprintf(&env[count++], "USERPROFILE=%s", profile);
     return env;
-}
-
-static void free_environment(char **env)
-{
-    for (char **e = env; *e; e++) free(*e);
-    free(env);
 }
 
 BOOL CreateEnvironmentBlock(WCHAR **block, HANDLE token, BOOL inherit)

@@ -132,7 +132,7 @@ namespace FinalBuilderServer.Tests.Triggers
         public void TerminatingARunningTriggerKillsItsProcessAndStopsIt()
         {
             AddProject("Terminate");
-            var trigger = new RunProcessTrigger { Name = "Long", Executable = "sh", Arguments = "-c \"sleep 60; exit 0\"", CheckExitCode = true, ExitCodeRange = "0", PollingInterval = Polling, Active = true };
+            var trigger = new RunProcessTrigger { Name = "Long", Executable = "sleep", Arguments = "60", CheckExitCode = true, ExitCodeRange = "0", PollingInterval = Polling, Active = true };
             Server.AddTrigger(Token, "Terminate", trigger);
             Assert.True(WaitUntil(() => Server.GetTriggerRunDuration(Token, "Terminate", trigger.TriggerID) > TimeSpan.Zero));
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -163,6 +164,55 @@ namespace FinalBuilderServer.Tests.VersionControl
             string depot = Path.Combine(VersionControlTools.Folder("repos/perforce"), "depot", _name);
             Check(path => new PerforceTrigger { Server = "localhost:1666", Filespec = path }, "//depot/" + _name + "/...", "//depot/missing/...",
                 file => Drop(depot, file), "p4.exe exited with error code 1");
+        }
+
+        /// <summary>
+        /// Git, Subversion, Mercurial and Perforce triggers polling at once, each starting its client
+        /// (the Git and Perforce triggers set variables of the service's own environment): the service
+        /// keeps running and each trigger fires a build for its change.
+        /// </summary>
+        [Fact]
+        public void SeveralTriggersPollingAtOnce()
+        {
+            string git = Path.Combine(_folder, "git"), svn = Path.Combine(_folder, "svn"), workingCopy = Path.Combine(_folder, "wc"), hg = Path.Combine(_folder, "hg");
+            string depot = Path.Combine(VersionControlTools.Folder("repos/perforce"), "depot", _name);
+            Directory.CreateDirectory(git);
+            Directory.CreateDirectory(hg);
+            Directory.CreateDirectory(depot);
+            Command("git", "init -q", git);
+            Command("bash", "-c \"GIT_AUTHOR_DATE=2000-01-01T00:00:00 GIT_COMMITTER_DATE=2000-01-01T00:00:00 git -c user.name=Tester -c user.email=t@example.org commit -q --allow-empty -m start\"", git);
+            Command("svnadmin", "create svn");
+            Command("svn", "checkout -q file://" + svn + " wc");
+            Command("hg", "init", hg);
+            var triggers = new Dictionary<string, BaseVersionControlTrigger>
+            {
+                { "TogetherGit", new GitTrigger { InstallDirectory = Tool("git"), LocalRepository = git } },
+                { "TogetherSvn", new SubversionTrigger { SvnExecutable = "/usr/bin/svn", Method = SubversionTrigger.SvnMethod.FILE, SvnPath = svn } },
+                { "TogetherHg", new MercurialTrigger { ExecutablePath = "/usr/bin/hg", Repository = hg } },
+                { "TogetherP4", new PerforceTrigger { Server = "localhost:1666", Filespec = "//depot/" + _name + "/..." } },
+            };
+            foreach (var trigger in triggers)
+            {
+                AddProject(trigger.Key);
+                Server.AddTrigger(Token, trigger.Key, Watch(trigger.Value, "Together"));
+            }
+            Thread.Sleep(2 * Polling);
+
+            Drop(git, "git.cs");
+            Command("git", "add -A", git);
+            Command("git", "-c user.name=Tester -c user.email=t@example.org commit -q -m git", git);
+            Drop(workingCopy, "svn.cs");
+            Command("svn", "add -q --force .", workingCopy);
+            Command("svn", "commit -q -m svn", workingCopy);
+            Drop(hg, "hg.cs");
+            Command("hg", "commit -q -A -u Tester -m hg", hg);
+            Drop(depot, "p4.cs");
+
+            foreach (string project in triggers.Keys)
+            {
+                Assert.True(WaitUntil(() => Builds(project).Length > 0 && !Server.GetProject(Token, project).IsRunning), "no build of " + project);
+                Assert.Single(Server.GetTriggerOutputFromLog(project, Builds(project).Last().BuildID), item => item.Name.EndsWith(".cs"));
+            }
         }
 
         [Fact]
