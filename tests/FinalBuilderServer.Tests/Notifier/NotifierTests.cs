@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
@@ -83,6 +84,31 @@ namespace FinalBuilderServer.Tests.Notifier
                 Assert.Equal("http://server", items[0].Text);
                 Assert.Equal(expected, string.Join(",", items.Skip(2).TakeWhile(i => !(i is ToolStripSeparator)).Select(i => i.Text)));
                 Assert.Equal("&Status", items[items.Count - 5].Text);
+            }
+        }
+
+        [Fact]
+        public void PollWhileTheMenuIsOpenIsAppliedOnceItCloses()
+        {
+            var server = new ServerDescription { WebSiteUrl = "http://server" };
+            Settings.Default.Servers = new[] { server };
+            var service = new ServiceProxy(server);
+            service.Projects = new[] { new ProjectInformation { Name = "Alpha" }, new ProjectInformation { Name = "Beta" } }.ToDictionary(p => p.Name);
+            using (var form = new FormNotification())
+            {
+                var menu = (ContextMenu)typeof(FormNotification).GetField("contextMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                form.ServiceChanged(null, new ServiceChangedEventArgs(service));
+                menu.Show(10, 10);
+                menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Beta").ShowDropDown();
+
+                // Taking Beta off while its submenu is open broke Mono's painting of that submenu.
+                service.Projects = new[] { new ProjectInformation { Name = "Alpha" }, new ProjectInformation { Name = "Gamma" } }.ToDictionary(p => p.Name);
+                form.ServiceChanged(null, new ServiceChangedEventArgs(service));
+                Application.DoEvents();
+                Assert.Contains(menu.Items.Cast<ToolStripItem>(), i => i.Text == "Beta");
+
+                menu.Close();
+                Assert.Equal("Alpha,Gamma", string.Join(",", menu.Items.Cast<ToolStripItem>().Skip(2).TakeWhile(i => !(i is ToolStripSeparator)).Select(i => i.Text)));
             }
         }
     }

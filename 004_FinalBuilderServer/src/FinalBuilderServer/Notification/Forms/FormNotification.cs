@@ -19,6 +19,7 @@ namespace FinalBuilderServer.Notification.Forms
         private readonly ProjectChangeDetector _detector = new ProjectChangeDetector();
         private readonly Queue<NotificationQueueItem> _notifications = new Queue<NotificationQueueItem>();
         private Form _popup;
+        private readonly HashSet<ServiceProxy> _heldServices = new HashSet<ServiceProxy>();
 
         public FormNotification()
         {
@@ -27,7 +28,12 @@ namespace FinalBuilderServer.Notification.Forms
 
         internal void ServiceChanged(object sender, ServiceChangedEventArgs e)
         {
-            contextMenu.Update(e.Service);
+            // Items taken off the open menu break the painting of their open submenus: the poll is
+            // held and applied once the menu has closed.
+            if (contextMenu.IsOpened)
+                _heldServices.Add(e.Service);
+            else
+                contextMenu.Update(e.Service);
             if (e.Service.IsFaulted)
                 return;
             foreach (NotificationQueueItem item in _detector.Update(e.Service))
@@ -84,6 +90,13 @@ namespace FinalBuilderServer.Notification.Forms
             ShowNextNotification();
         }
 
+        private void contextMenu_Closed(object sender, ToolStripDropDownClosedEventArgs e)
+        {
+            foreach (ServiceProxy service in _heldServices)
+                contextMenu.Update(service);
+            _heldServices.Clear();
+        }
+
         private void notifyIcon_DoubleClick(object sender, EventArgs e)
         {
             Command.Command.Execute<CommandShowStatusForm>();
@@ -106,6 +119,10 @@ namespace FinalBuilderServer.Notification.Forms
             this.notifyIcon = new System.Windows.Forms.NotifyIcon(this.components);
             this.timerPopup = new System.Windows.Forms.Timer(this.components);
             this.SuspendLayout();
+            // 
+            // contextMenu
+            // 
+            this.contextMenu.Closed += new System.Windows.Forms.ToolStripDropDownClosedEventHandler(this.contextMenu_Closed);
             // 
             // notifyIcon
             // 
