@@ -48,7 +48,7 @@ namespace FinalBuilderServer.Configuration.Remoting
                     string sitePath = key == null ? null : key.GetValue("Path", null) as string;
                     if (sitePath == null)
                         return new string[] { buildService };
-                    return new string[] { buildService, Path.Combine(sitePath, "web.config") };
+                    return new string[] { buildService, Path.Combine(sitePath, "Web.config") };
                 }
             }
         }
