@@ -39,7 +39,7 @@ namespace FinalBuilderServer.Tests.Configuration
             new WebSiteFileManager(handler.Path).Extract();
             handler.Create();
             Assert.True(handler.IsConfigured());
-            Assert.NotEmpty(Directory.GetFiles(path, "*", SearchOption.AllDirectories));
+            Assert.All(new[] { "Default.aspx", "Web.config", "bin/SolviRia.FinalBuilderServer.Web.dll" }, f => Assert.True(File.Exists(Path.Combine(path, f)), f));
             Assert.Equal(path, SiteRoot("FBServer7").PhysicalPath);
             Assert.Equal(String.Format("http://{0}:8080/Default.aspx", Environment.MachineName), handler.GetUrl());
 
