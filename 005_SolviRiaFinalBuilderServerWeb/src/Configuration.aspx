@@ -35,7 +35,7 @@
             <tr><td>Concurrent builds:</td><td><asp:TextBox ID="TextBoxConcurrentBuilds" runat="server" Columns="4" />
                 <asp:RangeValidator ID="RangeValidatorConcurrentBuilds" runat="server" ControlToValidate="TextBoxConcurrentBuilds" Type="Integer" MinimumValue="0" MaximumValue="999" ErrorMessage="The maximum number of concurrent builds must be a number between 0 - 999." Display="Dynamic" />
                 <asp:Label ID="LabelConcurrentBuildsHint" runat="server" CssClass="HintText" Text="0 allows any number." /></td></tr>
-            <tr><td>Polling interval:</td><td><asp:TextBox ID="TextBoxPollingInterval" runat="server" Columns="4" /> <asp:Label ID="LabelPollingIntervalHint" runat="server" CssClass="HintText" Text="Seconds between trigger checks for new projects." /></td></tr>
+            <tr><td>Polling interval:</td><td><asp:TextBox ID="TextBoxPollingInterval" runat="server" Columns="4" /> <asp:Label ID="LabelPollingIntervalHint" runat="server" CssClass="HintText" Text="Milliseconds between trigger checks for new projects." /></td></tr>
         </table>
     </fbs:SecurePanel>
     <asp:Label ID="LabelError" runat="server" ForeColor="Red" />

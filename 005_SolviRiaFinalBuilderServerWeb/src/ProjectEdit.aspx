@@ -124,7 +124,7 @@
         <div>
             <asp:Label ID="LabelPollingInterval" runat="server" Text="Polling interval" />
             <asp:TextBox ID="TextBoxPollingInterval" runat="server" Columns="6" Text="0" />
-            <asp:Label ID="LabelPollingIntervalHint" runat="server" CssClass="hint" Text="seconds between trigger checks; 0 uses the server's default." />
+            <asp:Label ID="LabelPollingIntervalHint" runat="server" CssClass="hint" Text="milliseconds between trigger checks; 0 uses the server's default." />
         </div>
     </fbs:SecurePanel>
     <fbs:SecurePanel ID="SecurePanelConditions" runat="server" Permissions="ViewProjects">

@@ -15,7 +15,7 @@
         <tr><td></td><td><asp:CheckBox ID="chkReset" runat="server" Text="Reset the trigger" /> (last triggered: <asp:Label ID="lblLastTriggered" runat="server" Text="Never" />)</td></tr>
         <tr><td>When the project is queued</td><td><asp:DropDownList ID="DropDownListQueueingBehaviour" runat="server" /></td></tr>
         <tr><td>Polling interval</td><td><asp:TextBox ID="TextBoxPollingInterval" runat="server" Columns="6" />
-            <asp:Label ID="LabelPollingIntervalHint" runat="server" CssClass="hint" Text="seconds; empty or 0 uses the project's interval." /></td></tr>
+            <asp:Label ID="LabelPollingIntervalHint" runat="server" CssClass="hint" Text="milliseconds; empty or 0 uses the project's interval." /></td></tr>
         <tr id="trTriggerDelay" runat="server"><td>Delay</td><td><asp:TextBox ID="txtDelay" runat="server" Columns="6" /> seconds
             <asp:RegularExpressionValidator ID="validateDelay" runat="server" ControlToValidate="txtDelay" ValidationExpression="\d+" Display="Dynamic" ErrorMessage="Enter a whole number of seconds." /></td></tr>
         <tr><td>Comparison time offset</td><td><asp:TextBox ID="TextBoxComparisonTimeOffset" runat="server" Columns="6" /> minutes
