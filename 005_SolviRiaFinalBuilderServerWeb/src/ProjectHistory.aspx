@@ -7,7 +7,7 @@
             <asp:TemplateField HeaderText="Result"><ItemTemplate><%# (bool)Eval("BuildRunning") ? "Running" : (bool)Eval("RunStatus") ? "Succeeded" : "Failed" %></ItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="Duration"><ItemTemplate><%# ((SolviRia.FinalBuilderServer.ServerAPI.BuildHistoryDef)Container.DataItem).GetElapsedTimeText() %></ItemTemplate></asp:TemplateField>
             <asp:BoundField DataField="StartedBy" HeaderText="Started by" />
-            <asp:BoundField DataField="LatestStatusMessage" HeaderText="Status" />
+            <asp:TemplateField HeaderText="Status"><ItemTemplate><%# (bool)Eval("BuildRunning") ? "Running" : (bool)Eval("BuildTerminated") ? "Terminated" : (bool)Eval("RunStatus") ? "Success" : "Failed" %></ItemTemplate></asp:TemplateField>
         </Columns>
     </asp:GridView>
 </asp:Content>
