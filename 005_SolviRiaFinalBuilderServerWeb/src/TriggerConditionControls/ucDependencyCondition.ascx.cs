@@ -22,6 +22,9 @@ namespace SolviRia.FinalBuilderServer.Web.TriggerConditionControls
 
     private void BindProjects()
     {
+      if (DropDownListProjects.DataSource != null)
+        return;
+
 			ServerAPI.ProjectCollection Projects = CommonPage.GetAllProjects(CommonPage.AuthenticationToken);
       DropDownListProjects.DataSource = Projects;
       DropDownListProjects.DataBind();
@@ -34,6 +37,7 @@ namespace SolviRia.FinalBuilderServer.Web.TriggerConditionControls
     public void LoadValues(ConditionDef condition)
     {
       LastResultCondition lastResultCondition = condition as LastResultCondition;
+      BindProjects();
       DropDownListProjects.SelectedIndex = DropDownListProjects.Items.IndexOf(DropDownListProjects.Items.FindByValue(lastResultCondition.ProjectId));
       RadioBoxListResult.SelectedIndex = RadioBoxListResult.Items.IndexOf(RadioBoxListResult.Items.FindByValue(lastResultCondition.RequiredResult.ToString()));
     }

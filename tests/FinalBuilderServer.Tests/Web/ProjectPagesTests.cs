@@ -22,7 +22,7 @@ namespace FinalBuilderServer.Tests.Web
     public class ProjectPagesTests : IClassFixture<WebSiteFixture>
     {
         private const string P = "ctl00$ContentPlaceHolderMain$";
-        private const string UpLevel = "Mozilla/5.0 (X11; Linux x86_64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/120.0 Safari/537.36";
+        internal const string UpLevel = "Mozilla/5.0 (X11; Linux x86_64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/120.0 Safari/537.36";
 
         private static readonly Lazy<string> Login = new Lazy<string>(() => ManagementFixture.Login("admin", "admin"));
 
@@ -296,6 +296,25 @@ namespace FinalBuilderServer.Tests.Web
             ConditionDef condition = Project("PgQueued").Conditions.Cast<ConditionDef>().Single();
             Assert.Equal(ConditionAction.Queue, condition.Action);
             Assert.Equal(120, condition.QueueDelay);
+        }
+
+        [Fact]
+        public void SavedLastResultConditionIsShownAndKeptForEditing()
+        {
+            AddProject("PgLastResult");
+            string dependency = AddProject("PgZzDependency").ProjectID;
+            var saved = new LastResultCondition { Name = "After", Active = true, ProjectId = dependency, RequiredResult = false };
+            saved.Triggers.Add("*");
+            BuildServiceFixture.Server.AddCondition(Token, "PgLastResult", saved);
+            Guid id = Project("PgLastResult").Conditions.Cast<ConditionDef>().Single().Id;
+            Browser admin = Admin();
+            admin.Get("ConditionEdit.aspx?ProjectName=PgLastResult&Id=" + id);
+            Assert.Equal(dependency, admin.Form().Single(f => f.Key.EndsWith("$DropDownListProjects")).Value);
+            Assert.Equal("False", admin.Form().Single(f => f.Key.EndsWith("$RadioBoxListResult")).Value);
+
+            admin.Post(P + "ButtonSave", "Save");
+            var condition = (LastResultCondition)Project("PgLastResult").Conditions.Cast<ConditionDef>().Single();
+            Assert.Equal(dependency + " False", condition.ProjectId + " " + condition.RequiredResult);
         }
 
         [Fact]
