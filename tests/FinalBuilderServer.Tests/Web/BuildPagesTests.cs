@@ -103,6 +103,18 @@ namespace FinalBuilderServer.Tests.Web
         }
 
         [Fact]
+        public void ExpandingAnActionInTheLogTreeShowsItsMessages()
+        {
+            var browser = Admin();
+            browser.UserAgent = ProjectPagesTests.UpLevel;
+            string tree = browser.Get("BuildLog.aspx?ProjectName=PagesBroken&Tab=Log");
+            Match compile = Regex.Match(tree, "TreeView_ToggleExpand \\(&#39;[^&]*&#39;,&#39;([^&]*)&#39;,&#39;([^&]*)&#39;,&#39;([^&]*)&#39;[^>]*><img alt=\"Expand [^\"]*>Compile&amp;lt;");
+            string populated = browser.Post("__CALLBACKID", P + "DynamicLogControl$TreeViewBuildLog",
+                "__CALLBACKPARAM", compile.Groups[1].Value + "|" + compile.Groups[2].Value + "|" + compile.Groups[3].Value + "||");
+            Assert.Contains("Compiled 3 files", populated);
+        }
+
+        [Fact]
         public void DownloadLogShowsTheWholeLogOfTheBuild()
         {
             string log = Text(Admin().Get("DownloadLog.aspx?ProjectName=PagesBroken"));

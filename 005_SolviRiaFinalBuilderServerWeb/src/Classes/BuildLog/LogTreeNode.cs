@@ -36,7 +36,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
                         logNodes.Add(new BuildTreeNode(row));
                         break;
 
-                    case ServerAPI.BuildLogRowType.Message:
+                    case ServerAPI.BuildLogRowType.Messages:
                         logNodes.Add(new MessagesTreeNode(row));
                         break;
 

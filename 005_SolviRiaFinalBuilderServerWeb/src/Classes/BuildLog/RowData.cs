@@ -31,9 +31,9 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
             {
                 RowData currentRow = new RowData(row);
 
-                // Message rows are the only rows whose children are loaded up front, because
+                // Messages rows are the only rows whose children are loaded up front, because
                 // MessagesTreeNode builds its nested tree from them without loading on demand.
-                if (row.RowType == BuildLogRowType.Message)
+                if (row.RowType == BuildLogRowType.Messages)
                 {
                     // the message node should consist of child rows
                     BuildLogRowDef[] messageRows = server.GetBuildLogRows(projectName, buildId, row.LogID, false);
