@@ -68,13 +68,7 @@ namespace SolviRia.FinalBuilderServer.Web
 
         private void SaveExceptionToViewstate(Exception ex)
         {
-            ViewState.Add("Exception", ex);
             ViewState.Add("BugReport", new ExceptionReporter(ex).GetReport());
-        }
-
-        private Exception LoadExceptionFromViewstate()
-        {
-            return ViewState["Exception"] as Exception;
         }
 
         private string LoadBugReportFromViewState()
@@ -84,14 +78,10 @@ namespace SolviRia.FinalBuilderServer.Web
 
 		protected void LinkButtonEmail_Click(object sender, EventArgs e)
 		{
-            Exception ex = LoadExceptionFromViewstate();
             string bug = LoadBugReportFromViewState();
 
-            if (ex == null)
-                return;
-
             if (bug == null)
-                bug = new ExceptionReporter(ex).GetReport();
+                return;
 
             string subject = string.Format("[ Bug Report ] FinalBuilder Server {0}", 7);
             string author = bug;
@@ -110,13 +100,10 @@ namespace SolviRia.FinalBuilderServer.Web
 
 		protected void LinkButtonSave_Click(object sender, EventArgs e)
 		{
-            Exception ex = LoadExceptionFromViewstate();
             string bug = LoadBugReportFromViewState();
 
-            if (ex == null)
-                return;
             if (bug == null)
-                bug = new ExceptionReporter(ex).GetReport();
+                return;
 
             string text = bug;
             byte[] bytes = Encoding.Default.GetBytes(text);

@@ -348,6 +348,18 @@ namespace FinalBuilderServer.Tests.Web
         }
 
         [Fact]
+        public void ManagementFaultShowsTheErrorPageAndItsBugReport()
+        {
+            Browser admin = Admin();
+            admin.Get("RoleEdit.aspx?Role=no-such-role");
+            Assert.Contains("Unhandled Exception", admin.Page);
+            Assert.Contains("no-such-role", admin.Page);
+            admin.Post("__EVENTTARGET", "LinkButtonSave");
+            Assert.Contains("filename=BugReport.txt", admin.Headers["Content-Disposition"]);
+            Assert.Contains("FaultException", admin.Page);
+        }
+
+        [Fact]
         public void PasswordReminderMailsThePassword()
         {
             using (var sink = new MailSink())
