@@ -360,6 +360,23 @@ namespace FinalBuilderServer.Tests.Web
         }
 
         [Fact]
+        public void GuestIsSentToTheLoginPageAndReachesThePageAfterLoggingOn()
+        {
+            foreach (string page in new[] { "Users.aspx", "UserPreferences.aspx", "ApplicationLog.aspx", "TriggerEdit.aspx?Add=true&ProjectName=Web" })
+            {
+                var guest = new Browser();
+                guest.Get(page);
+                Assert.Equal("/Login.aspx?ReturnUrl=/" + page, WebUtility.UrlDecode(guest.Uri.PathAndQuery));
+                Assert.DoesNotContain("FinalBuilder Server starting", guest.Page);
+            }
+            var user = new Browser();
+            user.Get("Users.aspx");
+            user.Post(P + "LoginControl$UserName", "admin", P + "LoginControl$Password", "admin", P + "LoginControl$LoginButton", "Log In");
+            Assert.EndsWith("/Users.aspx", user.Uri.AbsolutePath);
+            Assert.Contains("<td>admin</td>", user.Page);
+        }
+
+        [Fact]
         public void PasswordReminderMailsThePassword()
         {
             using (var sink = new MailSink())
