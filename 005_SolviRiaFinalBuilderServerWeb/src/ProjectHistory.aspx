@@ -4,7 +4,6 @@
     <asp:GridView ID="GridViewHistory" runat="server" AutoGenerateColumns="false" EmptyDataText="The project has not been built.">
         <Columns>
             <asp:TemplateField HeaderText="Started"><ItemTemplate><asp:HyperLink ID="HyperLinkBuild" runat="server" Text='<%# Eval("RunStart") %>' NavigateUrl='<%# "~/BuildLog.aspx?ProjectName=" + HttpUtility.UrlEncode(ProjectName) + "&BuildID=" + HttpUtility.UrlEncode((string)Eval("BuildID")) %>' /></ItemTemplate></asp:TemplateField>
-            <asp:TemplateField HeaderText="Result"><ItemTemplate><%# (bool)Eval("BuildRunning") ? "Running" : (bool)Eval("RunStatus") ? "Succeeded" : "Failed" %></ItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="Duration"><ItemTemplate><%# ((SolviRia.FinalBuilderServer.ServerAPI.BuildHistoryDef)Container.DataItem).GetElapsedTimeText() %></ItemTemplate></asp:TemplateField>
             <asp:BoundField DataField="StartedBy" HeaderText="Started by" />
             <asp:TemplateField HeaderText="Status"><ItemTemplate><%# (bool)Eval("BuildRunning") ? "Running" : (bool)Eval("BuildTerminated") ? "Terminated" : (bool)Eval("RunStatus") ? "Success" : "Failed" %></ItemTemplate></asp:TemplateField>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Text.RegularExpressions;
 using FinalBuilderServer.Tests.Services;
 using SolviRia.FinalBuilderServer.Management;
