@@ -140,7 +140,7 @@ namespace SolviRia.FinalBuilderServer.Triggers.TeamSystemStub
 				// lists can be written.
 				history = server.QueryHistory(_path, VersionSpec.Latest, 0,
 					_recursive ? RecursionType.Full : RecursionType.None,
-					null, new DateVersionSpec(_comparison), VersionSpec.Latest, 1, true, false);
+					null, new DateVersionSpec(_comparison), VersionSpec.Latest, int.MaxValue, true, false);
 			}
 			catch (Exception ex)
 			{
