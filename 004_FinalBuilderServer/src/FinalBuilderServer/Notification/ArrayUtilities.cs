@@ -44,8 +44,8 @@ namespace FinalBuilderServer.Notification
             }
             else if (arrayB != null)
             {
-                //If there was no previous set then everything is an addition
-                additionList.AddRange(arrayB);
+                //If there is no current set then everything is a removal
+                removalList.AddRange(arrayB);
             }
 
             additions = additionList.ToArray();
