@@ -229,6 +229,7 @@ namespace FinalBuilderServer.Notification.Forms.Menu
 				_contextMenu.Animate -= Animate;
 				_isAnimating = false;
 				_animationFrameCount = 0;
+				Image = null;
 
 				// Frames are disposed here; the cache is rebuilt on the next StartAnimation.
 				foreach (System.Drawing.Image animationFrame in _animationCache)
