@@ -45,7 +45,7 @@ namespace FinalBuilderServer.Notification.Forms.Variables
         {
             if (!String.IsNullOrEmpty(value))
             {
-                String[] vals = value.Split("\n".ToCharArray(),StringSplitOptions.RemoveEmptyEntries);
+                String[] vals = value.Split("\r\n".ToCharArray(),StringSplitOptions.RemoveEmptyEntries);
                 foreach(String v in vals)
                 {
                     int index = checkedListBoxValues.Items.IndexOf(v);
