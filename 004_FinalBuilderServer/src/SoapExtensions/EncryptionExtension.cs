@@ -62,6 +62,7 @@ namespace SoapExtensions
 					{
 						Console.WriteLine("Cannot encrypt soap message");
 						Console.WriteLine(ex.Message);
+						throw;
 					}
 					break;
 				case SoapMessageStage.BeforeSerialize:
