@@ -130,7 +130,15 @@ namespace SolviRia.FinalBuilderServer.Web
         {
             // GetSuspensionTime throws FormatException on non-numeric input before the server is
             // called, so nothing is suspended in that case.
-            BuildServer.SuspendAllProjects(this.AuthenticationToken,this.GetSuspensionTime(),TextBoxReason.Text);
+            try
+            {
+                BuildServer.SuspendAllProjects(this.AuthenticationToken,this.GetSuspensionTime(),TextBoxReason.Text);
+            }
+            catch (FormatException ex)
+            {
+                LabelSuspendError.Text = ex.Message;
+                return;
+            }
             ToggleSuspendResume();
         }
 
