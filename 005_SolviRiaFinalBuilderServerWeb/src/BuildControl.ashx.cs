@@ -124,8 +124,22 @@ namespace SolviRia.FinalBuilderServer.Web
             get
             {
                 if (string.IsNullOrEmpty(Context.Request.QueryString["ReturnURL"])) return "~/Default.aspx";
-                return System.Web.HttpUtility.UrlDecode(Context.Request.QueryString["ReturnURL"]);
+                string url = System.Web.HttpUtility.UrlDecode(Context.Request.QueryString["ReturnURL"]);
+                if (!IsLocalUrl(url)) return "~/Default.aspx";
+                return url;
             }
+        }
+
+        /// <summary>
+        /// Indicates if the URL stays within this site
+        /// </summary>
+        private static bool IsLocalUrl(string url)
+        {
+            if (string.IsNullOrEmpty(url)) return false;
+            string trimmed = url.Trim().Replace("\t", "").Replace("\r", "").Replace("\n", "");
+            if (trimmed.StartsWith("//") || trimmed.StartsWith("/\\") || trimmed.StartsWith("\\")) return false;
+            Uri uri;
+            return Uri.TryCreate(trimmed, UriKind.Relative, out uri);
         }
 
         /// <summary>
