@@ -253,9 +253,24 @@ namespace SolviRia.FinalBuilderServer.Web
             }
             else
             {
-                // Redirect to the provided return URL
-                Response.Redirect(HttpUtility.UrlDecode(Request.QueryString["ReturnURL"]));
+                // Redirect to the provided return URL when it stays on this site
+                string returnUrl = HttpUtility.UrlDecode(Request.QueryString["ReturnURL"]);
+                if (IsLocalUrl(returnUrl)) Response.Redirect(returnUrl);
+                else Response.Redirect("~/Default.aspx", true);
             }
+        }
+
+        /// <summary>
+        /// Checks whether a URL points within this site
+        /// </summary>
+        /// <param name="url">The URL to check</param>
+        /// <returns>True if the URL is a local relative address</returns>
+        private static bool IsLocalUrl(string url)
+        {
+            Uri uri;
+            if (string.IsNullOrEmpty(url) || url.Trim() != url) return false;
+            if (url.StartsWith("//") || url.StartsWith("/\\") || url.StartsWith("\\") || url.StartsWith("~//") || url.StartsWith("~/\\")) return false;
+            return Uri.TryCreate(url, UriKind.Relative, out uri);
         }
 
         /// <summary>
