@@ -38,6 +38,7 @@ namespace SolviRia.FinalBuilderServer.Web
             else
             {
                 DivNoBuilds.Visible = false;
+                RepeaterQueued.Visible = true;
                 RepeaterQueued.DataSource = _queuedItems;
                 RepeaterQueued.DataBind();
             }
@@ -144,7 +145,12 @@ namespace SolviRia.FinalBuilderServer.Web
                 // Check if we have a return URL encoded in the query string
                 if (!string.IsNullOrEmpty(Request.QueryString["ReturnUrl"]))
                 {
-                    return System.Web.HttpUtility.UrlDecode(Request.QueryString["ReturnUrl"]);
+                    string returnUrl = System.Web.HttpUtility.UrlDecode(Request.QueryString["ReturnUrl"]);
+                    if (IsLocalUrl(returnUrl))
+                    {
+                        return returnUrl;
+                    }
+                    return "~/Default.aspx";
                 }
                 else
                 {
@@ -152,6 +158,17 @@ namespace SolviRia.FinalBuilderServer.Web
                     return "~/Default.aspx";
                 }
             }
+        }
+
+        private static bool IsLocalUrl(string url)
+        {
+            string path = url.StartsWith("~") ? url.Substring(1) : url;
+            if (path.StartsWith("//") || path.StartsWith("/\\") || path.StartsWith("\\"))
+            {
+                return false;
+            }
+            Uri relative;
+            return Uri.TryCreate(path, UriKind.Relative, out relative);
         }
 
         /// <summary>
