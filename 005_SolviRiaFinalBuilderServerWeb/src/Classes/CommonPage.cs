@@ -420,6 +420,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes
                 if (!string.IsNullOrEmpty(theme) && Array.IndexOf(FileManager.Themes, theme) > -1)
                     this.Page.Theme = theme;
             }
+            base.OnPreInit(e);
         }
 
         /// <summary>
