@@ -39,8 +39,13 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.Metrics
             // Deserialize the MetricSettings collection.
             XmlSerializer serializer = new XmlSerializer(typeof(MetricSettingCollection));
             // Step off the <settings> start tag onto the first child. A self-closing <settings/>
-            // is not handled by this path.
+            // has no children or end tag, so it is consumed and reading stops there.
+            bool isEmpty = reader.IsEmptyElement;
             reader.Read();
+            if (isEmpty)
+            {
+                return;
+            }
 
             // Each pass consumes one whole <category> element, including an empty one.
             while (reader.NodeType != XmlNodeType.EndElement)
