@@ -65,7 +65,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes
           // Group names differing only in case share one entry; a null or empty group is keyed "No
           // Group".
           return projects
-            .ToLookup(p => p.Group, p => p, StringComparer.CurrentCultureIgnoreCase)
+            .ToLookup(p => string.IsNullOrEmpty(p.Group) ? "No Group" : p.Group, p => p, StringComparer.CurrentCultureIgnoreCase)
             .ToDictionary(x => string.IsNullOrEmpty(x.Key) ? "No Group" : x.Key, x => x.AsEnumerable());
 
         // Project files differing only in case share one entry.
