@@ -30,11 +30,11 @@ namespace SolviRia.FinalBuilderServer.Web
                         Application.Remove("LastException");
 
                         lblError.Text = "Unhandled Exception";
-                        lblDetails.Text = "Error: " + ex.Message;
+                        lblDetails.Text = "Error: " + HttpUtility.HtmlEncode(ex.Message);
                         SpanStackTrace.InnerHtml = GetStackTraces(ex);
                         if (ex.InnerException != null)
                         {
-                            lblInnerException.Text = ex.InnerException.Message;
+                            lblInnerException.Text = HttpUtility.HtmlEncode(ex.InnerException.Message);
                         }
                         else
                             ParagraphInnerException.Visible = false;
