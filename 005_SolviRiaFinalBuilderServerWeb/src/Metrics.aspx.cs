@@ -37,8 +37,8 @@ namespace SolviRia.FinalBuilderServer.Web
                     else
                     {
                         // History is paged newest first with one item per page here, so page
-                        // TotalCount - 1 holds the oldest build; with 5 builds that is page 4.
-                        var firstBuild = Classes.CommonPage.BuildServer.GetBuildHistory(ProjectName, true, lastBuild.TotalCount - 1, 1);
+                        // TotalCount holds the oldest build; with 5 builds that is page 5.
+                        var firstBuild = Classes.CommonPage.BuildServer.GetBuildHistory(ProjectName, true, lastBuild.TotalCount, 1);
                         if (firstBuild.Count > 0)
                             fromDate = firstBuild.Items[0].RunStart;
                     }
