@@ -193,8 +193,11 @@ namespace SolviRia.FinalBuilderServer.Web {
 		private XmlNode CreatePublishedDate(XmlDocument XmlDoc, ProjectDef Project) {
 			XmlNode PublishedDate = XmlDoc.CreateElement("pubDate");
 			// A running project uses its current start time; otherwise the last finish time is
-			// used. With no stats, the pubDate is omitted.
+			// used. With no stats or no start time, the pubDate is omitted.
 			if (Project.IsRunning) {
+				if (Project.CurrentBuildStartTime == null) {
+					return null;
+				}
 				PublishedDate.InnerText = FormatRSSDate(Project.CurrentBuildStartTime.Value);
 			} else {
 				if (Project.Stats == null || Project.Stats.LastRunFinish == null) {
