@@ -149,7 +149,7 @@ namespace SolviRia.FinalBuilderServer.Web.Services
 				VariableDef[] vars = new VariableDef[variables.Length];
 				for (var i = 0; i < variables.Length; i++)
 				{
-					var nameValue = variables[i].Split('=');
+					var nameValue = variables[i].Split(new[] { '=' }, 2);
 					if (nameValue.Length > 1)
 					{
 						vars[i] = new VariableDef(nameValue[0], nameValue[1], true);
