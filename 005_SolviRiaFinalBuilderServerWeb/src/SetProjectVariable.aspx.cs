@@ -216,6 +216,12 @@ namespace SolviRia.FinalBuilderServer.Web
                 lblError.Text = "Could not retrieve variables from the project file: " + ex.Message;
                 return;
             }
+            if (variables == null)
+            {
+                lblError.Text = "Could not read variables from Project File.";
+                BindVariable(null);
+                return;
+            }
             // The indexer throws if the selection is not in the freshly read list, for example
             // when the project changed since the page was drawn; the outer handler does not cover
             // this.
@@ -239,6 +245,12 @@ namespace SolviRia.FinalBuilderServer.Web
             catch (ApplicationException ex)
             {
                 lblError.Text = "Could not retrieve variables from the project file: " + ex.Message;
+                return;
+            }
+            if (variables == null)
+            {
+                lblError.Text = "Could not read variables from Project File.";
+                BindVariable(null);
                 return;
             }
             // The list is rebuilt because including or excluding macros changes which variables
