@@ -88,7 +88,10 @@ namespace SolviRia.FinalBuilderServer.Web.TriggerControls
 
             trigger.Server = txtServerName.Text;
             int port = 1024;
-            int.TryParse(txtServerPort.Text, out port);
+            if (!int.TryParse(txtServerPort.Text, out port))
+            {
+                port = 1024;
+            }
             trigger.Port = port;
             trigger.ProjectPath = txtProjectPath.Text;
             trigger.FileSpec = txtFileSpec.Text;
