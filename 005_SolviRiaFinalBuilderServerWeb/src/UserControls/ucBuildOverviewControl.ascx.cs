@@ -50,7 +50,7 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
             {
                 if (!String.IsNullOrEmpty(pair.Value))
                 {
-                    LabelBuildInformation.Text += String.Format("{0}: {1}<br />", pair.Key, pair.Value);
+                    LabelBuildInformation.Text += String.Format("{0}: {1}<br />", pair.Key, HttpUtility.HtmlEncode(pair.Value));
                 }
             }
 
