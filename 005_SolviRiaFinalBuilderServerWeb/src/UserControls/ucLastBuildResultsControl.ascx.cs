@@ -48,9 +48,9 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
                 return;
             }
 
-            // Timeout is read from the project, not the history item, so it applies to whichever
-            // build is shown.
-            if ( AProject.TimedOut )
+            // Timeout is read from the project, not the history item, so it applies only when the
+            // build shown is the newest one.
+            if ( AProject.TimedOut && this.IsLatestBuild(AHistoryItem.BuildID) )
             {
                 lblStatus.Text = "Timed Out";
                 lblStatus.ForeColor = Color.Red;
