@@ -141,8 +141,8 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
                 CommonPage.AuthenticationToken,
                 projectName);
 
-            // The cache key is the XOR of the two string hashes, written as a decimal string.
-            String cacheKey = Convert.ToString(projectName.GetHashCode() ^ buildId.GetHashCode());
+            // The cache key holds the length of the project name, the project name and the build id.
+            String cacheKey = String.Concat("StaticBuildLog:", projectName.Length, ":", projectName, ":", buildId);
             if (Page.Cache[cacheKey] == null)
             {
                 string log = CommonPage.BuildServer.GetEntireBuildLog(ProjectName, BuildId);
