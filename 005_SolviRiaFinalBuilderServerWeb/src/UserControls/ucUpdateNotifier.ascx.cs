@@ -91,6 +91,12 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
             // the postback.
             UpdateInformation update = CommonPage.BuildServer.CheckForUpdates();
 
+            if (update == null)
+            {
+                Visible = false;
+                return;
+            }
+
             if (CommonPage.User.Identity.IsAuthenticated)
             {
                 CommonPage.Profile.SetValue(
