@@ -90,9 +90,12 @@ namespace SolviRia.FinalBuilderServer.Web
 
             // Remove the roles that the user is already associated with
             ICollection<RoleForServers> rolesForUser = UserRoles;
-            foreach ( RoleForServers role in rolesForUser )
+            if ( rolesForUser != null )
             {
-                roleNames.Remove( role.RoleName );
+                foreach ( RoleForServers role in rolesForUser )
+                {
+                    roleNames.Remove( role.RoleName );
+                }
             }
 
             foreach ( string role in roleNames )
