@@ -255,8 +255,16 @@ namespace SolviRia.FinalBuilderServer.Web
         {
             get
             {
-                return string.IsNullOrEmpty(Request.QueryString["ReturnUrl"]) ? ReturnURL : Request.QueryString["ReturnUrl"];
+                var url = Request.QueryString["ReturnUrl"];
+                return string.IsNullOrEmpty(url) || !IsLocalUrl(url) ? ReturnURL : url;
             }
+        }
+
+        private static bool IsLocalUrl(string url)
+        {
+            Uri uri;
+            var trimmed = url.Trim();
+            return Uri.TryCreate(trimmed, UriKind.Relative, out uri) && !trimmed.StartsWith("//") && !trimmed.StartsWith("/\\") && !trimmed.StartsWith("\\");
         }
 
         public bool HidePrompts
@@ -347,7 +355,7 @@ namespace SolviRia.FinalBuilderServer.Web
                         variable = new VariableDef(variableName, TextBoxValue.Text, CheckBoxActive.Checked);
                     else
                     {
-                        LabelError.Text = string.Format("Could not save changes to the variable named '{0}' as the variable no longer exists in the project.", variableName);
+                        LabelError.Text = string.Format("Could not save changes to the variable named '{0}' as the variable no longer exists in the project.", HttpUtility.HtmlEncode(variableName));
                         return;
                     }
                 }
