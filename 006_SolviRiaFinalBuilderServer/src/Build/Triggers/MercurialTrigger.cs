@@ -451,8 +451,8 @@ namespace SolviRia.FinalBuilderServer.Build.Triggers
         {
             StringBuilder buff = new StringBuilder();
 
-            // "." updates to the tip of the working directory's current branch.
-            buff.Append("update . ");
+            // No revision updates to the tip of the working directory's current branch.
+            buff.Append("update ");
             buff.Append(_nonInteractiveArg);
             
             var process = CreateProcess(GetExecutable(), GetWorkingDir(), buff.ToString());
