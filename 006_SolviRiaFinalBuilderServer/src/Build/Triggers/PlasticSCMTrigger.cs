@@ -371,11 +371,11 @@ namespace SolviRia.FinalBuilderServer.Build.Triggers
         {
             if (!string.IsNullOrEmpty(processOutput))
             {
-                // Only comment text is escaped, because cm writes it raw. Each match is then
+                // Comment text is escaped in full, because cm writes it raw. Each match is then
                 // replaced in the whole output, so the same text elsewhere, such as in a path, is
-                // escaped too. Only the first line of a comment that spans lines is matched, since
-                // '.' does not cross newlines.
-                Regex commentRegEx = new Regex("<comment>\\r?\\n?\\s*(?<commentString>.*?)\\r?\\n?\\s*</comment>");
+                // escaped too. '.' crosses newlines, so a comment that spans lines is matched
+                // whole. Bare ampersands left in other fields are escaped after the loop.
+                Regex commentRegEx = new Regex("<comment>\\r?\\n?\\s*(?<commentString>.*?)\\r?\\n?\\s*</comment>", RegexOptions.Singleline);
                 MatchCollection commentMatches = commentRegEx.Matches(processOutput);
 
                 foreach (Match commentMatch in commentMatches)
@@ -399,6 +399,9 @@ namespace SolviRia.FinalBuilderServer.Build.Triggers
                         processOutput = processOutput.Replace(strComment, strCommentReplacement);
                     }
                 }
+
+                // Escape any remaining ampersand that does not already start an entity.
+                processOutput = Regex.Replace(processOutput, "&(?!(amp|lt|gt|apos|quot);)", "&amp;");
             }
             else
             {
