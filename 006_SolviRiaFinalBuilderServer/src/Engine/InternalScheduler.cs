@@ -60,7 +60,11 @@ namespace SolviRia.FinalBuilderServer.Engine
             {
                 TimeSpan sleepTime = TimeSpan.MaxValue;
 
-                foreach (WorkItem workItem in _workItems)
+                WorkItem[] items;
+                lock (_workItems)
+                    items = _workItems.ToArray();
+
+                foreach (WorkItem workItem in items)
                 {
                     if (workItem.CanExecute)
                     {
@@ -83,13 +87,14 @@ namespace SolviRia.FinalBuilderServer.Engine
 
                 // A negative remaining time means an item is already overdue. It becomes a 1 ms
                 // wait so the loop comes straight back.
-                _waitEvent.WaitOne(sleepTime.TotalMilliseconds < 0 ? 1 : (int)sleepTime.TotalMilliseconds, false);
+                _waitEvent.WaitOne(sleepTime.TotalMilliseconds < 0 ? 1 : (int)Math.Min(sleepTime.TotalMilliseconds, int.MaxValue), false);
             }
         }
 
         public void AddWorkItem(WorkItem item)
         {
-            _workItems.Add(item);
+            lock (_workItems)
+                _workItems.Add(item);
             // Wakes the worker so a new item is considered at once instead of after the current
             // wait.
             _waitEvent.Set();
