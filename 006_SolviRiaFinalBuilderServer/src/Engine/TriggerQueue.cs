@@ -245,15 +245,19 @@ namespace SolviRia.FinalBuilderServer.Engine
                             {
                                 // A new runner is used for every run. Removing the item stops the
                                 // same trigger starting again while this runner works.
-                                runner = new TriggerRunner(item.Project, item.Trigger);
-                                runner.RunnerFinished += runner_RunFinished;
-                                runner.BuildTriggered += runner_BuildTriggered;
                                 lock (_lock)
                                 {
+                                    // A rebuild since the snapshot may have dropped this item.
+                                    if (!_queue.Remove(item))
+                                    {
+                                        continue;
+                                    }
+                                    runner = new TriggerRunner(item.Project, item.Trigger);
+                                    runner.RunnerFinished += runner_RunFinished;
+                                    runner.BuildTriggered += runner_BuildTriggered;
                                     _runnerPool.Add(runner);
-                                    _queue.Remove(item);
+                                    runner.Start();
                                 }
-                                runner.Start();
                             }
                         }
                     }
