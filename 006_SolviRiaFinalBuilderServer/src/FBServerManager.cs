@@ -36,6 +36,8 @@ namespace SolviRia.FinalBuilderServer
     {
         public void ResetProjectHistory(string authenticationToken, string name)
         {
+            CheckPermissionProject(authenticationToken, name, Permission.ModifyProjects, Permission.CreateProjects);
+
             ProjectDef project = GetProject(authenticationToken, name);
 
             if (project.IsRunning)
