@@ -267,9 +267,14 @@ namespace SolviRia.FinalBuilderServer.FileSystem
             //if something weird happens you can end up with a deleted watcher
             if (watcher == null)
             {
-                // After a dropped watcher the first call only rebuilds it and reports no change.
+                // After a dropped watcher it is rebuilt, keeping any change already recorded.
+                var wasChanged = changed;
+                var pendingChanges = _changes;
+                var pendingModifications = Modifications;
                 CreateWatcher();
-                return false;
+                changed = wasChanged;
+                _changes = pendingChanges;
+                Modifications = pendingModifications;
             }
 
             //If it doesn't have a CHANGE then
