@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace SolviRia.FinalBuilderServer.Logging
 {
 	/// <summary>
-	/// Bounded list with duplicate folding in Add; the indexer, Contains, CopyTo, FindAll and
+	/// Bounded list with duplicate folding in Add; the indexer, Contains, CopyTo and
 	/// enumeration read without taking the lock.
 	/// </summary>
 	[Serializable]
@@ -47,11 +47,14 @@ namespace SolviRia.FinalBuilderServer.Logging
 
             var list = new List<Entry>();
 
-            for (int i = 0; i < _Entries.Count; i++)
+            lock (_Sync)
             {
-                if (match(_Entries[i]))
+                for (int i = 0; i < _Entries.Count; i++)
                 {
-                    list.Add(_Entries[i]);
+                    if (match(_Entries[i]))
+                    {
+                        list.Add(_Entries[i]);
+                    }
                 }
             }
             return list.ToArray();
