@@ -117,14 +117,25 @@ namespace SolviRia.FinalBuilderServer.ProcessRunner
         private static void TerminateProcess(int processId)
         {
             // GetProcessById throws ArgumentException when no process has this ID, for example
-            // when it has already exited. That exception propagates out of TerminateProcessTree.
-            using (var process = Process.GetProcessById(processId))
+            // when it has already exited. Such a process is skipped so the rest of the tree is still terminated.
+            try
             {
-                if (process != null)
+                using (var process = Process.GetProcessById(processId))
                 {
-                    //terminate the process
-                    process.Kill();
+                    if (process != null)
+                    {
+                        //terminate the process
+                        process.Kill();
+                    }
                 }
+            }
+            catch (ArgumentException)
+            {
+                //process has already exited
+            }
+            catch (InvalidOperationException)
+            {
+                //process exited before it could be killed
             }
         }
 
