@@ -23,7 +23,7 @@ namespace SolviRia.FinalBuilderServer.ProcessRunner.Structs
 		public int usri3_acct_expires;
 		public int usri3_max_storage;
 		public int usri3_units_per_week;
-		public byte usri3_logon_hours;
+		public System.IntPtr usri3_logon_hours;
 		public int usri3_bad_pw_count;
 		public int usri3_num_logons;
 		public string usri3_logon_server;
