@@ -634,9 +634,10 @@ namespace SolviRia.FinalBuilderServer.ProcessRunner
         {
             StringBuilder sb = new StringBuilder();
 
-            // lpApplicationName is null, so this whole string is the command line. For example,
-            // "tool.exe" and "-v" give "tool.exe -v", and null arguments leave a trailing space.
-            sb.AppendFormat("{0} {1}", Filename, Arguments);
+            // lpApplicationName is null, so this whole string is the command line. The file name is
+            // quoted, so for example "tool.exe" and "-v" give "\"tool.exe\" -v", and null arguments
+            // leave a trailing space.
+            sb.AppendFormat("\"{0}\" {1}", Filename, Arguments);
 
             return sb;
 
