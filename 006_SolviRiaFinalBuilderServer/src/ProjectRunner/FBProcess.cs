@@ -640,13 +640,13 @@ namespace SolviRia.FinalBuilderServer.ProjectRunner
                                             }
                                             break;
                                         case ProcessExitState.Stopped:
-                                            // The flag passed is true when the stopped process
-                                            // returned a non-zero exit code.
-                                            project.StopRunning((process.ExitCode == 0 ? false : true));
+                                            // A stopped build is recorded as unsuccessful,
+                                            // whatever exit code the process returned.
+                                            project.StopRunning(false);
                                             OnProjectStopped(project, logBuildId, StopType.Stopped, false, string.Empty);
                                             break;
                                         case ProcessExitState.Terminated:
-                                            project.StopRunning((process.ExitCode == 0 ? false : true));
+                                            project.StopRunning(false);
                                             // No log build ID is passed for a forced stop.
                                             OnProjectStopped(project, StopType.ForceStopped, false, string.Empty);
                                             break;
