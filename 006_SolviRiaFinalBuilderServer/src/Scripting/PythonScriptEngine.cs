@@ -15,6 +15,7 @@ namespace SolviRia.FinalBuilderServer.Scripting {
     public class PythonScriptEngine : IScriptEngine, IDisposable {
         private ScriptEngine _engine;
         private CompiledCode _source;
+        private string _script;
         private PythonOutputStream _stdOut;
         private PythonOutputStream _stdErr;
 
@@ -156,15 +157,16 @@ namespace SolviRia.FinalBuilderServer.Scripting {
         /// <param name="context">The execution context.</param>
         /// <param name="script">The script.</param>
         public void Execute(IScriptExecutionContext context, string script) {
-            // Only the first script is compiled. Later calls ignore their script argument and run
-            // the cached code again.
-            if (_source == null)
+            // The script is compiled once and the compiled code is reused while the same script
+            // text is passed again.
+            if (_source == null || _script != script)
             {
                 // create the source from the script to be executed
                 var options = (SE.PythonCompilerOptions) _engine.GetCompilerOptions();
                 options.Optimized = false;
                 var source = _engine.CreateScriptSourceFromString(script, SourceCodeKind.AutoDetect);
                 _source = source.Compile(options);
+                _script = script;
             }
             
             // Each run gets a new scope, so globals do not carry over between executions. Only
