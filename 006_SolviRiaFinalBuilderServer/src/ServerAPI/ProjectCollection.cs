@@ -145,7 +145,7 @@ namespace SolviRia.FinalBuilderServer.ServerAPI
                 ProjectDef proj;
                 lock (_SyncObject)
                 {
-                    // Only the lookup is locked; the edits below run without the lock.
+                    // Only the lookup and the key change are locked; the other edits below run without the lock.
                     proj = this[oldName];
                 }
 
@@ -159,7 +159,10 @@ namespace SolviRia.FinalBuilderServer.ServerAPI
                 {
                     // The key must change through ChangeItemKey before Name, or the collection's
                     // index would still hold the old key.
-                    ChangeItemKey(proj, newName);
+                    lock (_SyncObject)
+                    {
+                        ChangeItemKey(proj, newName);
+                    }
                     proj.Name = newName;
                     proj.Description = newDescription;
                     proj.Group = group;
