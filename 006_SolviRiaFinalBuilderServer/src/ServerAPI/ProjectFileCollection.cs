@@ -228,7 +228,7 @@ namespace SolviRia.FinalBuilderServer.ServerAPI
             {
                 Directory.CreateDirectory(_DefaultProjectDirectory);    
             }
-            using (FileStream fs = File.OpenWrite(ProjectFileManager.GetProjectFilePath(path)))
+            using (FileStream fs = File.Create(ProjectFileManager.GetProjectFilePath(path)))
             {
                 fs.Write(data, 0, data.Length);
                 fs.Flush();
