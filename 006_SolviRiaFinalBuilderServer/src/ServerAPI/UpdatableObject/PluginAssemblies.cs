@@ -39,7 +39,8 @@ namespace SolviRia.FinalBuilderServer.ServerAPI.UpdatableObject
             List<Assembly> assemblies = new List<Assembly>();
             try
             {
-                pluginPaths = PluginFinder.GetPluginAssemblies();
+                domain.DoCallBack(FindPluginPaths);
+                pluginPaths = (string[])domain.GetData("PluginPaths");
             }
             finally
             {
@@ -56,6 +57,11 @@ namespace SolviRia.FinalBuilderServer.ServerAPI.UpdatableObject
                 assemblies.Add(Assembly.LoadFile(path));
             }
             _pluginAssemblies = assemblies.ToArray();
+        }
+
+        private static void FindPluginPaths()
+        {
+            AppDomain.CurrentDomain.SetData("PluginPaths", PluginFinder.GetPluginAssemblies());
         }
 
         class PluginFinder : System.MarshalByRefObject
