@@ -97,7 +97,7 @@ namespace SolviRia.FinalBuilderServer.ServerAPI
             int remoteMinorVersion =  Convert.ToInt32( latestVersion.Substring( latestVersion.LastIndexOf('.') + 1));
             string downloadURL = remoteFile.SelectSingleNode(string.Format("/FBServerUpdateInfo/Versions/Version[@major={0}]", remoteMajorVersion)).Attributes["url"].Value;
             
-            information._UpdateAvailable = ( remoteMajorVersion >= localMajorVersion && remoteMinorVersion > localMinorVersion);
+            information._UpdateAvailable = ( remoteMajorVersion > localMajorVersion || (remoteMajorVersion == localMajorVersion && remoteMinorVersion > localMinorVersion));
             if (!information.UpdateAvailable)
             {
                 return; //no point continuing execution below if we don't need to.
