@@ -123,6 +123,7 @@ namespace SolviRia.FinalBuilderServer
             {
                 _engine.Stop();
                 _engine.Dispose();
+                _engine = new ServerEngine();
             }
             Status = GuestStatus.Stopped;
         }
@@ -150,7 +151,13 @@ namespace SolviRia.FinalBuilderServer
 
         public bool HasViewProjectsPermission(string authToken)
         {
-            if (_viewProjectsPermissionCache.ContainsKey(authToken) == false)
+            bool cachedPermission;
+            bool isCached;
+            lock (_cacheLock)
+            {
+                isCached = _viewProjectsPermissionCache.TryGetValue(authToken, out cachedPermission);
+            }
+            if (isCached == false)
             {
                 bool hasViewPermission = false;
                 Action<SolviRia.FinalBuilderServer.Management.Remoting.IAuthorizationService> service = s =>
@@ -173,8 +180,9 @@ namespace SolviRia.FinalBuilderServer
                 {
                     _viewProjectsPermissionCache[authToken] = hasViewPermission;
                 }
+                return hasViewPermission;
             } 
-            return _viewProjectsPermissionCache[authToken];
+            return cachedPermission;
         }
         #endregion
 
