@@ -272,8 +272,8 @@ namespace SolviRia.FinalBuilderServer.Triggers
             // Removes the handler bound to this instance and binds the clone's own, so the clone's
             // event acts on the clone's settings.
             AccurevTrigger trigger = (AccurevTrigger)base.Clone();
-            trigger.OnUpdated -= AccurevTrigger_OnTriggered;
-            trigger.OnUpdated += trigger.AccurevTrigger_OnTriggered;
+            trigger.OnTriggered -= AccurevTrigger_OnTriggered;
+            trigger.OnTriggered += trigger.AccurevTrigger_OnTriggered;
             return trigger;
         }
 
@@ -385,25 +385,27 @@ namespace SolviRia.FinalBuilderServer.Triggers
                 // Only transactions carrying a type attribute are selected, so reading "type"
                 // below cannot return null.
                 XmlNodeList nodes = doc.SelectNodes("/AcResponse/transaction[@type]");
+                int previousTransactionID = lastTransactionID;
 
                 foreach (XmlNode n in nodes)
                 {
                     string type = n.Attributes["type"].Value;
                     //is ftm exclusive, we need to remember the id so that we can check the NEXT call.
                     var idAttr = n.Attributes["id"];
-                    // Ids are compared in document order. With lastTransactionID 10 and ids 12
-                    // then 11, 12 is kept and 11 dropped. A missing or non-numeric id skips the
-                    // check.
+                    // Ids are compared with the mark as it stood before this poll. With
+                    // lastTransactionID 10 and ids 12 then 11, both are kept. A missing or
+                    // non-numeric id skips the check.
                     if (idAttr != null)
                     {
                         int id;
                         if (int.TryParse(idAttr.Value, out id))
                         {
-                            if (id <= lastTransactionID)
+                            if (id <= previousTransactionID)
                                 continue;
 
                             // The mark advances even when the type is filtered out below.
-                            lastTransactionID = id;
+                            if (id > lastTransactionID)
+                                lastTransactionID = id;
                         }
                     }
                     // Case-insensitive match against keep, add and promote. Other transaction
