@@ -316,10 +316,10 @@ namespace SolviRia.FinalBuilderServer.Triggers
         public override object Clone()
         {
             GitTrigger obj = (GitTrigger)base.Clone();
-            // The copy's OnUpdated handler is moved from the original object's handler to the
+            // The copy's OnTriggered handler is moved from the original object's handler to the
             // copy's own.
-            obj.OnUpdated -= GitTrigger_OnTriggered;
-            obj.OnUpdated += obj.GitTrigger_OnTriggered;
+            obj.OnTriggered -= GitTrigger_OnTriggered;
+            obj.OnTriggered += obj.GitTrigger_OnTriggered;
             return obj;
         }
 
