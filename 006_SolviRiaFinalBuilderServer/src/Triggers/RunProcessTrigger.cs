@@ -92,7 +92,8 @@ namespace SolviRia.FinalBuilderServer.Triggers
 
 		private void VerboseLog(string message, params object[] args)
 		{
-			LogEntry(String.Format(message, args), Logging.EntryType.Information);
+			if (VerboseLogging)
+				LogEntry(String.Format(message, args), Logging.EntryType.Information);
 		}
 
 		protected override string GetAutomaticDescription(ProjectCollection projects)
