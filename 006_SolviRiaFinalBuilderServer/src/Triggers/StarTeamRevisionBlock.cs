@@ -68,9 +68,9 @@ namespace SolviRia.FinalBuilderServer.Triggers
                 // raw block goes into the message to help diagnosis.
                 throw new InvalidDataException( "The input data is not in the expected format for a StarTeam revision block. Input data: " + block );
             }
-            // Parsed with the current thread culture, not the culture passed in. A date text that
+            // Parsed with the culture passed in. A date text that
             // cannot be read throws FormatException.
-            Date = DateTime.Parse( match.Groups["date"].Value );
+            Date = DateTime.Parse( match.Groups["date"].Value, _culture );
             FileModificationItem item = new FileModificationItem( File );
             item.SetAttributeValue( FileModificationItemAttribute.User, match.Groups["user"].Value );
             item.SetAttributeValue( FileModificationItemAttribute.Version, match.Groups["revision"].Value );
