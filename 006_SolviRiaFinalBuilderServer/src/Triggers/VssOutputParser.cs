@@ -28,7 +28,7 @@ namespace SolviRia.FinalBuilderServer.Triggers
             if (!String.IsNullOrEmpty(processOutput))
             {
                 StringBuilder currentOutput = null;
-                using (var stringReader = new StringReader(processOutput))
+                using (var stringReader = new StringReader(processOutput + Environment.NewLine + Environment.NewLine))
                 {
                     var line = stringReader.ReadLine();
                     bool startOfBlock = false;
