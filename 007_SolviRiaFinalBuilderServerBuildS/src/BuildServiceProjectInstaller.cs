@@ -11,7 +11,7 @@ namespace SolviRia.FinalBuilderServer.BuildService
 	public class BuildServiceProjectInstaller : Installer
 	{
 		private ServiceProcessInstaller serviceProcessInstaller;
-		private ServiceInstaller serviceInstaller;
+		private System.ServiceProcess.ServiceInstaller serviceInstaller;
 
 		#region Constructors
 
