@@ -357,10 +357,11 @@ namespace FinalBuilderServer.Configuration.Web.Handlers
                     result = String.Format("http://{0}:{1}/Default.aspx", domainName, port);
                     break;
                 case IISConfigurationType.NewVirtualDirectory:
+                    using (DirectoryEntry site = new DirectoryEntry(String.Format("IIS://localhost/W3SVC/{0}", _webSiteIndex)))
                     using (DirectoryEntry root = new DirectoryEntry(String.Format("IIS://localhost/W3SVC/{0}/ROOT", _webSiteIndex)))
                     using (DirectoryEntry dir = (DirectoryEntry)root.Invoke("GetObject", "IIsWebVirtualDir", Name))
                     {
-                        string info = root.Properties["ServerBindings"].Value as string;
+                        string info = site.Properties["ServerBindings"].Value as string;
                         string hostname;
                         string ip;
                         Utilities.ReadServerBindings(info, out hostname, out port, out ip);
