@@ -212,6 +212,7 @@ namespace FinalBuilderServer.Configuration.Web.Handlers
 
                     // get the site port
                     int sitePort = 80;
+                    if (site != null)
                     foreach (var binding in site.Bindings)
                         if (binding.IsIPPortHostBinding)
                         {
