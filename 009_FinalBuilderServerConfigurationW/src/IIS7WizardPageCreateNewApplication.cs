@@ -134,6 +134,9 @@ namespace FinalBuilderServer.Configuration.Web.Handlers
 		{
 			// IsNullOrEmpty lets a name or path of only spaces through. No check is made that the
 			// folder exists, so a new folder is accepted.
+			if ( this.siteListComboBoxExistingWebSites.SelectedSite == null )
+				validationErrors.Add( "You must select the existing web site to create the new application under." );
+
 			if ( String.IsNullOrEmpty( this.textBoxName.Text ) )
 				validationErrors.Add( "You must provide the name of the new application." );
 
