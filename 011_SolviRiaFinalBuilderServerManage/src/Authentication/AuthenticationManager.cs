@@ -110,12 +110,15 @@ namespace SolviRia.FinalBuilderServer.Management.Authentication
         public string GetUsername(string authenticationToken)
         {
             Guid authenticationKey = new Guid(authenticationToken);
-            if (!_AuthenticationRecords.Contains(authenticationKey))
+            lock (_recordLock)
             {
-                throw new UserNotAuthenticatedException();
-            }
+                if (!_AuthenticationRecords.Contains(authenticationKey))
+                {
+                    throw new UserNotAuthenticatedException();
+                }
 
-            return _AuthenticationRecords[authenticationKey].Username;
+                return _AuthenticationRecords[authenticationKey].Username;
+            }
         }
 
         public bool HasDefaultUser()
