@@ -82,22 +82,23 @@ namespace SolviRia.FinalBuilderServer.Management.Authentication.Providers
             try
             {
                 string path = string.Format("LDAP://{0}", domain);
-                DirectoryEntry dirEntry = new DirectoryEntry(path);
-                DirectorySearcher searcher = new DirectorySearcher(dirEntry,
+                using (DirectoryEntry dirEntry = new DirectoryEntry(path))
+                using (DirectorySearcher searcher = new DirectorySearcher(dirEntry,
                     string.Format("(&(objectClass=user)(objectCategory=person)(sAMAccountName={0}))", searchString),
-                    new string[] { "sAMAccountName" });
-
-                SearchResultCollection results = searcher.FindAll();
-                List<string> foundUsers = new List<string>(results.Count);
-                for (int i = 0; i < results.Count; i++)
+                    new string[] { "sAMAccountName" }))
+                using (SearchResultCollection results = searcher.FindAll())
                 {
-                    string value;
-                    if (TryGetPropertyValue(results[i], "sAMAccountName", out value))
+                    List<string> foundUsers = new List<string>(results.Count);
+                    for (int i = 0; i < results.Count; i++)
                     {
-                        foundUsers.Add(value);
+                        string value;
+                        if (TryGetPropertyValue(results[i], "sAMAccountName", out value))
+                        {
+                            foundUsers.Add(value);
+                        }
                     }
+                    return foundUsers.ToArray();
                 }
-                return foundUsers.ToArray();
             }
             catch
             { }
@@ -112,7 +113,7 @@ namespace SolviRia.FinalBuilderServer.Management.Authentication.Providers
 
         internal static string[] GetUsers(string domain, string searchString)
         {
-            return SearchDirectory(domain, searchString + "*");
+            return SearchDirectory(domain, EscapeLdapFilterValue(searchString) + "*");
         }
 
         internal static Hashtable GetUserInformation(string domain, string username)
