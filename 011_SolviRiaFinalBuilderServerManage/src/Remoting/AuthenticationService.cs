@@ -19,7 +19,7 @@ namespace SolviRia.FinalBuilderServer.Management.Remoting
         public string UserName { get; set; }
     }
 
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true)]
+    [ServiceBehavior(IncludeExceptionDetailInFaults = false)]
     internal class AuthenticationService : IAuthenticationService
     {
         #region IAuthenticationService Members
