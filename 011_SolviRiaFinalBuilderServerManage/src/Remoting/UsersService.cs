@@ -110,6 +110,7 @@ namespace SolviRia.FinalBuilderServer.Management.Remoting
         {
             CheckCanModifyAndCreateOtherUsers(authentication, username);
             ManagementMain.Engine.UserProvider.SetUserState(username, isActive);
+            ManagementMain.Engine.SaveConfiguration();
         }
 
         public bool IsActive(ClientAuthentication authentication, string username)
