@@ -147,8 +147,12 @@ namespace SolviRia.FinalBuilderServer.Management.Roles
             // permissions.
             this._Permissions = new List<Permission>();
 
-            // Ignore the old ID element during deserialization
+            // Move past the role start tag and ignore the old ID element during deserialization
             reader.Read();
+            if (reader.IsStartElement("ID"))
+            {
+                reader.Skip();
+            }
 
             // Deserialize the name
             reader.ReadStartElement("Name");
