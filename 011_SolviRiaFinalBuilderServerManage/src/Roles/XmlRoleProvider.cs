@@ -56,6 +56,10 @@ namespace SolviRia.FinalBuilderServer.Management.Roles
             {
                 throw new RoleNotFoundException(name);
             }
+            if (this._Roles[name].IsReadOnly)
+            {
+                throw new RoleIsReadOnlyException(this._Roles[name].Name);
+            }
             this._Roles.Remove(name);
         }
 
