@@ -223,8 +223,8 @@ namespace SolviRia.FinalBuilderServer.Management
                 }
                 catch
                 {
-                    // Any write failure is swallowed here; the .bak is copied back when backups
-                    // are on, so the caller never sees an error.
+                    // On a write failure the .bak is copied back when backups are on,
+                    // and the error is passed on to the caller.
                     if (backupExisting)
                     {
                         if (File.Exists(Path.ChangeExtension(path, ".bak")))
@@ -232,6 +232,7 @@ namespace SolviRia.FinalBuilderServer.Management
                             File.Copy(Path.ChangeExtension(path, ".bak"), path, true);
                         }
                     }
+                    throw;
                 }
             }
 
