@@ -117,6 +117,11 @@ namespace SolviRia.FinalBuilderServer.Management.Users
             newUser.Description = _Description;
             newUser._PhoneNumber = _PhoneNumber;
             newUser._Roles = _Roles.Clone();
+            newUser.IsActive = _IsActive;
+            foreach (string project in _AllowedProjects)
+                newUser.AllowedProjects.Add(project);
+            foreach (string project in _DeniedProjects)
+                newUser.DeniedProjects.Add(project);
             return newUser;
         }
     }
