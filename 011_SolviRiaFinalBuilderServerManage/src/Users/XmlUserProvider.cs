@@ -418,11 +418,15 @@ namespace SolviRia.FinalBuilderServer.Management.Users
                 }
                 catch
                 {
-                    // If the file is unreadable and not in the old format, the error is swallowed
+                    // If the file is unreadable and not in the old format, the error is rethrown
                     // and the in-memory collection is left as it was.
                     if (CanUpgrade())
                     {
                         PerformUpgrade();
+                    }
+                    else
+                    {
+                        throw;
                     }
                 }
 
