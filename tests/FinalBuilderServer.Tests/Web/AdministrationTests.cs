@@ -248,6 +248,16 @@ namespace FinalBuilderServer.Tests.Web
         }
 
         [Fact]
+        public void SuspensionTimeThatIsNotANumberIsReportedOnThePage()
+        {
+            Browser admin = Admin();
+            admin.Get("AdministrationDefault.aspx");
+            admin.Post("__EVENTTARGET", P + "LinkButton1", P + "TextBoxSuspendFor", "soon");
+            Assert.DoesNotContain("Unhandled Exception", admin.Page);
+            Assert.Matches("LabelSuspendError\"[^>]*>The specified suspension time is not in the corrent format<", admin.Page);
+        }
+
+        [Fact]
         public void ErrorPageSavesAndMailsTheBugReport()
         {
             using (var sink = new SmtpSink())
@@ -257,17 +267,16 @@ namespace FinalBuilderServer.Tests.Web
                 try
                 {
                     Browser admin = Admin();
-                    admin.Get("AdministrationDefault.aspx");
-                    admin.Post("__EVENTTARGET", P + "LinkButton1", P + "TextBoxSuspendFor", "soon");
-                    Assert.Contains("Error: The specified suspension time is not in the corrent format", admin.Page);
+                    admin.Get("RoleEdit.aspx?Role=no-such-role");
+                    Assert.Contains("Error: Role not found: no-such-role", admin.Page);
                     string errorPage = admin.Page;
                     admin.Post("__EVENTTARGET", "LinkButtonSave");
                     Assert.Contains("filename=BugReport.txt", admin.Headers["Content-Disposition"]);
-                    Assert.Contains("System.FormatException", admin.Page);
+                    Assert.Contains("FaultException", admin.Page);
 
                     admin.Page = errorPage;
                     admin.Post("__EVENTTARGET", "LinkButtonEmail");
-                    Assert.NotNull(sink.WaitFor("Subject: [ Bug Report ] FinalBuilder Server", "System.FormatException"));
+                    Assert.NotNull(sink.WaitFor("Subject: [ Bug Report ] FinalBuilder Server", "FaultException"));
                 }
                 finally
                 {
