@@ -160,6 +160,28 @@ namespace FinalBuilderServer.Tests.Web
         }
 
         [Fact]
+        public void QueuePageRefreshShowsBuildsQueuedSinceItWasEmpty()
+        {
+            Project("PagesRefreshed", true, "action Compile");
+            BuildServiceFixture.Server.SuspendProject(Token, "PagesRefreshed", TimeSpan.FromHours(1), "holding the queue");
+            try
+            {
+                BuildServiceFixture.Server.ClearBuildQueue();
+                var browser = Admin();
+                Assert.Contains("No builds are queued.", browser.Get("BuildQueue.aspx"));
+                BuildServiceFixture.Server.StartProject(Token, "PagesRefreshed", true);
+                string page = browser.Post(P + "ImageButtonRefresh.x", "1", P + "ImageButtonRefresh.y", "1");
+                Assert.Contains("PagesRefreshed (Suspended)", page);
+                Assert.DoesNotContain("No builds are queued.", page);
+            }
+            finally
+            {
+                BuildServiceFixture.Server.ClearBuildQueue();
+                BuildServiceFixture.Server.ResumeProject(Token, "PagesRefreshed");
+            }
+        }
+
+        [Fact]
         public void ForceStartOnTheQueuePageStartsAWaitingBuild()
         {
             string blocker = Project("PagesBlocker", true, "wait 2");
