@@ -89,6 +89,19 @@ namespace FinalBuilderServer.Tests.Web
         }
 
         [Fact]
+        public void DashboardGroupedByGroupShowsProjectsWithoutAGroupUnderNoGroup()
+        {
+            string token = ManagementFixture.Login("admin", "admin");
+            BuildServiceFixture.Server.AddProject(token, "WebEmptyGroup", "", "", "/tmp/WebEmptyGroup.fbp7", false, true, 10, false, 0, "", "");
+            BuildServiceFixture.Server.AddProject(token, "WebNullGroup", "", null, "/tmp/WebNullGroup.fbp7", false, true, 10, false, 0, "", "");
+            Get("Default.aspx");
+            string page = PostBack("ctl00$ContentPlaceHolderMain$DropDownListGroupBy", "GroupName", "__EVENTTARGET", "ctl00$ContentPlaceHolderMain$DropDownListGroupBy");
+            Assert.Contains(">No Group</a>", page);
+            Assert.Contains("WebEmptyGroup", page);
+            Assert.Contains("WebNullGroup", page);
+        }
+
+        [Fact]
         public void DashboardStartLinkStartsTheProject()
         {
             AddProject("WebStarted");
