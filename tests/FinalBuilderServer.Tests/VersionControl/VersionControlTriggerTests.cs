@@ -145,6 +145,26 @@ namespace FinalBuilderServer.Tests.VersionControl
             }, "Could not run process to query trigger state");
         }
 
+        /// <summary>
+        /// With update on trigger, a change pushed into the repository from a clone moves the
+        /// repository's working copy to the new tip when the trigger fires.
+        /// </summary>
+        [Fact]
+        public void MercurialUpdatesTheWorkingCopyWhenItFires()
+        {
+            string clone = _folder + "-clone";
+            Command("hg", "init");
+            Drop(_folder, "start.txt");
+            Command("hg", "commit -q -A -u Tester -d \"2000-01-01 00:00:00\" -m start");
+            Command("hg", "clone -q \"" + _folder + "\" \"" + clone + "\"");
+            AddProject("VcsHgUpdate");
+            Server.AddTrigger(Token, "VcsHgUpdate", Watch(new MercurialTrigger { ExecutablePath = "/usr/bin/hg", Repository = _folder, IsUpdateOnTrigger = true }, "Watch"));
+            Drop(clone, "src/Main.cs");
+            Command("hg", "commit -q -A -u Tester -m \"Add src/Main.cs\"", clone);
+            Command("hg", "push -q \"" + _folder + "\"", clone);
+            Assert.True(WaitUntil(() => File.Exists(Path.Combine(_folder, "src/Main.cs"))), "the working copy was not updated");
+        }
+
         [Fact]
         public void Bazaar()
         {
@@ -259,6 +279,18 @@ namespace FinalBuilderServer.Tests.VersionControl
             Check(path => new PlasticSCMTrigger { ExecutablePath = Tool("cm.exe"), Workspace = path }, _folder, Missing,
                 file => Drop(_folder, file), "is not in a workspace");
             Directory.Delete(Missing);
+        }
+
+        /// <summary>A changed path holding an ampersand is reported, not taken for broken output.</summary>
+        [Fact]
+        public void PlasticPathWithAnAmpersand()
+        {
+            Directory.CreateDirectory(Path.Combine(_folder, ".plastic"));
+            AddProject("VcsPlasticAmpersand");
+            Server.AddTrigger(Token, "VcsPlasticAmpersand", Watch(new PlasticSCMTrigger { ExecutablePath = Tool("cm.exe"), Workspace = _folder }, "Watch"));
+            Drop(_folder, "R&D/Main.cs");
+            Assert.True(WaitUntil(() => Builds("VcsPlasticAmpersand").Length > 0 && !Server.GetProject(Token, "VcsPlasticAmpersand").IsRunning), "no build");
+            Assert.Contains(Server.GetTriggerOutputFromLog("VcsPlasticAmpersand", Builds("VcsPlasticAmpersand").Last().BuildID), item => item.Name.EndsWith("R&D/Main.cs"));
         }
 
         [Fact]
