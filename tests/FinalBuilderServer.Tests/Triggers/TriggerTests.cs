@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using SolviRia.FinalBuilderServer.Scripting;
@@ -95,6 +96,19 @@ namespace FinalBuilderServer.Tests.Triggers
             Assert.Contains(Log("RunProcess"), m => m.Contains("not yet") && m.Contains("String does not match: Not Triggering"));
             Assert.Null(Trigger("RunProcess", neither).LastTriggered);
             Assert.False(Started("RunProcess", neither));
+        }
+
+        [Fact]
+        public void RunProcessTriggerRunsAProgramInAFolderWithASpace()
+        {
+            string folder = Path.Combine(BuildServiceFixture.DataFolder, "Run Process");
+            Directory.CreateDirectory(folder);
+            Process.Start("ln", "-sf /bin/sh \"" + Path.Combine(folder, "sh") + "\"").WaitForExit();
+            AddProject("SpacedPath");
+            var trigger = new RunProcessTrigger { Name = "Spaced", Executable = Path.Combine(folder, "sh"), Arguments = "-c \"echo ready\"", CheckOutput = true, OutputMatchString = "ready", PollingInterval = Polling, Active = true };
+            Server.AddTrigger(Token, "SpacedPath", trigger);
+
+            Assert.True(WaitUntil(() => Started("SpacedPath", trigger)));
         }
 
         [Fact]
