@@ -138,6 +138,19 @@ namespace FinalBuilderServer.Tests.Engine
         }
 
         [Fact]
+        public void StoppedBuildKeepsWhoIsResponsibleForTheFailure()
+        {
+            Project("Responsible", "action Start", "wait 120");
+            Server.SetProjectResponsibility(_token, "Responsible", "admin", "Looking into it");
+            Server.StartProject(_token, "Responsible", false);
+            Server.StopProject(_token, "Responsible");
+            Thread.Sleep(1500);
+            Server.StopProject(_token, "Responsible");
+            Assert.Equal(ProjectStatus.Terminated, Finished("Responsible").Status);
+            Assert.Equal("admin", Server.GetCurrentProjectResponsibility("Responsible")?.Username);
+        }
+
+        [Fact]
         public void QueueIsListedAndItemsRemovedAndCleared()
         {
             Project("Held", "action Compile");
