@@ -667,7 +667,7 @@ namespace SolviRia.FinalBuilderServer.ProcessRunner
             // starts.
             foreach (var entry in extraEnvironmentVariables)
             {
-                Environment.SetEnvironmentVariable(entry.Key,entry.Value);
+                Environment.SetEnvironmentVariable(entry.Key,Environment.ExpandEnvironmentVariables(entry.Value));
             }
         }
 
