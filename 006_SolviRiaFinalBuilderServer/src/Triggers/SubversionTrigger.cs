@@ -302,6 +302,8 @@ namespace SolviRia.FinalBuilderServer.Triggers
         public override object Clone()
         {
             SubversionTrigger newTrigger = (SubversionTrigger)base.Clone();
+            newTrigger.OnTriggered -= new EventHandler( Triggered );
+            newTrigger.OnTriggered += new EventHandler( newTrigger.Triggered );
 
             //we want a new state.
             newTrigger._previousRevisions = new Queue<int>();
