@@ -55,6 +55,14 @@ namespace SolviRia.FinalBuilderServer.Triggers
 			OnTriggered += Triggered;
 		}
 
+		public override object Clone()
+		{
+			StarTeamTrigger result = (StarTeamTrigger)base.Clone();
+			result.OnTriggered -= Triggered;
+			result.OnTriggered += result.Triggered;
+			return result;
+		}
+
 		protected override FileModificationItem[] GetModifiedFiles(string processOutput)
 		{
 			var items = new List<FileModificationItem>();
