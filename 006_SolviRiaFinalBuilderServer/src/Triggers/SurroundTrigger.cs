@@ -99,6 +99,14 @@ namespace SolviRia.FinalBuilderServer.Triggers
             OnTriggered += new EventHandler( Triggered );
         }
 
+        public override object Clone()
+        {
+            SurroundTrigger result = (SurroundTrigger)base.Clone();
+            result.OnTriggered -= new EventHandler( Triggered );
+            result.OnTriggered += new EventHandler( result.Triggered );
+            return result;
+        }
+
         protected override string GetAutomaticDescription( ProjectCollection projects )
         {
             return string.Format("Monitor \"{0}\"{1}",
