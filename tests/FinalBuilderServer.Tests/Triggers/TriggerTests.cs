@@ -84,9 +84,9 @@ namespace FinalBuilderServer.Tests.Triggers
         public void RunProcessTriggerFiresOnItsExitCodeOrOutputOnly()
         {
             AddProject("RunProcess");
-            var exitCode = new RunProcessTrigger { Name = "Exit code", Executable = "sh", Arguments = "-c \"echo built; exit 3\"", CheckExitCode = true, ExitCodeRange = "1,3->4", PollingInterval = Polling, Active = true };
-            var output = new RunProcessTrigger { Name = "Output", Executable = "sh", Arguments = "-c \"echo ready\"", CheckOutput = true, OutputMatchString = "ready", PollingInterval = Polling, Active = true };
-            var neither = new RunProcessTrigger { Name = "Neither", Executable = "sh", Arguments = "-c \"echo not yet\"", CheckExitCode = true, ExitCodeRange = "1", CheckOutput = true, OutputMatchString = "ready", PollingInterval = Polling, Active = true };
+            var exitCode = new RunProcessTrigger { Name = "Exit code", VerboseLogging = true, Executable = "sh", Arguments = "-c \"echo built; exit 3\"", CheckExitCode = true, ExitCodeRange = "1,3->4", PollingInterval = Polling, Active = true };
+            var output = new RunProcessTrigger { Name = "Output", VerboseLogging = true, Executable = "sh", Arguments = "-c \"echo ready\"", CheckOutput = true, OutputMatchString = "ready", PollingInterval = Polling, Active = true };
+            var neither = new RunProcessTrigger { Name = "Neither", VerboseLogging = true, Executable = "sh", Arguments = "-c \"echo not yet\"", CheckExitCode = true, ExitCodeRange = "1", CheckOutput = true, OutputMatchString = "ready", PollingInterval = Polling, Active = true };
             Server.AddTrigger(Token, "RunProcess", neither);
             Server.AddTrigger(Token, "RunProcess", exitCode);
             Server.AddTrigger(Token, "RunProcess", output);
@@ -146,7 +146,7 @@ namespace FinalBuilderServer.Tests.Triggers
         public void TerminatingARunningTriggerKillsItsProcessAndStopsIt()
         {
             AddProject("Terminate");
-            var trigger = new RunProcessTrigger { Name = "Long", Executable = "sleep", Arguments = "60", CheckExitCode = true, ExitCodeRange = "0", PollingInterval = Polling, Active = true };
+            var trigger = new RunProcessTrigger { Name = "Long", VerboseLogging = true, Executable = "sleep", Arguments = "60", CheckExitCode = true, ExitCodeRange = "0", PollingInterval = Polling, Active = true };
             Server.AddTrigger(Token, "Terminate", trigger);
             Assert.True(WaitUntil(() => Server.GetTriggerRunDuration(Token, "Terminate", trigger.TriggerID) > TimeSpan.Zero));
 
