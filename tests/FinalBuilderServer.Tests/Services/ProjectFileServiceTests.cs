@@ -45,6 +45,19 @@ namespace FinalBuilderServer.Tests.Services
         }
 
         [Fact]
+        public void AnUploadReplacesALongerFileLeftInTheProjectFilesFolder()
+        {
+            string token = ManagementFixture.Login("admin", "admin");
+            string folder = Path.Combine(BuildServiceFixture.DataFolder, "ProjectFiles");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Left.fbp7"), ProjectXml + ProjectXml);
+            byte[] content = Encoding.UTF8.GetBytes(ProjectXml);
+            Server.AddProjectFile(token, "Left.fbp7", content);
+
+            Assert.Equal(content, Server.GetProjectFile(token, "Left.fbp7"));
+        }
+
+        [Fact]
         public void ReadsProjectVariablesFromACompressedProjectFile()
         {
             string token = ManagementFixture.Login("admin", "admin");
