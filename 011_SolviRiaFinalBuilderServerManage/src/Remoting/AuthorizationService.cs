@@ -25,8 +25,8 @@ namespace SolviRia.FinalBuilderServer.Management.Remoting
     {
       authentication.CheckAuthenticatedWithPermission(Permission.DeleteRoles);
 
-      ManagementMain.Engine.UserProvider.RemoveRoles(name);
       ManagementMain.Engine.RoleProvider.DeleteRole(name);
+      ManagementMain.Engine.UserProvider.RemoveRoles(name);
       ManagementMain.Engine.SaveConfiguration();
     }
 
