@@ -63,6 +63,17 @@ namespace FinalBuilderServer.Tests.TeamFoundation
         }
 
         [Fact]
+        public void ReportsEveryChangesetSinceTheDate()
+        {
+            Write("first.txt", DateTime.UtcNow.AddMinutes(-20));
+            Write("second.txt", DateTime.UtcNow.AddMinutes(-10));
+            string output;
+            Assert.Equal(1, Run(out output, Path.Combine(_root, "repo"), "$/Proj", _since, "True", "False"));
+            Assert.Contains("$/Proj/first.txt", output);
+            Assert.Contains("$/Proj/second.txt", output);
+        }
+
+        [Fact]
         public void NoChangeSinceDateExitsZero()
         {
             Write("old.txt", DateTime.UtcNow.AddHours(-2));
