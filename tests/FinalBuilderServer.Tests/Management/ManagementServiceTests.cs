@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using SolviRia.FinalBuilderServer.Management;
@@ -7,6 +8,7 @@ using SolviRia.FinalBuilderServer.Management.Licensing;
 using SolviRia.FinalBuilderServer.Management.Profiles;
 using SolviRia.FinalBuilderServer.Management.Remoting;
 using SolviRia.FinalBuilderServer.Management.Roles;
+using SolviRia.FinalBuilderServer.Management.Users;
 using Xunit;
 
 namespace FinalBuilderServer.Tests.Management
@@ -80,6 +82,58 @@ namespace FinalBuilderServer.Tests.Management
                 // The Administrator role is read-only.
                 Assert.ThrowsAny<FaultException>(() => s.AddPermission(admin, "Administrator", Permission.StartProjects));
             });
+        }
+
+        [Fact]
+        public void KeepsTheReadOnlyAdministratorRoleAndItsUsers()
+        {
+            var admin = Admin();
+            ManagementFixture.Use<IAuthorizationService>(s =>
+            {
+                Assert.ThrowsAny<FaultException>(() => s.RemoveRole(admin, "Administrator"));
+                Assert.Contains("Administrator", s.GetRoleNames());
+                Assert.True(s.HasPermission(admin, Permission.CreateUsers));
+            });
+        }
+
+        [Fact]
+        public void ChangingTheAuthenticationMethodKeepsStateAndProjectAccess()
+        {
+            var admin = Admin();
+            ManagementFixture.Use<IUsersService>(s =>
+            {
+                s.CreateUser(admin, "mover", AuthenticationMethod.Standard, "Mover", "", "", "");
+                s.SetState(admin, "mover", true);
+                s.SetUserProjectAccessListsProjectsList(admin, "mover", new[] { "P1" }, new[] { "P2" });
+                s.UpdateUser(admin, "mover", "mover", AuthenticationMethod.ActiveDirectory, "Mover", "", "", "");
+            });
+            User user = ManagementMain.Engine.UserProvider.GetUser("mover");
+            ManagementFixture.Use<IUsersService>(s => s.DeleteUser(admin, "mover"));
+            Assert.True(user.IsActive);
+            Assert.Contains("P1", user.AllowedProjects);
+            Assert.Contains("P2", user.DeniedProjects);
+        }
+
+        [Fact]
+        public void ReadsOldRoleFilesAndRefusesAnUnreadableUsersFile()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                File.WriteAllText(path, "<?xml version=\"1.0\"?><ArrayOfRole><Role><ID>1</ID><Name>Old</Name><Description>Kept</Description>"
+                    + "<Default>true</Default><IsReadOnly>false</IsReadOnly><Permissions><Permission>ViewProjects</Permission></Permissions></Role></ArrayOfRole>");
+                SerializationHelper.SerializeAsXml(path, SerializationHelper.DeserializeFromXml<RoleCollection>(path), false);
+                Role role = SerializationHelper.DeserializeFromXml<RoleCollection>(path)["Old"];
+                Assert.Equal("Kept", role.Description);
+                Assert.Contains(Permission.ViewProjects, role.Permissions);
+
+                File.WriteAllText(path, "not xml");
+                Assert.Throws<ConfigurationReadExcepition>(() => new XmlUserProvider(path).LoadUsers(null));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
 
         [Fact]
