@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -64,6 +65,27 @@ namespace FinalBuilderServer.Tests.Notifier
                 Assert.Equal("http://server", items[0].Text);
                 Assert.Equal(expected, string.Join(",", items.Skip(2).TakeWhile(i => !(i is ToolStripSeparator)).Select(i => i.Text)));
                 Assert.Equal("&Status", items[items.Count - 5].Text);
+            }
+        }
+
+        [Fact]
+        public void RunningProjectThatIsSuspendedStillPaints()
+        {
+            var server = new ServerDescription { WebSiteUrl = "http://server" };
+            Settings.Default.Servers = new[] { server };
+            var service = new ServiceProxy(server);
+            using (var menu = new ContextMenu())
+            {
+                service.Projects = new[] { new ProjectInformation { Name = "Alpha", Status = ProjectStatus.Running } }.ToDictionary(p => p.Name);
+                menu.Update(service);
+                typeof(ContextMenu).GetMethod("OnAnimate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, null);
+
+                service.Projects = new[] { new ProjectInformation { Name = "Alpha", Status = ProjectStatus.Success, IsSuspended = true } }.ToDictionary(p => p.Name);
+                menu.Update(service);
+                ToolStripItem item = menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Alpha (Suspended)");
+                using (var bitmap = new Bitmap(item.Width, item.Height))
+                using (var graphics = Graphics.FromImage(bitmap))
+                    typeof(ToolStripItem).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, new object[] { new PaintEventArgs(graphics, new Rectangle(Point.Empty, bitmap.Size)) });
             }
         }
 
