@@ -70,6 +70,14 @@ namespace FinalBuilderServer.Tests.Configuration
         }
 
         [Fact]
+        public void ApplicationWhoseSiteIsGoneStillGivesItsUrl()
+        {
+            IWebConfigurationHandler handler = RunWizard("ConfigurationType", IISConfigurationType.NewApplication, "Name", "FBServer7", "Path", Path.Combine(ConfigurationFixture.Folder, "gone"),
+                "Site", new FinalBuilderServer.Configuration.Site(2, "Removed Web Site"));
+            Assert.Equal(String.Format("http://{0}:80/FBServer7/Default.aspx", Environment.MachineName), handler.GetUrl());
+        }
+
+        [Fact]
         public void NewWebSitePageRequiresAName()
         {
             using (IIS7WizardPageCreateNewWebSite page = new IIS7WizardPageCreateNewWebSite())
