@@ -88,5 +88,16 @@ namespace FinalBuilderServer.Tests.Configuration
                 Assert.Equal(new[] { "A name to give the new web site must be provided." }, errors);
             }
         }
+
+        [Fact]
+        public void NewApplicationPageRequiresASite()
+        {
+            using (IIS7WizardPageCreateNewApplication page = new IIS7WizardPageCreateNewApplication())
+            {
+                List<string> errors = new List<string>();
+                page.ValidateValues(errors);
+                Assert.Equal(new[] { "You must select the existing web site to create the new application under." }, errors);
+            }
+        }
     }
 }
