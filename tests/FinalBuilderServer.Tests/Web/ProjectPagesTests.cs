@@ -225,6 +225,18 @@ namespace FinalBuilderServer.Tests.Web
         }
 
         [Fact]
+        public void StarTeamTriggerWithAnEmptyPortKeepsTheDefaultPort()
+        {
+            AddProject("PgStarTeamPort");
+            Browser admin = Admin();
+            admin.Get("TriggerEdit.aspx?Add=true&ProjectName=PgStarTeamPort");
+            admin.Post(P + "cbTriggerTypes", "Borland StarTeam Trigger", "__EVENTTARGET", P + "cbTriggerTypes");
+            admin.Post(P + "triggerControl$txtSTCMDPath", "/usr/bin/stcmd", P + "triggerControl$txtServerName", "starteam", P + "triggerControl$txtServerPort", "",
+                P + "txtTriggerName", "Watch", P + "cbActive", null, P + "btnSave", "Add");
+            Assert.Equal(1024, ((StarTeamTrigger)Project("PgStarTeamPort").Triggers.Single()).Port);
+        }
+
+        [Fact]
         public void TimeTriggerEditChangesTheScheduleAndKeepsTriggerVariables()
         {
             AddProject("PgSchedule");
