@@ -111,6 +111,17 @@ namespace FinalBuilderServer.Tests.Notifier
         }
 
         [Fact]
+        public void StartKeepsAnEqualsSignInAVariableValue()
+        {
+            AddProject("NotifierEquals", "", "action Compile");
+            BuildServiceFixture.Server.AddProjectVariable(ManagementFixture.Login("admin", "admin"), "NotifierEquals", new ServerAPI.VariableDef("Target", "Debug", true));
+            ServiceProxy service = Connect("admin");
+            service.Start("NotifierEquals", new[] { "Target=Mode=Release" });
+            Finished(service, "NotifierEquals");
+            Assert.Contains("Target = Mode=Release", BuildVariables("NotifierEquals"));
+        }
+
+        [Fact]
         public void StopReachesTheBuildService()
         {
             AddProject("NotifierStopped", "", "action Start", "wait 120");
