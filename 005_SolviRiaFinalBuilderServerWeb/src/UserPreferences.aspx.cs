@@ -5,7 +5,7 @@ namespace SolviRia.FinalBuilderServer.Web
     using System.Web.UI;
     using System.Web.UI.WebControls;
     using SolviRia.FinalBuilderServer.Web.Classes;
-    using cd = SolviRia.FinalBuilderServer.Management.Profiles;
+    using Profiles = SolviRia.FinalBuilderServer.Management.Profiles;
     using SolviRia.FinalBuilderServer.Management.Authentication;
 
     public partial class UserPreferences : CommonPage
@@ -41,7 +41,7 @@ namespace SolviRia.FinalBuilderServer.Web
             this.TextBoxEmail.Text = this.CurrentUser.Email;
             this.TextBoxPhoneNumber.Text = this.CurrentUser.PhoneNumber;
             this.RowSetPassword.Visible = this.CurrentUser.Method == AuthenticationMethod.Standard;
-            string cultureName = this.Profile.GetValue(this.GetAuthentication(), this.Username, cd.ProfileProperty.Format);
+            string cultureName = this.Profile.GetValue(this.GetAuthentication(), this.Username, Profiles.ProfileProperty.Format);
             if (!string.IsNullOrEmpty(cultureName))
             {
                 this.DropDownListFormat.SelectedIndex = this.DropDownListFormat.Items.IndexOf(this.DropDownListFormat.Items.FindByValue(cultureName));
@@ -51,7 +51,7 @@ namespace SolviRia.FinalBuilderServer.Web
                 this.DropDownListFormat.SelectedIndex = this.DropDownListFormat.Items.IndexOf(this.DropDownListFormat.Items.FindByValue("none"));
             }
 
-            string theme = this.Profile.GetValue(this.GetAuthentication(), this.Username, cd.ProfileProperty.Theme);
+            string theme = this.Profile.GetValue(this.GetAuthentication(), this.Username, Profiles.ProfileProperty.Theme);
             if (!string.IsNullOrEmpty(theme))
             {
                 this.DropDownListThemes.SelectedIndex = this.DropDownListThemes.Items.IndexOf(this.DropDownListThemes.Items.FindByValue(theme));
@@ -94,20 +94,20 @@ namespace SolviRia.FinalBuilderServer.Web
 
                 if (!string.Equals(this.DropDownListFormat.SelectedValue, "none", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    this.Profile.SetValue(authentication, this.Username, cd.ProfileProperty.Format, this.DropDownListFormat.SelectedValue);
+                    this.Profile.SetValue(authentication, this.Username, Profiles.ProfileProperty.Format, this.DropDownListFormat.SelectedValue);
                 }
                 else
                 {
-                    this.Profile.RemoveValue(authentication, this.Username, cd.ProfileProperty.Format);
+                    this.Profile.RemoveValue(authentication, this.Username, Profiles.ProfileProperty.Format);
                 }
 
                 if (!string.Equals(this.DropDownListThemes.SelectedValue, "Default", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    this.Profile.SetValue(authentication, this.Username, cd.ProfileProperty.Theme, this.DropDownListThemes.SelectedValue);
+                    this.Profile.SetValue(authentication, this.Username, Profiles.ProfileProperty.Theme, this.DropDownListThemes.SelectedValue);
                 }
                 else
                 {
-                    this.Profile.RemoveValue(authentication, this.Username, cd.ProfileProperty.Theme);
+                    this.Profile.RemoveValue(authentication, this.Username, Profiles.ProfileProperty.Theme);
                 }
 
                 this.Response.Redirect("Default.aspx", false);
