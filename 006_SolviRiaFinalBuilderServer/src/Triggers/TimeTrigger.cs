@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SolviRia.FinalBuilderServer.ServerAPI;
 using SolviRia.FinalBuilderServer.Triggers.Output;
 using System.Xml.Serialization;
-using FBUnit = System.Int32;
 
 namespace SolviRia.FinalBuilderServer.Triggers
 {
@@ -85,9 +84,9 @@ namespace SolviRia.FinalBuilderServer.Triggers
 		/// </summary>
 		public void CreateProperties()
 		{
-			Properties.Add(new Property(cFrequency, PropertyType.ptInteger, (FBUnit)TriggerFrequency.tfOnceOff));
+			Properties.Add(new Property(cFrequency, PropertyType.ptInteger, (int)TriggerFrequency.tfOnceOff));
 
-			Properties.Add(new Property(cDailySchedule, PropertyType.ptInteger, (FBUnit)DailySchedule.dsEveryDay));
+			Properties.Add(new Property(cDailySchedule, PropertyType.ptInteger, (int)DailySchedule.dsEveryDay));
 			Properties.Add(new Property(cStartDateTime, PropertyType.ptDateTime, DateTime.Now));
 			Properties.Add(new Property(cDailyFrequency, PropertyType.ptInteger, 1));
 
