@@ -29,7 +29,7 @@ namespace SolviRia.FinalBuilderServer.Web
             if (!IsPostBack)
             {
                 BindLicenses();
-                LabelVersion.Text = (string)BuildServer.GetProductVersion();
+                LabelVersion.Text = BuildServer.GetProductVersion();
                 LabelServer.Text = Server.MachineName;
             }
 		}

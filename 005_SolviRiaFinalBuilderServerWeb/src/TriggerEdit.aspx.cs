@@ -120,7 +120,7 @@ namespace SolviRia.FinalBuilderServer.Web
       base.OnInit(e);
 
       // Add drive list
-      for (int i = (int)char.Parse("A") ; i <= (int)char.Parse("Z") ; i++)
+      for (int i = char.Parse("A") ; i <= char.Parse("Z") ; i++)
       {
         string drive = string.Format("{0}:", Convert.ToChar(i));
         DropDownListDrive.Items.Add(new ListItem(drive, ((char)i).ToString()));

@@ -355,7 +355,7 @@ namespace SolviRia.FinalBuilderServer.Web.amChart.Data
         private int GetWeek(DateTime date)
         {
             int day = date.DayOfYear;
-            return (int)Math.Ceiling((decimal)day / (decimal)7);
+            return (int)Math.Ceiling((decimal)day / 7);
         }
         #endregion
     }
