@@ -322,7 +322,7 @@ namespace SolviRia.FinalBuilderServer.Management
     public class ConfigurationReadExcepition : Exception
     {
         public ConfigurationReadExcepition()
-            : this((string)null)
+            : this(null)
         {
         }
 
