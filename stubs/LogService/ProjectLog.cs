@@ -217,7 +217,7 @@ namespace LogService
             {
                 ProjectID = projectId,
                 CurrentlyRunning = last.BuildRunning,
-                LastRunResult = last.BuildRunning ? (bool?)null : last.RunStatus,
+                LastRunResult = last.BuildRunning ? null : last.RunStatus,
                 LastRunDate = last.RunStart,
                 LastRunFinish = last.RunFinish,
                 LastRunStartedBy = last.StartedBy,
