@@ -272,8 +272,7 @@ namespace SolviRia.FinalBuilderServer.Web
 
     private TriggerDef GetTrigger()
     {
-      TriggerDef trigger = CommonPage.BuildServer.GetTriggerForProject(AuthenticationToken, ProjectName, TriggerName);
-      return trigger;
+      return CommonPage.BuildServer.GetTriggerForProject(AuthenticationToken, ProjectName, TriggerName);
     }
 
     protected void btnSave_Click(object sender, EventArgs e)

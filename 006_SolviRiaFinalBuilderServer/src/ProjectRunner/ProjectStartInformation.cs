@@ -101,8 +101,7 @@ namespace SolviRia.FinalBuilderServer.ProjectRunner
         {
             // A manual start has no variables by default, so Variables is the empty array set by
             // the base constructor.
-            var start = new ManualStartInformation(project, user);
-            return start;
+            return new ManualStartInformation(project, user);
         }
 
         /// <summary>
@@ -131,8 +130,7 @@ namespace SolviRia.FinalBuilderServer.ProjectRunner
         /// <returns>The ProjectStartInformation instance</returns>
         public static ProjectStartInformation Create(ProjectDef project, TriggerDef trigger, VariableDef[] variables, ITriggerOutput output)
         {
-            var start = new TriggerStartInformation(project, trigger, variables, output);
-            return start;
+            return new TriggerStartInformation(project, trigger, variables, output);
         }
     }
 }

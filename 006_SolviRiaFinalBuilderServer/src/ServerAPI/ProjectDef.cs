@@ -396,8 +396,7 @@ namespace SolviRia.FinalBuilderServer.ServerAPI
         {
             get
             {
-                TimeSpan diffTime = DateTime.Now - CurrentBuildStartTime.Value;
-                return diffTime;
+                return DateTime.Now - CurrentBuildStartTime.Value;
             }
         }
 

@@ -50,8 +50,7 @@ namespace SolviRia.FinalBuilderServer.Log.NamedPipes
         public bool TryConnect()
         {
             CheckIfDisposed();
-            bool result = NamedPipeWrapper.TryConnectToPipe(this.Name, this.Server, out this.Handle);
-            return result;
+            return NamedPipeWrapper.TryConnectToPipe(this.Name, this.Server, out this.Handle);
         }
     }
 }

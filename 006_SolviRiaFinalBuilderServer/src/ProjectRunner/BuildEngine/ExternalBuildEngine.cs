@@ -204,9 +204,7 @@ namespace SolviRia.FinalBuilderServer.ProjectRunner.BuildEngine
                 ApplicationLogging.Instance.Add("Build Engine", message, EntryType.Error);
             }
             
-            var arguments = args.ToString();
-
-            return arguments;
+            return args.ToString();
         }
 
         /// <summary>
