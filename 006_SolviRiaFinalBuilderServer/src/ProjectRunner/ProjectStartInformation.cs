@@ -113,7 +113,7 @@ namespace SolviRia.FinalBuilderServer.ProjectRunner
         /// <returns>The ProjectStartInformation instance</returns>
         public static ProjectStartInformation Create(ProjectDef project, User user, VariableDef[] variables)
         {
-            var start = new ManualStartInformation(project, user); ;
+            var start = new ManualStartInformation(project, user);
             // A null array here replaces the empty default, and the engines would then fail when
             // they enumerate it.
             start.Variables = variables;

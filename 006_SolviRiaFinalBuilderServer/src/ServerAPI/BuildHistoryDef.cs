@@ -43,7 +43,7 @@ namespace SolviRia.FinalBuilderServer.ServerAPI
         {
             get
             {
-                return GetElapsedTime(); ;
+                return GetElapsedTime();
             }
         }
 

@@ -533,7 +533,7 @@ namespace SolviRia.FinalBuilderServer.ServerAPI
                 if (trig.Active)
                 {
                     TriggerException triggerEx = null;
-                    Exception genEx = null; ;
+                    Exception genEx = null;
                     try
                     {
                         triggerOutput = trig.Test();
