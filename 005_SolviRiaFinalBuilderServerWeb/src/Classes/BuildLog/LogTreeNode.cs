@@ -40,9 +40,9 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
                         logNodes.Add(new MessagesTreeNode(row));
                         break;
 
-                    // Type 100 is the marker that RowData gives the synthetic header row it builds
+                    // Pseudo is the type that RowData gives the synthetic header row it builds
                     // for the error, ignored-error, running and keyword filters.
-                    case (ServerAPI.BuildLogRowType)100:
+                    case ServerAPI.BuildLogRowType.Pseudo:
                         logNodes.Add(new PseudoTreeNode(row));
                         break;
                 }

@@ -78,7 +78,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
         /// <returns></returns>
         public static RowData[] Create(Remoting.IFBServerManager server, string projectName, string buildId, RowDataFilter filter, string keyword)
         {
-            // Each filter returns a single synthetic row with type 100. Its LogID field holds an
+            // Each filter returns a single synthetic row with type Pseudo. Its LogID field holds an
             // image path and its children are the matching rows.
             switch (filter)
             {
@@ -87,11 +87,11 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
                     BuildLogRowDef[] errorRows = server.GetBuildLogErrorRows(projectName, buildId);
 
                     // The arguments mirror those of the pseudo rows below: image path in place of
-                    // LogID, the header text, completed, type 100 and MinValue times.
+                    // LogID, the header text, completed, type Pseudo and MinValue times.
                     RowData errorRowData = new RowData(new BuildLogRowDef(
                         "~/Images/errorAction.gif",
                         errorRows.Length == 0 ?
-                            "No actions with an error status to show" : "Showing all actions with an error status", true, (BuildLogRowType)100,
+                            "No actions with an error status to show" : "Showing all actions with an error status", true, BuildLogRowType.Pseudo,
                                 true, DateTime.MinValue, DateTime.MinValue, BuildLogRowTagType.Information));
 
                     errorRowData.Children.AddRange(RowData.Create(errorRows));
@@ -105,7 +105,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
                     RowData ignoredErrorRowData = new RowData(new BuildLogRowDef(
                         "~/Images/ignoredErrorAction.gif",
                         ignoredErrorRows.Length == 0 ? 
-                            "No actions with an ignored error status to show" : "Showing all actions with an ignored error status", true, (BuildLogRowType)100,
+                            "No actions with an ignored error status to show" : "Showing all actions with an ignored error status", true, BuildLogRowType.Pseudo,
                                 true, DateTime.MinValue, DateTime.MinValue, BuildLogRowTagType.Information));
 
                     ignoredErrorRowData.Children.AddRange(RowData.Create(ignoredErrorRows));
@@ -119,7 +119,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
                     RowData runningRowData = new RowData(new BuildLogRowDef(
                         "~/Images/actionRunning.gif",
                         runningRows.Length == 0 ?
-                            "No running actions to show" : "Showing all actions which are running", true, (BuildLogRowType)100,
+                            "No running actions to show" : "Showing all actions which are running", true, BuildLogRowType.Pseudo,
                                 true, DateTime.MinValue, DateTime.MinValue, BuildLogRowTagType.Information));
 
                     runningRowData.Children.AddRange(RowData.Create(runningRows));
@@ -133,7 +133,7 @@ namespace SolviRia.FinalBuilderServer.Web.Classes.BuildLog
                     RowData findRowData = new RowData(new BuildLogRowDef(
                         "~/Images/Filter.gif",
                         findRows.Length == 0 ?
-                            string.Format("No actions which match '{0}' to show", keyword) : string.Format("Showing all actions which match '{0}'", keyword), true, (BuildLogRowType)100,
+                            string.Format("No actions which match '{0}' to show", keyword) : string.Format("Showing all actions which match '{0}'", keyword), true, BuildLogRowType.Pseudo,
                             true, DateTime.MinValue, DateTime.MinValue, BuildLogRowTagType.Information));
 
                     findRowData.Children.AddRange(RowData.Create(findRows));
