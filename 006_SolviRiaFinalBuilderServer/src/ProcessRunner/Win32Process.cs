@@ -304,7 +304,7 @@ namespace SolviRia.FinalBuilderServer.ProcessRunner
                 TerminateProcess();
                 // An aborted wait is then handled as WAIT_FAILED, so the caller still gets a
                 // ProcessException after the process tree is killed.
-                Status = uint.MaxValue;
+                Status = Enums.WaitReturn.WAIT_FAILED;
             }
 
             // The finish event fires on every path, including a timeout and before a failure is
@@ -314,12 +314,12 @@ namespace SolviRia.FinalBuilderServer.ProcessRunner
 
 
             // WAIT_OBJECT_0 or WAIT_ABANDONED
-            if ((Status == 0) || (Status == 128))
+            if ((Status == Enums.WaitReturn.WAIT_OBJECT_0) || (Status == Enums.WaitReturn.WAIT_ABANDONED))
             {
                 X_Log.Write.Debug("Process", "Exit code "+ExitCode);
                 return false;
             }
-            else if (Status == uint.MaxValue) // WAIT_FAILED
+            else if (Status == Enums.WaitReturn.WAIT_FAILED)
             {
                 throw ProcessException.FromLastError("Failed to wait for process");
             }
