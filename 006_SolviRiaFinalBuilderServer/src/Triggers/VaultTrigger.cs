@@ -227,7 +227,7 @@ namespace SolviRia.FinalBuilderServer.Triggers
 		protected override bool TestExitCode(int exitCode, string processOutput)
 		{
 			// Vault's exit code 9956 is treated as a termination and raised at once.
-			if (exitCode == 9956)
+			if (exitCode == Win32Process.TerminateExitCode)
 				throw new TriggerException("Vault execution was terminated.");
 			return base.TestExitCode(exitCode, processOutput);
 		}
