@@ -43,7 +43,7 @@ start() {
 
 if [ "$1" = stop ]; then stop; exit 0; fi
 stop
-start management 59020 mono "$ROOT/003_SolviRiaFinalBuilderServerManage/$BIN/SolviRia.FinalBuilderServer.Management.Service.exe" -console
+start management 59020 mono "$ROOT/SolviRia.FinalBuilderServer.Management.Service/$BIN/SolviRia.FinalBuilderServer.Management.Service.exe" -console
 export TMPDIR="$RUN/tmp"
 mkdir -p "$TMPDIR"
 start log "listening" mono "$ROOT/stubs/LogService/$BIN/LogService.exe"
@@ -59,8 +59,8 @@ start updates 59050 python3 -m http.server 59050 --bind 127.0.0.1 --directory "$
 # SourceSafe database under ./run; Breezy loads the stand-in of its XML log plug-in.
 "$ROOT/stubs/VersionControlClients/setup.sh" "$RUN"
 export P4ROOT="$RUN/repos/perforce" BRZ_PLUGIN_PATH="$ROOT/stubs/BzrXmlOutput"
-start build 59030 mono "$ROOT/010_SolviRiaFinalBuilderServerBuildS/$BIN/SolviRia.FinalBuilderServer.BuildService.exe" -console
-start web 59040 fastcgi-mono-server4 --applications=/:"$ROOT/005_SolviRiaFinalBuilderServerWeb/src" --socket=tcp:127.0.0.1:59040
+start build 59030 mono "$ROOT/SolviRia.FinalBuilderServer.BuildService/$BIN/SolviRia.FinalBuilderServer.BuildService.exe" -console
+start web 59040 fastcgi-mono-server4 --applications=/:"$ROOT/SolviRia.FinalBuilderServer.Web/src" --socket=tcp:127.0.0.1:59040
 mkdir -p "$RUN/nginx"
-start nginx 8080 nginx -p "$RUN" -e "$RUN/nginx/error.log" -c "$ROOT/005_SolviRiaFinalBuilderServerWeb/nginx.conf" -g "daemon off;"
+start nginx 8080 nginx -p "$RUN" -e "$RUN/nginx/error.log" -c "$ROOT/SolviRia.FinalBuilderServer.Web/nginx.conf" -g "daemon off;"
 echo "Server side running (web site: http://127.0.0.1:8080/); logs in $RUN"

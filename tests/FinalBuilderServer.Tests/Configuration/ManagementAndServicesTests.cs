@@ -24,7 +24,7 @@ namespace FinalBuilderServer.Tests.Configuration
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\RentaRel\FBServer7"))
                 key.SetValue("Path", site);
             string[] files = ManagementConfiguration.ConfigurationFiles;
-            string tool = AppDomain.CurrentDomain.BaseDirectory.Replace("tests/FinalBuilderServer.Tests", "008_FinalBuilderServerConfiguration");
+            string tool = AppDomain.CurrentDomain.BaseDirectory.Replace("tests/FinalBuilderServer.Tests", "FinalBuilderServer.Configuration");
             Assert.True(File.Exists(Path.Combine(tool, Path.GetFileName(files[0]))), "beside the tool as built: " + files[0]);
             string buildServiceConfig = File.ReadAllText(files[0]);
             try

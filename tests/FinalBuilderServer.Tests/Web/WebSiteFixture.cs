@@ -21,9 +21,9 @@ namespace FinalBuilderServer.Tests.Web
         public WebSiteFixture()
         {
             string part = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(part, "005_SolviRiaFinalBuilderServerWeb")))
+            while (!Directory.Exists(Path.Combine(part, "SolviRia.FinalBuilderServer.Web")))
                 part = Path.GetDirectoryName(part.TrimEnd('/'));
-            part = Path.Combine(part, "005_SolviRiaFinalBuilderServerWeb");
+            part = Path.Combine(part, "SolviRia.FinalBuilderServer.Web");
 
             if (Directory.Exists(Run))
                 Directory.Delete(Run, true);
@@ -33,7 +33,7 @@ namespace FinalBuilderServer.Tests.Web
             File.WriteAllText(webConfig, File.ReadAllText(webConfig).Replace("59020", (59120 + ManagementFixture.PortOffset).ToString()).Replace("59030", (59130 + ManagementFixture.PortOffset).ToString()));
             File.WriteAllText(_nginxConfig, File.ReadAllText(Path.Combine(part, "nginx.conf"))
                 .Replace("127.0.0.1:8080", "127.0.0.1:" + (59180 + ManagementFixture.PortOffset)).Replace("127.0.0.1:59040", "127.0.0.1:" + (59140 + ManagementFixture.PortOffset))
-                .Replace("../005_SolviRiaFinalBuilderServerWeb/src", Site));
+                .Replace("../SolviRia.FinalBuilderServer.Web/src", Site));
 
             _fastCgi = Process.Start(new ProcessStartInfo("fastcgi-mono-server4", "--applications=/:" + Site + " --socket=tcp:127.0.0.1:" + (59140 + ManagementFixture.PortOffset)) { UseShellExecute = false, WorkingDirectory = Run });
             WaitFor(59140 + ManagementFixture.PortOffset);
