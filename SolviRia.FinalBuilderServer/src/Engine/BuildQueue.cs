@@ -207,11 +207,12 @@ namespace SolviRia.FinalBuilderServer.Engine
             var project = _Projects[projectName];
             if (project != null)
             {
-                for (int i = 0; i < _builds.Count; i++)
+                var builds = GetQueuedBuilds();
+                for (int i = 0; i < builds.Length; i++)
                 {
-                    if (string.Equals(_builds[i].ProjectId, project.ProjectID, StringComparison.InvariantCultureIgnoreCase))
+                    if (string.Equals(builds[i].ProjectId, project.ProjectID, StringComparison.InvariantCultureIgnoreCase))
                     {
-                        return _builds[i];
+                        return builds[i];
                     }
                 }
             }
@@ -251,10 +252,11 @@ namespace SolviRia.FinalBuilderServer.Engine
             {
                 while (!_Worker.CancellationPending && _builds.Count > 0)
                 {
-                    // find next build in queue
-                    for (int i = 0; i < _builds.Count; i++)
+                    // find next build in a snapshot of the queue, taken under the lock
+                    var builds = GetQueuedBuilds();
+                    for (int i = 0; i < builds.Length; i++)
                     {
-                        var queueItem = _builds[i];
+                        var queueItem = builds[i];
                         var project = queueItem.StartInformation.Project;
 
                         // check if queue item delay is reached
@@ -302,13 +304,16 @@ namespace SolviRia.FinalBuilderServer.Engine
                                 else if (_startProjectFilter == null || _startProjectFilter.Invoke(project))
                                 {
                                     // The item leaves the queue before BeginBuild is raised, so a
-                                    // handler never sees the starting build as still queued.
+                                    // handler never sees the starting build as still queued. An item
+                                    // that another thread removed since the snapshot is not started.
+                                    bool removed;
                                     lock (QueueLock)
                                     {
-                                        _builds.Remove(queueItem);
+                                        removed = _builds.Remove(queueItem);
                                     }
 
-                                    OnBeginBuild(project, queueItem.StartInformation);
+                                    if (removed)
+                                        OnBeginBuild(project, queueItem.StartInformation);
                                     break; // exit for-loop to start from the beginning of the queue
                                 }
                             }
@@ -350,7 +355,7 @@ namespace SolviRia.FinalBuilderServer.Engine
                         {
                             // The test receives a snapshot of the queue, including the item being
                             // evaluated.
-                            if (next.Test(project, _Projects, queueItem, _builds.ToArray()))
+                            if (next.Test(project, _Projects, queueItem, GetQueuedBuilds()))
                             {
                                 // <-- most important is Abort and instant stop with evaluation
                                 if (next.Action == ConditionAction.Discard)
