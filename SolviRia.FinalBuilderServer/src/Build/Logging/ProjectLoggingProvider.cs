@@ -27,25 +27,21 @@ namespace SolviRia.FinalBuilderServer.Build.Logging
 
         public ILogger GetLoggerForProject(ProjectDef project)
         {
-            // The unlocked check skips the lock once a logger exists. The second check inside the
-            // lock stops two threads from both adding the same ID, since Dictionary.Add throws on
-            // a duplicate key.
-            if (!_loggers.ContainsKey(project.ProjectID))
+            // Every read of the map is made under the lock too: a Dictionary is not safe to read
+            // while another thread adds or removes a logger.
+            lock (_loggerLock)
             {
-                lock (_loggerLock)
+                // If the project (its ID) has no logger associated then create one and add it.
+                // If it does then simple returns the existing logger instance.
+                if (!_loggers.ContainsKey(project.ProjectID))
                 {
-                    // If the project (its ID) has no logger associated then create one and add it.
-                    // If it does then simple returns the existing logger instance.
-                    if (!_loggers.ContainsKey(project.ProjectID))
-                    {
-                        RollingTextWriterLogger logger = new RollingTextWriterLogger(Path.Combine(Constants.Base_Project_Logging_Directory, project.ProjectID), ProjectLogFileNameProvider);
+                    RollingTextWriterLogger logger = new RollingTextWriterLogger(Path.Combine(Constants.Base_Project_Logging_Directory, project.ProjectID), ProjectLogFileNameProvider);
 
-                        _loggers.Add(project.ProjectID, logger);
-                    }
+                    _loggers.Add(project.ProjectID, logger);
                 }
-            }
 
-            return _loggers[project.ProjectID];
+                return _loggers[project.ProjectID];
+            }
         }
 
         /// <summary>
@@ -54,16 +50,18 @@ namespace SolviRia.FinalBuilderServer.Build.Logging
         /// </summary>
         public void DestroyLogsForProject(String projectID)
         {
-            // If for some reason we don't have a logger then theres no point carrying on so we just ignore it.
-            if (_loggers.ContainsKey(projectID))
+            ILogger logger;
+
+            // The lookup and the removal are made under the lock, as every use of the map.
+            lock (_loggerLock)
             {
-                ILogger logger = _loggers[projectID];
-
-                lock (_loggerLock)
-                {
+                if (_loggers.TryGetValue(projectID, out logger))
                     _loggers.Remove(projectID);
-                }
+            }
 
+            // If for some reason we don't have a logger then theres no point carrying on so we just ignore it.
+            if (logger != null)
+            {
                 RollingTextWriterLogger rollingLogger = logger as RollingTextWriterLogger;
 
                 // Only loggers that can be disposed are disposed here.
