@@ -115,6 +115,9 @@ namespace SolviRia.FinalBuilderServer.Web
             {
                 try
                 {
+                    // A link without the session's key was not made by this site for this user.
+                    if (Request.QueryString["Key"] != StartStopKey)
+                        throw new UserNotAuthenticatedException();
                     if (Request.QueryString["StartProject"] != null)
                         BuildServer.StartProject(AuthenticationToken, Request.QueryString["StartProject"], true);
                     else

@@ -86,6 +86,20 @@ namespace SolviRia.FinalBuilderServer.Web.Classes
 		}
 		private static IFBServerManager _BuildServer = null;
 
+		/// <summary>
+		/// A random value kept in the session, which the dashboard's start and stop links carry,
+		/// so that another site cannot make a signed-in user's browser start or stop a build.
+		/// </summary>
+		public static string StartStopKey
+		{
+			get
+			{
+				if (HttpContext.Current.Session["StartStopKey"] == null)
+					HttpContext.Current.Session["StartStopKey"] = Guid.NewGuid().ToString("N");
+				return (string)HttpContext.Current.Session["StartStopKey"];
+			}
+		}
+
 		public string Username
 		{
 			get 

@@ -165,13 +165,13 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
                     {
                         ToolBarButtonStop.ImageUrl = "~/Images/ProjectTerminate.gif";
                         ToolBarButtonStop.Text = "Force Stop";
-                        ToolBarButtonStop.NavigateUrl = "~/Default.aspx?StopProject=" + System.Web.HttpUtility.UrlEncode(project.Name);
+                        ToolBarButtonStop.NavigateUrl = "~/Default.aspx?StopProject=" + System.Web.HttpUtility.UrlEncode(project.Name) + "&Key=" + CommonPage.StartStopKey;
                         ToolBarButtonStop.ClientScript = "return confirm('Are you sure you want to force this project to stop?');";
                     }
                     else
                     {
                         ToolBarButtonStop.ImageUrl = "~/Images/ProjectStop.gif";
-                        ToolBarButtonStop.NavigateUrl = "~/Default.aspx?StopProject=" + System.Web.HttpUtility.UrlEncode(project.Name);
+                        ToolBarButtonStop.NavigateUrl = "~/Default.aspx?StopProject=" + System.Web.HttpUtility.UrlEncode(project.Name) + "&Key=" + CommonPage.StartStopKey;
                         ToolBarButtonStop.Text = "Stop Running";
                         ToolBarButtonStop.ClientScript = "return confirm('Are you sure you want to stop this project?');";
                     }
@@ -182,7 +182,7 @@ namespace SolviRia.FinalBuilderServer.Web.UserControls
                 ToolBarButtonStart.ImageUrl = "~/Images/ProjectStart.gif";
                 // While running, starting again only queues another build.
                 ToolBarButtonStart.Text = project.IsRunning ? "Queue Build" : "Start Running";
-                ToolBarButtonStart.NavigateUrl = "~/Default.aspx?StartProject=" + System.Web.HttpUtility.UrlEncode(project.Name);
+                ToolBarButtonStart.NavigateUrl = "~/Default.aspx?StartProject=" + System.Web.HttpUtility.UrlEncode(project.Name) + "&Key=" + CommonPage.StartStopKey;
 
                 if (HasPermission(Management.Roles.Permission.StartProjects, project))
                 {

@@ -404,16 +404,16 @@ using Image = System.Web.UI.WebControls.Image;
             {
                 if (projectDef.StopRequested)
                 {
-                    return "~/Default.aspx?StopProject=" + HttpUtility.UrlEncode(projectDef.Name);
+                    return "~/Default.aspx?StopProject=" + HttpUtility.UrlEncode(projectDef.Name) + "&Key=" + CommonPage.StartStopKey;
                 }
                 else
                 {
-                    return "~/Default.aspx?StopProject=" + HttpUtility.UrlEncode(projectDef.Name);
+                    return "~/Default.aspx?StopProject=" + HttpUtility.UrlEncode(projectDef.Name) + "&Key=" + CommonPage.StartStopKey;
                 }
             }
             else
             {
-                return "~/Default.aspx?StartProject=" + HttpUtility.UrlEncode(projectDef.Name);
+                return "~/Default.aspx?StartProject=" + HttpUtility.UrlEncode(projectDef.Name) + "&Key=" + CommonPage.StartStopKey;
             }
         }
         

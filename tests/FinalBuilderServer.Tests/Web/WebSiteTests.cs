@@ -106,8 +106,11 @@ namespace FinalBuilderServer.Tests.Web
         {
             AddProject("WebStarted");
             string page = LogOn("admin");
-            string link = Regex.Match(page, "href=\"(Default.aspx\\?StartProject=WebStarted)\"").Groups[1].Value;
-            Get(link);
+            // The same address without the session's key, as another site would send it, starts nothing.
+            Assert.Contains("The user is not authorized to perform this operation.", Get("Default.aspx?StartProject=WebStarted"));
+            Assert.Equal(ProjectStatus.NeverRun, BuildServiceFixture.Server.GetProject(ManagementFixture.Login("admin", "admin"), "WebStarted").Status);
+            string link = Regex.Match(page, "href=\"(Default.aspx\\?StartProject=WebStarted&amp;Key=\\w+)\"").Groups[1].Value;
+            Get(WebUtility.HtmlDecode(link));
             Assert.EndsWith("/Default.aspx", _uri.AbsolutePath);
             ProjectDef project = BuildServiceFixture.Server.GetProject(ManagementFixture.Login("admin", "admin"), "WebStarted");
             Assert.NotEqual(ProjectStatus.NeverRun, project.Status);
