@@ -966,7 +966,7 @@ namespace SolviRia.FinalBuilderServer
             {
                 ServerMain.Instance.Engine.Options.Project.Update(projectSettingsObj);
             }
-            if (globalSettingsObj != null)
+            if (globalSettingsObj != null && hasPermission(Permission.ViewOrClearApplicationLog))
             {
                 ServerMain.Instance.Engine.Options.Global.Update(globalSettingsObj);
             }

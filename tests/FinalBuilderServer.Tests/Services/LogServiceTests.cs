@@ -45,6 +45,10 @@ namespace FinalBuilderServer.Tests.Services
         {
             string token = ManagementFixture.Login("admin", "admin");
             ServerOptions options = Server.GetServerOptions();
+            // A caller who may not see the application log does not switch it.
+            options.Global.Enable_Diagnostic_Logging = true;
+            Assert.ThrowsAny<Exception>(() => Server.UpdateServerOptions(string.Empty, null, null, null, options.Global));
+            Assert.False(Server.GetServerOptions().Global.Enable_Diagnostic_Logging);
             foreach (string name in new[] { "Quiet", "Diagnosed" })
             {
                 MailServiceTests.AddProject(token, name);
