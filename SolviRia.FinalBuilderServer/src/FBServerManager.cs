@@ -803,8 +803,9 @@ namespace SolviRia.FinalBuilderServer
             }
         }
 
-        public void DeleteBuildLog(string projectName, string buildID)
+        public void DeleteBuildLog(string authenticationToken, string projectName, string buildID)
         {
+            CheckPermissionProject(authenticationToken, projectName, Permission.DeleteProjectHistory);
             ProjectDef project = GetProject(projectName);
 
             using (LogSessionWrapper session = ServerMain.Instance.Engine.Log.GetSession(project.ProjectLogFilename))

@@ -87,7 +87,7 @@ namespace SolviRia.FinalBuilderServer.Remoting
 
         String GetEntireBuildLog(String ProjectName, String BuildID);
 
-        void DeleteBuildLog(String projectName, String BuildID);
+        void DeleteBuildLog(String authenticationToken, String projectName, String BuildID);
 
         BuildVariableValueDef[] GetBuildVariables(String projectName, String buildId);
 

@@ -239,6 +239,12 @@ namespace FinalBuilderServer.Tests.Engine
             Assert.Equal(new[] { 1, 1 }, new[] { tests.TotalPassed, tests.TotalFailed });
             Assert.Equal(new[] { "Adds", "Divides" }, Server.GetUnitTestRun("Logged", build.BuildID, tests.ActionID).Results.Select(r => r.Name));
             Assert.Equal("out/app.exe", Server.GetBuildArtifacts("Logged", build.BuildID).Single().Value);
+
+            // Only a user who may delete history deletes the build's log.
+            Assert.ThrowsAny<Exception>(() => Server.DeleteBuildLog(string.Empty, "Logged", build.BuildID));
+            Assert.Single(Server.GetBuildHistory("Logged", false, 1, 10).Items);
+            Server.DeleteBuildLog(_token, "Logged", build.BuildID);
+            Assert.Empty(Server.GetBuildHistory("Logged", false, 1, 10).Items);
         }
     }
 }
