@@ -626,7 +626,7 @@ namespace SolviRia.FinalBuilderServer.Web
         protected void gvTriggers_RowDataBound(object sender, GridViewRowEventArgs e)
         {
             // Are we allowed to delete or edit triggers.
-            gvTriggers.Columns[0].Visible = IsAuthorized(Permission.CreateTriggers);
+            gvTriggers.Columns[0].Visible = IsAuthorized(Permission.DeleteTriggers);
             gvTriggers.Columns[1].Visible = IsAuthorized(Permission.ModifyTriggers);
 
             TriggerDef trigger = e.Row.DataItem as TriggerDef;
@@ -677,7 +677,7 @@ namespace SolviRia.FinalBuilderServer.Web
         /// </summary>
         protected void GridViewConditions_RowDataBound(object sender, GridViewRowEventArgs e)
         {
-            this.GridViewConditions.Columns[0].Visible = IsAuthorized(Permission.CreateConditions);
+            this.GridViewConditions.Columns[0].Visible = IsAuthorized(Permission.DeleteConditions);
             this.GridViewConditions.Columns[1].Visible = IsAuthorized(Permission.ModifyConditions);
         }
 
@@ -715,8 +715,8 @@ namespace SolviRia.FinalBuilderServer.Web
         /// </summary>
         protected void GridViewProjectAlerts_RowDataBound(object sender, GridViewRowEventArgs e)
         {
-            GridViewProjectAlerts.Columns[0].Visible = IsAuthorized(Permission.CreateConditions, ProjectName);
-            GridViewProjectAlerts.Columns[1].Visible = IsAuthorized(Permission.ModifyConditions, ProjectName);            
+            GridViewProjectAlerts.Columns[0].Visible = IsAuthorized(Permission.DeleteProjectNotifications, ProjectName);
+            GridViewProjectAlerts.Columns[1].Visible = IsAuthorized(Permission.ModifyProjectNotifications, ProjectName);            
         }
 
         /// <summary>
