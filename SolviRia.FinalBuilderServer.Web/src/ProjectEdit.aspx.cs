@@ -559,11 +559,13 @@ namespace SolviRia.FinalBuilderServer.Web
         protected void edtProjectVariables_VariableCreate(object sender, VariableChangeEventArgs args)
         {
             CommonPage.BuildServer.AddProjectVariable(AuthenticationToken, ProjectName, args.Variable);
+            InvalidateCachedProjects();
         }
 
         protected void edtProjectVariables_VariableDelete(object sender, VariableChangeEventArgs args)
         {
             CommonPage.BuildServer.DeleteProjectVariable(AuthenticationToken, ProjectName, args.Variable.Name);
+            InvalidateCachedProjects();
         }
 
         protected void btnNewProject_Click(object sender, EventArgs e)   //Clicking the "New Project" button.
