@@ -185,7 +185,7 @@ namespace SolviRia.FinalBuilderServer.Web
 			{
 				if (!string.IsNullOrEmpty(Request.QueryString["ReturnURL"]))
 				{
-					string returnUrl = HttpUtility.UrlDecode(Request.QueryString["ReturnURL"]);
+					string returnUrl = Request.QueryString["ReturnURL"];
 					if (IsLocalUrl(returnUrl))
 						return returnUrl;
 				}

@@ -592,7 +592,7 @@ namespace SolviRia.FinalBuilderServer.Web
 
             // The return URL brings the user back to this project after managing files, where the
             // session values above are restored.
-            Response.Redirect(string.Format("~/ManageProjectFiles.aspx?ReturnURL={0}", HttpUtility.UrlEncode("~/ProjectEdit.aspx?") + CreateUrlWithProject("ProjectName={0}")), false);
+            Response.Redirect(string.Format("~/ManageProjectFiles.aspx?ReturnURL={0}", HttpUtility.UrlEncode("~/ProjectEdit.aspx?" + CreateUrlWithProject("ProjectName={0}"))), false);
         }
 
         /// <summary>

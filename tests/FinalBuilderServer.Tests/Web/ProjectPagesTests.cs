@@ -157,6 +157,18 @@ namespace FinalBuilderServer.Tests.Web
         }
 
         [Fact]
+        public void NewProjectFileButtonComesBackToAProjectWithAnAmpersandInItsName()
+        {
+            AddProject("Pg&Files #1");
+            Browser admin = Admin();
+            admin.Get("ProjectEdit.aspx?ProjectName=" + WebUtility.UrlEncode("Pg&Files #1"));
+            admin.Post(P + "btnNewProject", "New");
+            Assert.EndsWith("/ManageProjectFiles.aspx", admin.Uri.AbsolutePath);
+            admin.Post(P + "ButtonOK", "OK");
+            Assert.Equal("Pg&Files #1", admin.Form()[P + "txtProjectName"]);
+        }
+
+        [Fact]
         public void CloneCopiesTheProjectAndDeleteRemovesIt()
         {
             AddProject("PgOriginal");
