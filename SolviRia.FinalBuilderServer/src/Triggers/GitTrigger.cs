@@ -179,13 +179,18 @@ namespace SolviRia.FinalBuilderServer.Triggers
         }
 
 
-        protected override FileModificationItem[] GetModifiedFiles(string processOutput)
+        /// <summary>
+        /// The pull runs before the log command, so the log also lists the pulled commits.
+        /// </summary>
+        protected override void BeforeTest()
         {
-            // The pull runs before the log output is parsed, so the records come from the output
-            // that was passed in, not from the pulled state.
+            base.BeforeTest();
             if (UpdateFromRemoteRepo)
                 UpdateRepo();
+        }
 
+        protected override FileModificationItem[] GetModifiedFiles(string processOutput)
+        {
             List<FileModificationItem> items = new List<FileModificationItem>();
 
             // The wrapper supplies the first opening <change> and the last closing </change> that

@@ -120,6 +120,32 @@ namespace FinalBuilderServer.Tests.VersionControl
             }, "The repository location specified does not exist");
         }
 
+        /// <summary>
+        /// With update from the remote, the trigger pulls before it reads the log: a change that
+        /// only its pull brings fires the build, though the repository's own newest commit holds
+        /// only an excluded file.
+        /// </summary>
+        [Fact]
+        public void GitPullsTheRemoteBeforeReadingTheLog()
+        {
+            string remote = _folder + "-remote", other = _folder + "-other";
+            Command("git", "init -q --bare \"" + remote + "\"");
+            Command("git", "clone -q \"" + remote + "\" .");
+            Drop(_folder, "notes.log");
+            Command("git", "add -A");
+            Command("git", "-c user.name=Tester -c user.email=t@example.org commit -q -m notes");
+            Command("git", "push -q -u origin HEAD");
+            Command("git", "clone -q \"" + remote + "\" \"" + other + "\"");
+            Drop(other, "src/Main.cs");
+            Command("git", "add -A", other);
+            Command("git", "-c user.name=Tester -c user.email=t@example.org commit -q -m main", other);
+            Command("git", "push -q", other);
+            AddProject("VcsGitPull");
+            Server.AddTrigger(Token, "VcsGitPull", Watch(new GitTrigger { InstallDirectory = Tool("git"), LocalRepository = _folder, UpdateFromRemoteRepo = true, RemoteRepository = "origin" }, "Watch"));
+            Assert.True(WaitUntil(() => Built("VcsGitPull") != null), "no build");
+            Assert.Contains(Server.GetTriggerOutputFromLog("VcsGitPull", Built("VcsGitPull").BuildID), item => item.Name.EndsWith("src/Main.cs"));
+        }
+
         [Fact]
         public void Subversion()
         {
