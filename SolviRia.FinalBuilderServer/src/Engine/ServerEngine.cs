@@ -262,11 +262,12 @@ namespace SolviRia.FinalBuilderServer.Engine
                 switch (e.ReceivedEntry.Type)
                 {
                     // Configuration entries are treated as errors and also go to the Windows event
-                    // log.
+                    // log, after the server log, so an event log that cannot be written loses
+                    // nothing from the server log.
                     case EntryType.Error:
                     case EntryType.Configuration:
-                        ServerErrorLogger.LogErrorToEventLog(e.ReceivedEntry.ToString());
                         Logging.Log.Write.Error(e.ReceivedEntry.Source, e.ReceivedEntry.Message);
+                        ServerErrorLogger.LogErrorToEventLog(e.ReceivedEntry.ToString());
                         break;
                     case EntryType.Warning:
                         Logging.Log.Write.Warning(e.ReceivedEntry.Source, e.ReceivedEntry.Message);
