@@ -68,9 +68,10 @@ namespace SolviRia.FinalBuilderServer.Build.Log_Manager
         {
             get
             {
-                // Items must be set before this is read. For example, StartIndex 41 with 10 items
-                // and TotalCount 50 gives 51 >= 50, so the subset is at the end.
-                return StartIndex + Items.Length >= TotalCount;
+                // Items must be set before this is read. StartIndex counts from 1, as in AtStart:
+                // StartIndex 41 with 10 items and TotalCount 50 gives 51 > 50, so the subset is at
+                // the end, while StartIndex 11 with 10 items of 21 leaves the 21st for a next page.
+                return StartIndex + Items.Length > TotalCount;
             }
         }
 
