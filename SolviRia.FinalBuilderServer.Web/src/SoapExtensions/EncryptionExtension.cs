@@ -59,6 +59,7 @@ namespace SoapExtensions
 					{
 						Console.WriteLine("Cannot encrypt soap message");
 						Console.WriteLine(ex.Message);
+						throw;
 					}
 					break;
 				case SoapMessageStage.BeforeDeserialize:
@@ -110,10 +111,10 @@ namespace SoapExtensions
 			switch (target)
 			{
 				case Target.Body:
-					node = node.FirstChild;
+					node = node.SelectSingleNode("soap:Body", manager);
 					break;
 				case Target.Method:
-					node = node.FirstChild.FirstChild;
+					node = node.SelectSingleNode("soap:Body", manager).FirstChild;
 					break;
 				case Target.Envelope:
 					break;
@@ -167,10 +168,10 @@ namespace SoapExtensions
 			switch (target)
 			{
 				case Target.Body:
-					node = node.FirstChild;
+					node = node.SelectSingleNode("soap:Body", manager);
 					break;
 				case Target.Method:
-					node = node.FirstChild.FirstChild;
+					node = node.SelectSingleNode("soap:Body", manager).FirstChild;
 					break;
 				case Target.Envelope:
 					break;

@@ -25,18 +25,21 @@ namespace FinalBuilderServer.Tests.Notifier
                 .GetCustomAttributes(typeof(EncryptionExtensionAttribute), false).Single();
             var extension = new EncryptionExtension();
             extension.Initialize(extension.GetInitializer(null, attribute));
-            string envelope = "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
-                + "<SecureAuthenticate xmlns=\"http://buildserver.example/FinalBuilderServer/Services\"><username>admin</username><password>secret</password></SecureAuthenticate>"
-                + "</soap:Body></soap:Envelope>";
+            foreach (string header in new[] { "", "<soap:Header><Client>notifier</Client></soap:Header>" })
+            {
+                string envelope = "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\">" + header + "<soap:Body>"
+                    + "<SecureAuthenticate xmlns=\"http://buildserver.example/FinalBuilderServer/Services\"><username>admin</username><password>secret</password></SecureAuthenticate>"
+                    + "</soap:Body></soap:Envelope>";
 
-            string encrypted = new StreamReader(extension.EncryptSoap(new MemoryStream(Encoding.UTF8.GetBytes(envelope)))).ReadToEnd();
-            Assert.DoesNotContain("secret", encrypted);
-            Assert.Contains("<SecureAuthenticate", encrypted);
+                string encrypted = new StreamReader(extension.EncryptSoap(new MemoryStream(Encoding.UTF8.GetBytes(envelope)))).ReadToEnd();
+                Assert.DoesNotContain("secret", encrypted);
+                Assert.Contains("<SecureAuthenticate", encrypted);
 
-            var document = new XmlDocument();
-            document.Load(extension.DecryptSoap(new MemoryStream(Encoding.UTF8.GetBytes(encrypted))));
-            Assert.Equal("admin", document.GetElementsByTagName("username")[0].InnerText);
-            Assert.Equal("secret", document.GetElementsByTagName("password")[0].InnerText);
+                var document = new XmlDocument();
+                document.Load(extension.DecryptSoap(new MemoryStream(Encoding.UTF8.GetBytes(encrypted))));
+                Assert.Equal("admin", document.GetElementsByTagName("username")[0].InnerText);
+                Assert.Equal("secret", document.GetElementsByTagName("password")[0].InnerText);
+            }
         }
     }
 
